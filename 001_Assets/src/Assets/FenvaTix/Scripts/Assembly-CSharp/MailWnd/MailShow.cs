@@ -1,0 +1,85 @@
+using UnityEngine;
+
+
+public class MailShow : MonoBehaviour
+{
+    public TweenPosition m_TweenP;
+    public GameObject m_Main;
+    public static Vector3 vShow = new Vector3(0, 0, -100);
+    public static Vector3 vHide = new Vector3(1024, 0, -100);
+    public const float SHOW_HIDE_TIME = 0.3f;
+    public bool m_bShow;
+    private bool m_bShowHide;
+    public delegate void MailShowBack(bool bShow);
+    private MailShowBack m_MailShowBack;
+
+    void Awake()
+    {
+        if (m_TweenP == null)
+        {
+            m_TweenP = m_Main.AddComponent<TweenPosition>();
+            m_TweenP.enabled = false;
+            m_TweenP.eventReceiver = gameObject;
+            m_TweenP.callWhenFinished = "TweenBack";
+            m_TweenP.duration = SHOW_HIDE_TIME;
+            m_TweenP.method = UITweener.Method.EaseInOut;
+            m_TweenP.delay = 0;
+            m_TweenP.style = UITweener.Style.Once;
+        }
+    }
+
+    void Start () 
+	{
+    }
+
+	void Update () 
+	{
+    }
+    public void MailShowHide(bool bShow, MailShowBack t_MailShowBack)
+    {
+        if (m_bShowHide)
+        {
+            return;
+        }
+
+        m_bShowHide = true;
+        m_TweenP.enabled = false;
+        m_bShow = bShow;
+        m_MailShowBack = t_MailShowBack;
+        m_TweenP.from = m_Main.transform.localPosition;
+        if (bShow)
+        {
+            this.gameObject.SetActive(true);
+            m_TweenP.to = vShow;
+        }
+        else
+        {
+            m_TweenP.to = vHide;
+        }
+        if (m_TweenP.from == m_TweenP.to)
+        {
+            TweenBack();
+        }
+        else
+        {
+            m_TweenP.Reset();
+            m_TweenP.enabled = true;
+            m_TweenP.Play(true);
+        }
+    }
+
+    void TweenBack()
+    {
+        m_bShowHide = false;
+        if (m_bShow == false)
+        {
+            this.gameObject.SetActive(false);
+        }
+        if (m_MailShowBack != null)
+        {
+            m_MailShowBack(m_bShow);
+            m_MailShowBack = null;
+        }
+    }
+
+}

@@ -1,0 +1,24 @@
+namespace TELRELIN.GameData
+{
+    /// <summary>
+	/// GAMEDATA_KEY : KEY_ID
+	/// </summary>
+    public class _STRINGDATA_ : _GAMEDATA_<_STRINGDATA_>
+    {
+         // KEY_ID
+         public string pString = GetString("text");
+
+         new public static string GetString(uint k)
+         {
+             _STRINGDATA_ data = GetData(k);
+             if (data != null)
+             {
+                 return data.pString;
+             }
+             else
+             {
+                 return string.Empty;
+             }
+         }
+    }
+}
