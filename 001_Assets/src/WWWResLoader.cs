@@ -270,8 +270,8 @@ public class WWWResLoader : MonoBehaviour {
 
         case GameMainObject.Country.JP:
 
-            WWW_URL = "http://prd-cdn.jp-game.example/Android/1.0.0/";
-            WWW_FRONTSTART_URL = "http://prd-cs.jp-game.example/";
+            WWW_URL = PatchSettings.PatchUrl("http://prd-cdn.jp-game.example/Android/1.0.0/");
+            WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://prd-cs.jp-game.example/");
 
             m_Connection = new WWW(WWW_FRONTSTART_URL + "getconnection.php?channel=NULL&version="
                 + 27u);
@@ -292,8 +292,8 @@ public class WWWResLoader : MonoBehaviour {
 
         case GameMainObject.Country.FY:
 
-			WWW_URL = "http://203.0.113.6/ests/res/Android/";
-			WWW_FRONTSTART_URL = "http://127.0.0.1/ChAndroid/";
+			WWW_URL = PatchSettings.PatchUrl("http://203.0.113.6/ests/res/Android/");
+			WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://127.0.0.1/ChAndroid/");
 
             m_Connection = new WWW(WWW_FRONTSTART_URL + "connection.xml");
             m_Agreement = new WWW(WWW_FRONTSTART_URL + "agreement.txt");

@@ -1,11 +1,11 @@
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using FY.Tasks.Base;
+using TELRELIN.Tasks.Base;
 using System.Collections.Generic;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient;
-using FY.Tasks;
+using TELRELIN.Tasks;
 using TELRELIN.Network;
 using Facebook.MiniJSON;
 using TELRELIN.Network.Protocols.GameClient.GameServer;

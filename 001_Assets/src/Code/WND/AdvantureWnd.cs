@@ -165,7 +165,7 @@ public class AdvantureWnd : MonoBehaviour
     {
         if (AllGoUse != null)
         {
-            NetworkTasks.NetworkTask.PostPacket(AllGoUse);
+            TELRELIN.NetworkTasks.NetworkTask.PostPacket(AllGoUse);
             AllGoUse = null;
         }
     }
@@ -193,7 +193,7 @@ public class AdvantureWnd : MonoBehaviour
         {
             C2M_FinishAdvanture Packet = new C2M_FinishAdvanture();
             Packet.cIndexs = Indexs.ToArray();
-            NetworkTasks.NetworkTask.PostPacket(Packet);
+            TELRELIN.NetworkTasks.NetworkTask.PostPacket(Packet);
         }
 	}
 

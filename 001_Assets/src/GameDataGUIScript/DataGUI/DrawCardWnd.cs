@@ -132,7 +132,7 @@ public class DrawCardWnd : MonoBehaviour {
     void OnEnable()
     {
         m_DrawCardLogWnd.gameObject.SetActive(false);
-        NetworkTasks.NetworkTask.PostPacket(new C2M_GetDrawCardLog());
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_GetDrawCardLog());
     }
 
 	void Init()
@@ -389,7 +389,7 @@ public class DrawCardWnd : MonoBehaviour {
 				pro.cDrawCardType = 2;
 				break;
 			}
-			NetworkTasks.NetworkTask.PostPacket(pro);
+			TELRELIN.NetworkTasks.NetworkTask.PostPacket(pro);
 		}
 	}
 
@@ -680,7 +680,7 @@ public class DrawCardWnd : MonoBehaviour {
 				return;
 			}
 		}
-		NetworkTasks.NetworkTask.PostPacket(new C2M_DrawCard(){cType = (byte)m_cType});
+		TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_DrawCard(){cType = (byte)m_cType});
 	}
 
 	public void ObjShow()

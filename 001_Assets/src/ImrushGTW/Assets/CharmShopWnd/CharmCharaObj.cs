@@ -1,5 +1,5 @@
 using UnityEngine;
-using Oblefen.Scripts;
+using TELRELIN;
 
 public class CharmCharaObj : MonoBehaviour 
 {

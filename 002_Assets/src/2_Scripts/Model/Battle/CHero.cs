@@ -1,5 +1,6 @@
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -470,7 +471,7 @@ namespace TELRELIN.Battle
                     continue;
                 }
 
-                if (BuffData.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.Sleep)
+                if (BuffData.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.SLEEP)
                 {
                     KillList.Add(Xid);
                     m_Buffs.Remove(Xid);
@@ -664,7 +665,7 @@ namespace TELRELIN.Battle
                         continue;
                     if (aBuff.BuffData == null)
                         continue;
-                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.Dizzy)
+                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.DIZZY)
                         return true;
                 }
 
@@ -682,7 +683,7 @@ namespace TELRELIN.Battle
                         continue;
                     if (aBuff.BuffData == null)
                         continue;
-                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.Stone)
+                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.STONE)
                         return true;
                 }
 
@@ -700,7 +701,7 @@ namespace TELRELIN.Battle
                         continue;
                     if (aBuff.BuffData == null)
                         continue;
-                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.Silent)
+                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.SILENT)
                         return true;
                 }
 
@@ -718,7 +719,7 @@ namespace TELRELIN.Battle
                         continue;
                     if (aBuff.BuffData == null)
                         continue;
-                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.Sleep)
+                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.SLEEP)
                         return true;
                 }
 
@@ -736,7 +737,7 @@ namespace TELRELIN.Battle
                         continue;
                     if (aBuff.BuffData == null)
                         continue;
-                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.ResistDamage)
+                    if (aBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.RESIST_DAMAGE)
                         return true;
                 }
 

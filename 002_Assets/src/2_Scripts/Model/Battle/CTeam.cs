@@ -122,14 +122,14 @@ namespace TELRELIN.Battle
         {
             if (aSkill == null) return;
             if (aSkill.SkillData == null) return;
-            if (aSkill.SkillData.cType != (byte)_SKILLDATA_.SkillType.Passive) return;
+            if (aSkill.SkillData.cType != (byte)_SKILLDATA_.Type.PASSIVE) return;
 
             var aBuff = default(CBuff);
             aBuff = new CBuff(aSkill.SkillData.uBuff1, ActHero);
             if (aBuff.BuffData != null)
             {
                 //全隊
-                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Team)
+                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ALL)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -142,8 +142,8 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色本身
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Self ||
-                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.SingleFriend)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MYSELF ||
+                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ONE)
                 {
                     if (ActHero.AddPassiveBuff(aBuff))
                     {
@@ -151,7 +151,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色列對列(後)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Up)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_THROUGH)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -178,7 +178,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色行對行(前)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Front)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_SWEEP)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -210,7 +210,7 @@ namespace TELRELIN.Battle
             if (aBuff.BuffData != null)
             {
                 //全隊
-                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Team)
+                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ALL)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -223,8 +223,8 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色本身
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Self ||
-                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.SingleFriend)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MYSELF ||
+                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ONE)
                 {
                     if (ActHero.AddPassiveBuff(aBuff))
                     {
@@ -232,7 +232,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色列對列(後)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Up)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_THROUGH)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -259,7 +259,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色行對行(前)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Front)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_SWEEP)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -292,14 +292,14 @@ namespace TELRELIN.Battle
         {
             if (aSkill == null) return;
             if (aSkill.SkillData == null) return;
-            if (aSkill.SkillData.cType != (byte)_SKILLDATA_.SkillType.Passive) return;
+            if (aSkill.SkillData.cType != (byte)_SKILLDATA_.Type.PASSIVE) return;
 
             var aBuff = default(CBuff);
             aBuff = new CBuff(aSkill.SkillData.uBuff1, ActHero);
             if (aBuff.BuffData != null)
             {
                 //全隊
-                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Team)
+                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ALL)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -312,8 +312,8 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色本身
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Self ||
-                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.SingleFriend)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MYSELF ||
+                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ONE)
                 {
                     if (ActHero.RemovePassiveBuff(aBuff.uXid))
                     {
@@ -321,7 +321,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色列對列(後)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Up)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_THROUGH)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -348,7 +348,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色行對行(前)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Front)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_SWEEP)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -380,7 +380,7 @@ namespace TELRELIN.Battle
             if (aBuff.BuffData != null)
             {
                 //全隊
-                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Team)
+                if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ALL)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -393,8 +393,8 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色本身
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Self ||
-                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.SingleFriend)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MYSELF ||
+                    aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_ONE)
                 {
                     if (ActHero.RemovePassiveBuff(aBuff.uXid))
                     {
@@ -402,7 +402,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色列對列(後)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Up)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_THROUGH)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -429,7 +429,7 @@ namespace TELRELIN.Battle
                     }
                 }
                 //發動角色行對行(前)
-                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.EffectTarget.Front)
+                else if (aSkill.SkillData.cTarget == (byte)_SKILLDATA_.Target.MY_SWEEP)
                 {
                     foreach (var aCHero in m_Heros.Values)
                     {
@@ -514,7 +514,7 @@ namespace TELRELIN.Battle
                 var aAREADATA_ = _GAMEDATA_<UInt32, _AREADATA_>.GetData(mapID / 100);
                 if (aAREADATA_ != null)
                 {
-                    if (aAREADATA_.cRecommendGroup > 0 && aAREADATA_.cRecommendGroup <= (byte)HEROGROUP.G5)
+                    if (aAREADATA_.cRecommendGroup > 0 && aAREADATA_.cRecommendGroup <= (byte)_HEROGROUPDATA_.Group.OTHER)
                     {
                         if (actHero.GroupData.cGroup == aAREADATA_.cRecommendGroup)
                         {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Thy.StringUtil;
+using TELRELIN.Util;
 
 namespace TELRELIN.GameData
 {

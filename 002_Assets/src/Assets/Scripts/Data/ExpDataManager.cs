@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Thy.StringUtil;
+using TELRELIN.Util;
 using System.Linq;
 
 namespace TELRELIN.GameData

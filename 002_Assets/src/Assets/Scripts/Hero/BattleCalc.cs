@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.GameData;
+using TELRELIN.Util;
 
 namespace TELRELIN.Battle
 {
@@ -1725,7 +1726,7 @@ namespace TELRELIN.Battle
 			if (aActSkill.SkillData == null)
 				return false;
             // 自動技能不允許發動
-            if (aActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.Attack)
+            if (aActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.ACTIVE)
                 return false;
 
 			if (aActSkill.bCast == false)
@@ -2152,7 +2153,7 @@ namespace TELRELIN.Battle
                 return false;
             if (ActSkill.SkillData == null)
                 return false;
-            if (ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.Normal)
+            if (ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.NORMAL)
                 return false;
 
             return this.ActHeroSkill(ActHero, ActSkill);
@@ -2201,7 +2202,7 @@ namespace TELRELIN.Battle
                 return false;
             if (ActSkill.SkillData == null)
                 return false;
-            if (ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.Attack)
+            if (ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.ACTIVE)
                 return false;
 
             return this.ActHeroSkill(ActHero, ActSkill);
@@ -2212,7 +2213,7 @@ namespace TELRELIN.Battle
         {
             if (ActSkill == null)
                 return false;
-            if (ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.Normal && ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.Attack)
+            if (ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.NORMAL && ActSkill.SkillData.cType != (byte)_SKILLDATA_.Type.ACTIVE)
                 return false;
 
             bool bResult = false;
@@ -2256,7 +2257,7 @@ namespace TELRELIN.Battle
 
         public bool CostSkillSp(CHero ActHero, CSkill ActSkill, bool bCost)
         {
-            if (ActSkill.SkillData.cType == (byte)_SKILLDATA_.Type.Normal)
+            if (ActSkill.SkillData.cType == (byte)_SKILLDATA_.Type.NORMAL)
             {
                 // 檢查地圖SP加成禁止
                 _MAPDATA_ aMapData = _GAMEDATA_<uint, _MAPDATA_>.GetData(this.m_uMapID);
@@ -2271,7 +2272,7 @@ namespace TELRELIN.Battle
                 }
                 return true;	// 普攻無Sp消耗
             }
-            if (ActSkill.SkillData.cType == (byte)_SKILLDATA_.Type.Attack)
+            if (ActSkill.SkillData.cType == (byte)_SKILLDATA_.Type.ACTIVE)
             {
                 if (ActHero.nSP >= ActHero.nSPMax)
                 {
@@ -2311,7 +2312,7 @@ namespace TELRELIN.Battle
         {
             CHero TargetHero = null;
 
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
 
                 List<CHero> list = SearchTargetS(this.cActTeam, true, false, false).ToList();
@@ -2350,7 +2351,7 @@ namespace TELRELIN.Battle
         public bool SkillEnemyOne(CHero ActHero, CSkill ActSkill)
         {
             CHero TargetHero = null;
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
 
                 List<CHero> list = SearchTargetS(this.cTargetTeam, true, false, false).ToList();
@@ -2392,7 +2393,7 @@ namespace TELRELIN.Battle
         public bool SkillMyAll(CHero ActHero, CSkill ActSkill)
         {
             CHero[] Targets = new CHero[0];
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 Targets = SearchTargetS(ActHero.m_cTeam, true, false, false);
             }
@@ -2428,7 +2429,7 @@ namespace TELRELIN.Battle
         public bool SkillEnemyAll(CHero ActHero, CSkill ActSkill)
         {
             CHero[] Targets = new CHero[0];
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 Targets = SearchTargetS(TeamIndex(ActHero.m_cTeam == TeamIndex(false)), true, false, false);
             }
@@ -2467,7 +2468,7 @@ namespace TELRELIN.Battle
             CHero[] Targets = new CHero[0];
 
             CHero TargetHero = null;
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 List<CHero> list = SearchTargetS(this.cActTeam, true, false, false).ToList();
                 if (list.Count > 0)
@@ -2522,7 +2523,7 @@ namespace TELRELIN.Battle
             CHero[] Targets = new CHero[0];
 
             CHero TargetHero = null;
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 List<CHero> list = SearchTargetS(this.cTargetTeam, true, false, false).ToList();
                 if (list.Count > 0)
@@ -2573,7 +2574,7 @@ namespace TELRELIN.Battle
             CHero[] Targets = new CHero[0];
 
             CHero TargetHero = null;
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 List<CHero> list = SearchTargetS(this.cActTeam, true, false, false).ToList();
                 if (list.Count > 0)
@@ -2628,7 +2629,7 @@ namespace TELRELIN.Battle
             CHero[] Targets = new CHero[0];
 
             CHero TargetHero = null;
-            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 List<CHero> list = SearchTargetS(this.cTargetTeam, true, false, false).ToList();
                 if (list.Count > 0)
@@ -2684,7 +2685,7 @@ namespace TELRELIN.Battle
             if (ActSkill.SkillPicData != null)
             {
                 bMove = (ActSkill.SkillPicData.cMove > 0);
-                bCrit = (ActSkill.SkillData.cType == (byte)_SKILLDATA_.Type.Attack);
+                bCrit = (ActSkill.SkillData.cType == (byte)_SKILLDATA_.Type.ACTIVE);
                 if (ActSkill.SkillPicData.fHitDelay1 > fDelay) fDelay = ActSkill.SkillPicData.fHitDelay1;
                 if (ActSkill.SkillPicData.fHitDelay2 > fDelay) fDelay = ActSkill.SkillPicData.fHitDelay2;
                 if (ActSkill.SkillPicData.fHitSec1 > fHitSec) fHitSec = ActSkill.SkillPicData.fHitSec1;
@@ -2705,7 +2706,7 @@ namespace TELRELIN.Battle
                 this.SkillBuff(ActSkill.SkillData.uBuff2, ActSkill.SkillData.fBProb2, ActHero, TargetHero, fDelay);
                 return true;
             }
-            else if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.SKILL)
+            else if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.DMG)
             {
                 if (this.SkillDmg(ActSkill, ActHero, TargetHero, fDelay, fHitSec))
                 {
@@ -2714,7 +2715,7 @@ namespace TELRELIN.Battle
                     return true;
                 }
             }
-            else if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVER)
+            else if (ActSkill.SkillData.cActType == (byte)_SKILLDATA_.ActType.RECOVERY)
             {
                 if (this.SkillRecovery(ActSkill, ActHero, TargetHero, fDelay, fHitSec))
                 {
@@ -2763,7 +2764,7 @@ namespace TELRELIN.Battle
 
             if (ActBuff.BuffData != null)
             {
-                if (ActBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.REMOVEDEBUFF)
+                if (ActBuff.BuffData.cBuffType == (byte)_BUFFDATA_.BuffType.ANTI_DEBUFF)
                 {
                     if (bSuccess)
                     {
@@ -2909,7 +2910,7 @@ namespace TELRELIN.Battle
                     {
                         // anyway drop the bubble
                         CBubble.BubbleType type = aWaveData.DropBubbleType(aRandom);
-                        if (type != CBubble.BubbleType.RANDOM)
+                        if (type != CBubble.BubbleType.NONE)
                         {
                             CBubble bubble = new CBubble(m_Bubbles.Count + 1, this.m_nRound, type);
                             m_Bubbles.Add(bubble.id, bubble);

@@ -7,9 +7,11 @@ using System.IO;
 using System.Xml;
 using UnityEngine;
 using Ionic.Zlib;
+using TELRELIN.Util;
 
 namespace TELRELIN.GameData
 {
+    using Debug = UnityEngine.Debug;
     public class _GAMEDATA_
     {
         public const int INT_POS_UNLIMITED = 0x00FFFFFF;

@@ -263,7 +263,7 @@ public class SocialMenuWnd : MonoBehaviour {
 
             C2M_AddNewFriend c2mantf = new C2M_AddNewFriend();
             c2mantf.lInviteID = SVR_DEFINE.LoginID2InviteID(m_MemberObj.lAid);
-            NetworkTasks.NetworkTask.PostPacket(c2mantf);
+            TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2mantf);
         }
         else
         {
@@ -280,7 +280,7 @@ public class SocialMenuWnd : MonoBehaviour {
                     {
                         C2M_AgreeFriend c2magf = new C2M_AgreeFriend();
                         c2magf.lInviteID = SVR_DEFINE.LoginID2InviteID(m_MemberObj.lAid);
-                        NetworkTasks.NetworkTask.PostPacket(c2magf);
+                        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2magf);
                     }
                     break;
                 case (uint)CLIENT_FRIEND_DATA.FRIENDT_STATUS.ACCEPT:
@@ -304,7 +304,7 @@ public class SocialMenuWnd : MonoBehaviour {
         C2M_ChangeMemberType changeMember = new C2M_ChangeMemberType();
         changeMember.cNewType = 0;
         changeMember.lMemberAID = m_MemberObj.lAid;
-        NetworkTasks.NetworkTask.PostPacket(changeMember);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(changeMember);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {
@@ -316,7 +316,7 @@ public class SocialMenuWnd : MonoBehaviour {
     {
         C2M_ResetLeader c2mResetLeader = new C2M_ResetLeader();
         c2mResetLeader.tarAID = m_MemberObj.lAid;
-        NetworkTasks.NetworkTask.PostPacket(c2mResetLeader);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2mResetLeader);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {
@@ -328,7 +328,7 @@ public class SocialMenuWnd : MonoBehaviour {
     {
         C2M_SetReserveLeader c2msra = new C2M_SetReserveLeader();
         c2msra.tarAID = m_MemberObj.lAid;
-        NetworkTasks.NetworkTask.PostPacket(c2msra);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2msra);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {
@@ -340,7 +340,7 @@ public class SocialMenuWnd : MonoBehaviour {
     {
         C2M_RecallReserveLeader c2mrrl = new C2M_RecallReserveLeader();
         c2mrrl.tarAID = m_MemberObj.lAid;
-        NetworkTasks.NetworkTask.PostPacket(c2mrrl);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2mrrl);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {
@@ -351,7 +351,7 @@ public class SocialMenuWnd : MonoBehaviour {
     void DoUsurpTheThrone(GameObject go)
     {
         C2M_DoUsurpTheThrone changeMember = new C2M_DoUsurpTheThrone();
-        NetworkTasks.NetworkTask.PostPacket(changeMember);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(changeMember);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {
@@ -364,7 +364,7 @@ public class SocialMenuWnd : MonoBehaviour {
         C2M_ReplyGuildRecruit c2mReplyGuildRecruit = new C2M_ReplyGuildRecruit();
         c2mReplyGuildRecruit.cReplyType = 1;
         c2mReplyGuildRecruit.lAskerAID = m_MemberObj.lAid;
-        NetworkTasks.NetworkTask.PostPacket(c2mReplyGuildRecruit);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2mReplyGuildRecruit);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {
@@ -377,7 +377,7 @@ public class SocialMenuWnd : MonoBehaviour {
         C2M_ReplyGuildRecruit c2mReplyGuildRecruit = new C2M_ReplyGuildRecruit();
         c2mReplyGuildRecruit.cReplyType = 0;
         c2mReplyGuildRecruit.lAskerAID = m_MemberObj.lAid;
-        NetworkTasks.NetworkTask.PostPacket(c2mReplyGuildRecruit);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2mReplyGuildRecruit);
         CloseAndDestroyWnd();
         if (MainScreen.self.m_BackKeys.GetChildType() == BackKeys.BackBtnType.SOCIAL_MENU_WND)
         {

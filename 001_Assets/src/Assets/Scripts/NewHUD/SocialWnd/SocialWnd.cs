@@ -151,7 +151,7 @@ public class SocialWnd : MonoBehaviour {
     public void EnterGuildWnd(GameObject obj)
     {
         C2M_EnterGuild c2men = new C2M_EnterGuild();
-        NetworkTasks.NetworkTask.PostPacket(c2men);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(c2men);
     }
 
     public void OpenGuildWnd()
@@ -224,7 +224,7 @@ public class SocialWnd : MonoBehaviour {
         {
             C2M_GetRandomFriend getrandfrnd = new C2M_GetRandomFriend();
             getrandfrnd.GetAndSetOpenWhat = C2M_GetRandomFriend.OPEN_WHAT.OW_FOR_SOCIAL_WND;
-            NetworkTasks.NetworkTask.PostPacket(getrandfrnd);
+            TELRELIN.NetworkTasks.NetworkTask.PostPacket(getrandfrnd);
             return;
         }
         OpenCWnd(SubsetType.FIND_FRIEND);

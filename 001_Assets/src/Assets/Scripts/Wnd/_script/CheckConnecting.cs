@@ -16,7 +16,7 @@ public class CheckConnecting : MonoBehaviour
     public object m_obj;
     public TestTarget m_TestTarget;
 
-    public static CheckConnecting Create(TestTarget target, WWWResLoader.LoadResBack SuccessCallBack, object obj)
+    public static CheckConnecting Create(TestTarget target, WWWResLoader.LoadResBack SuccessCallBack, object obj = null)
     {
         GameObject go = new GameObject();
         go.name = "CheckConnecting";

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Oblefen.Tasks;
 using TELRELIN.NetworkTasks;
-using FY.Tasks.Base;
+using TELRELIN.Tasks.Base;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Debug = UnityEngine.Debug;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using TELRELIN.GameData;
-using FY.Tasks.Base;
+using TELRELIN.Tasks.Base;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -583,7 +583,7 @@ namespace Oblefen.Tasks
             string szIP = conn.pIP;
             ushort wPort = conn.wPort;
             Debug.Log("Connecting to " + szIP + " : " + wPort.ToString());
-            GData.PostMessage(TaskType.NetworkTask, Message_Protocol, new MessageObject_ConnectServer(szIP, wPort, 10.0f));
+            GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(szIP, wPort, 10.0f));
 
             if (!is_reconnect)
             {

@@ -5,8 +5,8 @@ namespace Oblefen.Tasks
     using TELRELIN.Network;
     using TELRELIN.Network.Protocols.GameClient.GameServer;
     using TELRELIN.NetworkTasks;
-    using FY.Tasks;
-    using FY.Tasks.Base;
+    using TELRELIN.Tasks;
+    using TELRELIN.Tasks.Base;
     using System;
     using System.Linq;
     using UnityEngine;

@@ -1,11 +1,11 @@
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
-using FY.Language;
+using TELRELIN;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;
-using FY.GUIFramework;
+using TELRELIN;
 using Oblefen.Tasks;
 
 public class OptionServer : MonoBehaviour

@@ -1,4 +1,4 @@
-using Thy.StringUtil;
+using TELRELIN.Util;
 
 namespace TELRELIN.GameData
 {

@@ -1,4 +1,4 @@
-using TELRELIN.Network.BaseDefine;
+using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using System;
 using UnityEngine;

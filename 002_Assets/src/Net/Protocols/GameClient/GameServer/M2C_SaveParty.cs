@@ -1,5 +1,6 @@
 using System;
 using TELRELIN.Util;
+using TELRELIN.Network.Protocols.GameDB;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

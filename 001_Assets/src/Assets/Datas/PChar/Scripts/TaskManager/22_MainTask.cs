@@ -8,7 +8,7 @@ using TELRELIN;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
 using TELRELIN.Battle;
-using FY.Tasks.Base;
+using TELRELIN.Tasks.Base;
 using Oblefen;
 
 namespace Oblefen.Tasks

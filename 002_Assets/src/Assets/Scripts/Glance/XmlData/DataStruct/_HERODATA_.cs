@@ -1,6 +1,6 @@
 using UnityEngine;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.CashServer;
+using TELRELIN.Network.Protocols.GameClient;
 using System;
 
 namespace TELRELIN.GameData
@@ -132,7 +132,7 @@ namespace TELRELIN.GameData
             foreach (DB_HERO_DATA hero in totalHeros)
             {
                 ProtoHero teamHero = new ProtoHero(hero);
-                if (teamHero.TeamPos != TeamPosition.SUB)
+                if (teamHero.TeamPos != CTeamPos.Sub_1 && teamHero.TeamPos != CTeamPos.Sub_2)
                     totalCost += teamHero.XmlData.uCost;
             }
             return totalCost;

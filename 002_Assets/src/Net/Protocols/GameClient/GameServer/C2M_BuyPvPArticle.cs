@@ -1,0 +1,122 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 请求购买PvP商店物品
+    /// </summary>
+    public class C2M_BuyPvPArticle : ProtocolBase
+    {
+        /// <summary>
+        /// 玩家PvP数据
+        /// </summary>
+        public PVP_BATTLE_DATA playerPvPData;
+
+        /// <summary>
+        /// 购买数量
+        /// </summary>
+        public int iCount = 0;
+
+        /// <summary>
+        /// 商品ID
+        /// </summary>
+        public int iArticleID = 0;
+
+        public C2M_BuyPvPArticle()
+        {
+            ID = ProtocolID.C2M_BuyPvPArticle;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.PackProtocolBase(playerPvPData, false);//玩家PvP数据
+			packer.Pack_int32(iCount);//购买数量
+			packer.Pack_int32(iArticleID);//商品ID
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			playerPvPData = Unpacker.GetProtocolBase<PVP_BATTLE_DATA>(false);//玩家PvP数据
+			iCount = Unpacker.Get_int32();//购买数量
+			iArticleID = Unpacker.Get_int32();//商品ID
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += "{" + playerPvPData.ToString() + "}" + ",";//玩家PvP数据
+			formatString += iCount.ToString("x") + ",";//购买数量
+			formatString += iArticleID.ToString("x") + ",";//商品ID
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseProtocol<PVP_BATTLE_DATA>(ref p, out playerPvPData))//玩家PvP数据
+				return false;
+			
+			if (!ProtocolBase.ParseInt(ref p, ref iCount))//购买数量
+				return false;
+			
+			if (!ProtocolBase.ParseInt(ref p, ref iArticleID))//商品ID
+				return false;
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 请求创建角色
+    /// </summary>
+    public class C2M_CreateRole : ProtocolBase
+    {
+        /// <summary>
+        /// 角色名称
+        /// </summary>
+        public string pName = string.Empty;
+
+        /// <summary>
+        /// 性别
+        /// </summary>
+        public byte cSex = 0;
+
+        public C2M_CreateRole()
+        {
+            ID = ProtocolID.C2M_CreateRole;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.Pack_string(pName);//角色名称
+			packer.Pack_byte(cSex);//性别
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			pName = Unpacker.Get_string();//角色名称
+			cSex = Unpacker.Get_byte();//性别
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += pName + ",";//角色名称
+			formatString += cSex.ToString("x") + ",";//性别
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseString(ref p, ref pName))//角色名称
+				return false;
+			
+			if (!ProtocolBase.ParseByte(ref p, ref cSex))//性别
+				return false;
+
+            return true;
+        }
+    }
+}

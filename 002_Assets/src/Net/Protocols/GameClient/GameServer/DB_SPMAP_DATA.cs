@@ -1,0 +1,111 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 特殊关卡数据
+    /// </summary>
+    public class DB_SPMAP_DATA : ProtocolBase
+    {
+        /// <summary>
+        /// 关卡编号
+        /// </summary>
+        public uint uMapID = 0;
+
+        /// <summary>
+        /// 公告图片编号
+        /// </summary>
+        public uint uAnnPicID = 0;
+
+        public DB_SPMAP_DATA()
+        {
+            ID = ProtocolID.DB_SPMAP_DATA;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.Pack_uint32(uMapID);//关卡编号
+			packer.Pack_uint32(uAnnPicID);//公告图片编号
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			uMapID = Unpacker.Get_uint32();//关卡编号
+			uAnnPicID = Unpacker.Get_uint32();//公告图片编号
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += uMapID.ToString("x") + ",";//关卡编号
+			formatString += uAnnPicID.ToString("x") + ",";//公告图片编号
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseUInt(ref p, ref uMapID))//关卡编号
+				return false;
+			
+			if (!ProtocolBase.ParseUInt(ref p, ref uAnnPicID))//公告图片编号
+				return false;
+			
+            return true;
+        }
+    }
+}

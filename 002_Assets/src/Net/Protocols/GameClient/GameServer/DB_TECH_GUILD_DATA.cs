@@ -1,0 +1,111 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 公会科技数据
+    /// </summary>
+    public class DB_TECH_GUILD_DATA : ProtocolBase
+    {
+        /// <summary>
+        /// 科技编号
+        /// </summary>
+        public uint uTechID = 0;
+
+        /// <summary>
+        /// 已投入道具数
+        /// </summary>
+        public int nInvestItemCount = 0;
+
+        public DB_TECH_GUILD_DATA()
+        {
+            ID = ProtocolID.DB_TECH_GUILD_DATA;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.Pack_uint32(uTechID);//科技编号
+			packer.Pack_int32(nInvestItemCount);//已投入道具数
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			uTechID = Unpacker.Get_uint32();//科技编号
+			nInvestItemCount = Unpacker.Get_int32();//已投入道具数
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += uTechID.ToString("x") + ",";//科技编号
+			formatString += nInvestItemCount.ToString("x") + ",";//已投入道具数
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseUInt(ref p, ref uTechID))//科技编号
+				return false;
+			
+			if (!ProtocolBase.ParseInt(ref p, ref nInvestItemCount))//已投入道具数
+				return false;
+			
+            return true;
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// VIP奖励数据
+    /// </summary>
+    public class M2C_GetCHVIPBounsData : ProtocolBase
+    {
+        /// <summary>
+        /// VIP奖励数据
+        /// </summary>
+        public DB_CHVIP_BOUNS_DATA CHVIPBounsData = new DB_CHVIP_BOUNS_DATA();
+
+        public M2C_GetCHVIPBounsData()
+        {
+            ID = ProtocolID.M2C_GetCHVIPBounsData;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.PackProtocolBase(CHVIPBounsData, false);//VIP奖励数据
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			CHVIPBounsData = Unpacker.GetProtocolBase<DB_CHVIP_BOUNS_DATA>(false);//VIP奖励数据
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += "{" + CHVIPBounsData.ToString() + "}" + ",";//VIP奖励数据
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseProtocol<DB_CHVIP_BOUNS_DATA>(ref p, out CHVIPBounsData))//VIP奖励数据
+				return false;
+			
+            return true;
+        }
+    }
+}

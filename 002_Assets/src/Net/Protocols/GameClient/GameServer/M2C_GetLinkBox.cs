@@ -1,0 +1,111 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 领取友情宝箱返回
+    /// </summary>
+    public class M2C_GetLinkBox : ProtocolBase
+    {
+        /// <summary>
+        /// 资源数据
+        /// </summary>
+        public M2C_AccResData aAccResData = new M2C_AccResData();
+
+        /// <summary>
+        /// 获得的友情点
+        /// </summary>
+        public int nTotalGet = 0;
+
+        public M2C_GetLinkBox()
+        {
+            ID = ProtocolID.M2C_GetLinkBox;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.PackProtocolBase(aAccResData, false);//资源数据
+			packer.Pack_int32(nTotalGet);//获得的友情点
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			aAccResData = Unpacker.GetProtocolBase<M2C_AccResData>(false);//资源数据
+			nTotalGet = Unpacker.Get_int32();//获得的友情点
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += "{" + aAccResData.ToString() + "}" + ",";//资源数据
+			formatString += nTotalGet.ToString("x") + ",";//获得的友情点
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseProtocol<M2C_AccResData>(ref p, out aAccResData))//资源数据
+				return false;
+			
+			if (!ProtocolBase.ParseInt(ref p, ref nTotalGet))//获得的友情点
+				return false;
+			
+            return true;
+        }
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 公会旧留言
+    /// </summary>
+    public class M2C_GetOldGuildMsg : ProtocolBase
+    {
+        /// <summary>
+        /// 结果
+        /// </summary>
+        public byte aResult = 0;
+
+        /// <summary>
+        /// 留言
+        /// </summary>
+        public GuildMsgObj[] guildMsg = new GuildMsgObj[0];
+
+        /// <summary>
+        /// 是否还有更多
+        /// </summary>
+        public bool bMoreMsg = false;
+
+        public M2C_GetOldGuildMsg()
+        {
+            ID = ProtocolID.M2C_GetOldGuildMsg;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.Pack_byte(aResult);//结果
+			packer.PackArray((ProtocolBase[])guildMsg);//留言
+			packer.Pack_boolean(bMoreMsg);//是否还有更多
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			aResult = Unpacker.Get_byte();//结果
+			guildMsg = Unpacker.GetArray_ProtocolBase<GuildMsgObj>();//留言
+			bMoreMsg = Unpacker.Get_boolean();//是否还有更多
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += aResult.ToString("x") + ",";//结果
+			formatString += ProtocolBase.ArrayToString((ProtocolBase[])guildMsg) + ",";//留言
+			formatString += bMoreMsg == true ? "1," : "0,";//是否还有更多
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseByte(ref p, ref aResult))//结果
+				return false;
+			
+			if (!ProtocolBase.ParseArray<GuildMsgObj>(ref p, out guildMsg))//留言
+				return false;
+			
+			if (!ProtocolBase.ParseBool(ref p, ref bMoreMsg))//是否还有更多
+				return false;
+			
+            return true;
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// PvP战斗回顾列表
+    /// </summary>
+    public class M2C_GetPvPReview : ProtocolBase
+    {
+        /// <summary>
+        /// 战斗回顾
+        /// </summary>
+        public PVP_REVIEW_DATA[] cPvPReviewDatas = new PVP_REVIEW_DATA[0];
+
+        public M2C_GetPvPReview()
+        {
+            ID = ProtocolID.M2C_GetPvPReview;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.PackArray((ProtocolBase[])cPvPReviewDatas);//战斗回顾
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			cPvPReviewDatas = Unpacker.GetArray_ProtocolBase<PVP_REVIEW_DATA>();//战斗回顾
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += ProtocolBase.ArrayToString((ProtocolBase[])cPvPReviewDatas) + ",";//战斗回顾
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseArray<PVP_REVIEW_DATA>(ref p, out cPvPReviewDatas))//战斗回顾
+				return false;
+			
+            return true;
+        }
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using TELRELIN.Util;
+
+namespace TELRELIN.Network.Protocols.GameClient.GameServer
+{
+    /// <summary>
+    /// 取消冒险返回
+    /// </summary>
+    public class M2C_RemoveAdvanture : ProtocolBase
+    {
+        /// <summary>
+        /// 返回结果
+        /// </summary>
+        public enum RESULT
+        {
+            SUCCESS,
+            NOT_FINISH,
+            ERROR,
+        }
+
+        /// <summary>
+        /// 返回结果
+        /// </summary>
+        public byte cResult = 0;
+
+        /// <summary>
+        /// 冒险栏位
+        /// </summary>
+        public byte cIndex = 0;
+
+        /// <summary>
+        /// 更新的武将
+        /// </summary>
+        public DB_HERO_DATA HeroDBData = new DB_HERO_DATA();
+
+        /// <summary>
+        /// 返回结果
+        /// </summary>
+        public RESULT GetAndSetResult
+        {
+            get { return (RESULT)cResult; }
+            set { cResult = (byte)value; }
+        }
+
+        public M2C_RemoveAdvanture()
+        {
+            ID = ProtocolID.M2C_RemoveAdvanture;
+        }
+
+		/// <summary>
+		/// 数据打包
+		/// </summary>
+        public override void DefaultPack(bool packID)
+        {
+            BinaryPacker packer = new BinaryPacker();
+			
+			if(packID)
+    	       packer.PackU32((uint)ID);
+               
+			PackMembers(ref packer);
+			
+            Data = packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker packer)
+		{
+			base.PackMembers(ref packer);	
+			packer.Pack_byte(cResult);//返回结果
+			packer.Pack_byte(cIndex);//冒险栏位
+			packer.PackProtocolBase(HeroDBData, false);//更新的武将
+		}
+
+		/// <summary>
+		/// 数据解包
+		/// </summary>
+        public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
+        {
+            BinaryUnpacker Unpacker = new BinaryUnpacker(UnpackData);
+            
+			if(unpackID){
+				ID = (ProtocolID)Unpacker.GetU32();
+			}
+			UnpackMembers(ref Unpacker);
+            UnpackedIndex = Unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker Unpacker)
+		{
+			base.UnpackMembers(ref Unpacker);
+			cResult = Unpacker.Get_byte();//返回结果
+			cIndex = Unpacker.Get_byte();//冒险栏位
+			HeroDBData = Unpacker.GetProtocolBase<DB_HERO_DATA>(false);//更新的武将
+		}
+
+		/// <summary>
+		/// 自动生成的ToString
+		/// </summary>
+        public override string DefaultToString()
+        {
+			string formatString = base.DefaultToString();
+			if(formatString != string.Empty)
+				formatString = "{" + formatString + "},";
+			else
+				formatString = "{},";
+			formatString += cResult.ToString("x") + ",";//返回结果
+			formatString += cIndex.ToString("x") + ",";//冒险栏位
+			formatString += "{" + HeroDBData.ToString() + "}" + ",";//更新的武将
+			return formatString;
+        }
+
+        /// <summary>
+		/// 自动生成的Parse
+		/// </summary>
+        public override bool DefaultParse(ref string p)
+        {
+			if (p == string.Empty)
+				return true;
+			if(p[0] == '{') {
+				p = p.Substring(1);
+			
+				if (!base.DefaultParse(ref p))
+					return false;
+				
+				int endIndex = p.IndexOf("},");
+				if(endIndex >= 0) 
+					p = p.Substring(endIndex + 2);
+			}
+			
+			if (!ProtocolBase.ParseByte(ref p, ref cResult))//返回结果
+				return false;
+			
+			if (!ProtocolBase.ParseByte(ref p, ref cIndex))//冒险栏位
+				return false;
+			
+			if (!ProtocolBase.ParseProtocol<DB_HERO_DATA>(ref p, out HeroDBData))//更新的武将
+				return false;
+			
+            return true;
+        }
+    }
+}

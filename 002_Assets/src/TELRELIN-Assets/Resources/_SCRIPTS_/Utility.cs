@@ -1,0 +1,96 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace TELRELIN
+{
+    /// <summary>
+    /// 共用小工具: 取整, 亂數, MD5
+    /// </summary>
+    public static class Utility
+    {
+        private static Random m_Random = new Random();
+
+        /// <summary>四捨五入取整</summary>
+        public static int ToInt(float fValue)
+        {
+            return (int)Math.Round(fValue, MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>四捨五入取整</summary>
+        public static int ToInt(double dValue)
+        {
+            return (int)Math.Round(dValue, MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>亂數 [min, max)</summary>
+        public static float GetRandomFloat(Random aRandom, float fMin, float fMax)
+        {
+            return fMin + (float)aRandom.NextDouble() * (fMax - fMin);
+        }
+
+        /// <summary>亂數 [min, max)</summary>
+        public static float GetRandomFloat(float fMin, float fMax)
+        {
+            return GetRandomFloat(m_Random, fMin, fMax);
+        }
+
+        /// <summary>亂數 [min, max] (含 max)</summary>
+        public static int GetRandomInt(Random aRandom, int nMin, int nMax)
+        {
+            if (nMax < nMin)
+                return nMin;
+            return aRandom.Next(nMin, nMax + 1);
+        }
+
+        /// <summary>亂數 [min, max] (含 max)</summary>
+        public static int GetRandomInt(int nMin, int nMax)
+        {
+            return GetRandomInt(m_Random, nMin, nMax);
+        }
+
+        /// <summary>非負亂數</summary>
+        public static int GetRandomInt()
+        {
+            return m_Random.Next();
+        }
+
+        /// <summary>依權重取得索引, 權重總和為 0 時回傳 -1</summary>
+        public static int CumulativeDistribution(Random aRandom, int[] nProbs)
+        {
+            int nAll = 0;
+            foreach (int nProb in nProbs)
+            {
+                if (nProb > 0)
+                    nAll += nProb;
+            }
+            if (nAll <= 0)
+                return -1;
+
+            int nRan = GetRandomInt(aRandom, 1, nAll);
+            int nCumu = 0;
+            for (int i = 0; i < nProbs.Length; ++i)
+            {
+                if (nProbs[i] <= 0)
+                    continue;
+                nCumu += nProbs[i];
+                if (nRan <= nCumu)
+                    return i;
+            }
+            return -1;
+        }
+
+        /// <summary>字串 (UTF-8) 的 MD5, 32 位小寫十六進位</summary>
+        public static string GetMD5Hash(string pText)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(pText ?? string.Empty));
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in hash)
+                    sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+    }
+}

@@ -1,0 +1,68 @@
+// Stands in for the NGUI UI kit: UIDraggablePanel (with the drag-event members this game added), UIDragPanelContents and SpringPanel.
+using UnityEngine;
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	public enum DragEffect
+	{
+		None,
+		Momentum,
+		MomentumAndSpring,
+	}
+
+	// Added by the game: a drag may be held to one direction.
+	public enum DragOption
+	{
+		None,
+		OneDirection,
+	}
+
+	// Which axes the content moves along.
+	public Vector3 scale = Vector3.one;
+	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
+
+	// Added by the game: a drag longer than mCallingDragEventRange in an allowed direction sends mDragEvent to mDragEventTarget.
+	public DragOption m_DragOption = DragOption.None;
+	public string mDragEvent;
+	public GameObject mDragEventTarget;
+	public Vector2 mCallingDragEventRange;
+	public bool m_bCallingFromPositiveX;
+	public bool m_bCallingFromNegativeX;
+	public bool m_bCallingFromPositiveY;
+	public bool m_bCallingFromNegativeY;
+
+	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+
+	// Scrolls back so that the content's top-left corner is at the clipped region's top-left corner.
+	public void ResetPosition()
+	{
+		Vector4 bounds;
+		if (!NGUITools.CalculateBounds(transform, transform, out bounds)) return;
+		UIPanel p = panel;
+		Vector4 clip = p.clipRange;
+		float dx = scale.x != 0f ? bounds.x - (clip.x - clip.z * 0.5f) : 0f;
+		float dy = scale.y != 0f ? bounds.w - (clip.y + clip.w * 0.5f) : 0f;
+		transform.localPosition -= new Vector3(dx, dy, 0f);
+		p.clipRange = new Vector4(clip.x + dx, clip.y + dy, clip.z, clip.w);
+	}
+}
+
+public class UIDragPanelContents : MonoBehaviour
+{
+	UIDraggablePanel mPanel;
+
+	// The panel this content drags: the one set, else the nearest one above it.
+	public UIDraggablePanel draggablePanel
+	{
+		get
+		{
+			if (mPanel == null) mPanel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
+			return mPanel;
+		}
+		set { mPanel = value; }
+	}
+}
+
+public class SpringPanel : MonoBehaviour
+{
+}

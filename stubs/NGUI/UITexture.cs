@@ -1,0 +1,13 @@
+// Stands in for the NGUI UI kit: UITexture, a widget showing a whole texture.
+using UnityEngine;
+
+public class UITexture : UIWidget
+{
+	Texture mTexture;
+
+	public Texture mainTexture
+	{
+		get { return mTexture; }
+		set { mTexture = value; }
+	}
+}

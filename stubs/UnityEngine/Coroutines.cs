@@ -1,0 +1,217 @@
+// Stands in for the Unity engine: coroutines, yield instructions and Invoke on the simulated clock.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class YieldInstruction { }
+
+    public partial class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
+
+    public partial class AsyncOperation : YieldInstruction
+    {
+        public virtual bool isDone { get { return true; } }
+        public virtual float progress { get { return isDone ? 1f : 0f; } }
+    }
+
+    public sealed partial class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal string m_Name;
+        internal IEnumerator m_Routine;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal bool m_Finished;
+        internal Coroutines.Phase m_Phase;
+        internal float m_ResumeTime;
+        internal int m_Frame;
+        internal object m_WaitFor;
+        internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
+    }
+
+    static class Coroutines
+    {
+        internal enum Phase { Update, FixedUpdate, EndOfFrame, Waiting }
+
+        static readonly List<Coroutine> s_Running = new List<Coroutine>();
+
+        sealed class Invocation
+        {
+            public MonoBehaviour owner;
+            public string method;
+            public float time;
+            public float repeat;
+        }
+        static readonly List<Invocation> s_Invokes = new List<Invocation>();
+
+        internal static void Reset()
+        {
+            s_Running.Clear();
+            s_Invokes.Clear();
+        }
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
+        {
+            if (routine == null) return null;
+            if (!owner.gameObject.activeInHierarchy || !owner.gameObject.IsInScene)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
+            Coroutine co = new Coroutine { m_Owner = owner, m_Name = name, m_Routine = routine };
+            co.m_Stack.Push(routine);
+            s_Running.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        // Runs a coroutine until its next yield, and notes what it waits for.
+        static void Advance(Coroutine co)
+        {
+            while (!co.m_Finished)
+            {
+                if (co.m_Owner.m_Destroyed) { Finish(co); return; }
+                IEnumerator top = co.m_Stack.Peek();
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    Finish(co);
+                    return;
+                }
+                if (co.m_Finished) return;
+                if (!more)
+                {
+                    co.m_Stack.Pop();
+                    if (co.m_Stack.Count == 0) { Finish(co); return; }
+                    continue;
+                }
+                object y = top.Current;
+                co.m_WaitFor = null;
+                co.m_Frame = Time.frameCount;
+                if (y is IEnumerator)
+                {
+                    co.m_Stack.Push((IEnumerator)y);
+                    continue;
+                }
+                if (y is Coroutine)
+                {
+                    Coroutine other = (Coroutine)y;
+                    if (other.m_Finished) { co.m_Phase = Phase.Update; return; }
+                    other.m_Waiters.Add(co);
+                    co.m_Phase = Phase.Waiting;
+                    return;
+                }
+                if (y is WaitForSeconds)
+                {
+                    co.m_Phase = Phase.Update;
+                    co.m_ResumeTime = Time.time + ((WaitForSeconds)y).m_Seconds;
+                    return;
+                }
+                co.m_ResumeTime = 0f;
+                if (y is WaitForEndOfFrame) { co.m_Phase = Phase.EndOfFrame; return; }
+                if (y is WaitForFixedUpdate) { co.m_Phase = Phase.FixedUpdate; return; }
+                if (y is WWW || y is AsyncOperation) co.m_WaitFor = y;
+                co.m_Phase = Phase.Update;
+                return;
+            }
+        }
+
+        static void Finish(Coroutine co)
+        {
+            if (co.m_Finished) return;
+            co.m_Finished = true;
+            s_Running.Remove(co);
+            Coroutine[] waiters = co.m_Waiters.ToArray();
+            co.m_Waiters.Clear();
+            foreach (Coroutine w in waiters)
+                if (!w.m_Finished) Advance(w);
+        }
+
+        static bool Ready(Coroutine co)
+        {
+            if (co.m_Phase != Phase.EndOfFrame && co.m_Frame >= Time.frameCount) return false;
+            if (co.m_ResumeTime > 0f && Time.time < co.m_ResumeTime) return false;
+            WWW www = co.m_WaitFor as WWW;
+            if (www != null && !www.isDone) return false;
+            AsyncOperation op = co.m_WaitFor as AsyncOperation;
+            if (op != null && !op.isDone) return false;
+            return true;
+        }
+
+        internal static void Resume(Phase phase)
+        {
+            if (phase == Phase.Update) RunInvokes();
+            foreach (Coroutine co in s_Running.ToArray())
+            {
+                if (co.m_Finished || co.m_Phase != phase || !Ready(co)) continue;
+                co.m_ResumeTime = 0f;
+                co.m_WaitFor = null;
+                Advance(co);
+            }
+        }
+
+        internal static void Stop(MonoBehaviour owner, string name)
+        {
+            foreach (Coroutine co in s_Running.ToArray())
+                if (co.m_Owner == owner && co.m_Name == name) Finish(co);
+        }
+
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (Coroutine co in s_Running.ToArray())
+                if (co.m_Owner == owner && co.m_Routine == routine) Finish(co);
+        }
+
+        internal static void Stop(MonoBehaviour owner, Coroutine routine)
+        {
+            if (routine != null && routine.m_Owner == owner) Finish(routine);
+        }
+
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (Coroutine co in s_Running.ToArray())
+                if (ReferenceEquals(co.m_Owner, owner)) Finish(co);
+            s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && owner.m_Destroyed);
+        }
+
+        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+        {
+            s_Invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string method)
+        {
+            return s_Invokes.Exists(i => ReferenceEquals(i.owner, owner) && i.method == method);
+        }
+
+        static void RunInvokes()
+        {
+            foreach (Invocation i in s_Invokes.ToArray())
+            {
+                if (i.owner.m_Destroyed) { s_Invokes.Remove(i); continue; }
+                if (Time.time < i.time || !i.owner.gameObject.activeInHierarchy) continue;
+                if (i.repeat > 0f) i.time += i.repeat;
+                else s_Invokes.Remove(i);
+                Messages.Invoke(i.owner, i.method, null, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,230 @@
+// Stands in for the Unity engine: GameObject (components, activation, layers, messages).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal bool m_ActiveSelf = true;
+        // A blank stand-in for a prefab (or a part of one): asking it for a component adds that component.
+        internal bool m_Placeholder;
+        // The root of an asset (a loaded prefab), which lives outside the scene.
+        internal bool m_Asset;
+        Transform m_Transform;
+
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, true) { }
+
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool scene)
+        {
+            this.name = name;
+            m_Transform = new Transform();
+            m_Transform.m_GameObject = this;
+            m_Components.Add(m_Transform);
+            Runtime.Register(this);
+        }
+
+        public Transform transform { get { return m_Transform; } }
+
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeSelf { get { return m_ActiveSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                    if (!t.gameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
+
+        [Obsolete("use activeSelf/SetActive")]
+        public bool active
+        {
+            get { return activeInHierarchy; }
+            set { SetActive(value); }
+        }
+
+        internal bool IsInScene
+        {
+            get
+            {
+                Transform t = m_Transform;
+                while (t.m_Parent != null) t = t.m_Parent;
+                return !t.gameObject.m_Asset && !m_Destroyed;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value) return;
+            m_ActiveSelf = value;
+            Runtime.Activate(this);
+        }
+
+        public void SetActiveRecursively(bool state)
+        {
+            m_ActiveSelf = state;
+            foreach (Transform c in m_Transform.m_Children.ToArray())
+                c.gameObject.SetActiveRecursively(state);
+            Runtime.Activate(this);
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            Component c = (Component)Activator.CreateInstance(componentType, true);
+            c.m_GameObject = this;
+            m_Components.Add(c);
+            if (m_Placeholder) Placeholders.Fill(c);
+            Runtime.Added(c);
+            return c;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(string className)
+        {
+            Type t = Runtime.FindType(className);
+            return t == null ? null : AddComponent(t);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            if (m_Placeholder && Placeholders.CanAdd(type)) return AddComponent(type);
+            return null;
+        }
+
+        public T GetComponent<T>() where T : Component
+        {
+            return GetComponent(typeof(T)) as T;
+        }
+
+        public Component GetComponent(string type)
+        {
+            Type t = Runtime.FindType(type);
+            return t == null ? null : GetComponent(t);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            return m_Transform.InChildren(type);
+        }
+
+        public T GetComponentInChildren<T>() where T : Component
+        {
+            return (T)GetComponentInChildren(typeof(T));
+        }
+
+        public T GetComponentInParent<T>() where T : Component
+        {
+            return (T)m_Transform.InParent(typeof(T));
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            var list = new List<Component>();
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
+            return list.ToArray();
+        }
+
+        public T[] GetComponents<T>() where T : Component
+        {
+            return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c);
+        }
+
+        public T[] GetComponentsInChildren<T>() where T : Component
+        {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+        {
+            return m_Transform.AllInChildren<T>(includeInactive);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        {
+            return m_Transform.AllInChildren(type, includeInactive);
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = Messages.Send(this, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            bool received = Broadcast(this, methodName, parameter);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+        }
+
+        static bool Broadcast(GameObject go, string methodName, object parameter)
+        {
+            bool received = Messages.Send(go, methodName, parameter);
+            foreach (Transform c in go.m_Transform.m_Children.ToArray())
+                if (c.gameObject.activeInHierarchy) received |= Broadcast(c.gameObject, methodName, parameter);
+            return received;
+        }
+
+        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                received |= Messages.Send(t.gameObject, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+        }
+
+        public bool CompareTag(string tag) { return this.tag == tag; }
+
+        public static GameObject Find(string name)
+        {
+            return Runtime.FindActive(name);
+        }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0,
+        DontRequireReceiver = 1,
+    }
+}

@@ -1,0 +1,233 @@
+// Stands in for the Unity engine: rendering, audio, animation and physics objects, blank placeholders that keep their state.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Texture : Object
+    {
+        public int width, height;
+    }
+
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4,
+    }
+
+    public partial class Texture2D : Texture
+    {
+        Texture2D() { }
+
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+
+        public void Apply() { }
+
+        // A blank texture: an empty image.
+        public byte[] EncodeToPNG() { return new byte[0]; }
+    }
+
+    public partial class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public partial class Material : Object
+    {
+        public Shader shader;
+        public Texture mainTexture;
+        public Color color = Color.white;
+
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
+
+        public void EnableKeyword(string keyword) { }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { }
+        public void SetVector(string propertyName, Vector4 vector) { }
+    }
+
+    public partial class AudioClip : Object { }
+
+    public partial class Camera : Behaviour
+    {
+        public float orthographicSize = 1f;
+
+        // Nothing is rendered, so no camera is ever rendering.
+        public static Camera current { get { return null; } }
+
+        public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.identity; } }
+
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), transform.forward); }
+
+        // An orthographic camera: the screen's height spans twice orthographicSize.
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            Vector3 local = new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, position.z);
+            return transform.position + transform.rotation * local;
+        }
+    }
+
+    public partial class AudioListener : Behaviour { }
+
+    public partial class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material material;
+        public Material sharedMaterial;
+    }
+
+    public partial class Collider : Component
+    {
+        public bool enabled = true;
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+    }
+
+    public partial class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+    }
+
+    public partial struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+    }
+
+    public partial struct RaycastHit
+    {
+        public Vector3 point;
+    }
+
+    public enum WrapMode
+    {
+        Default = 0,
+        Once = 1,
+        Loop = 2,
+    }
+
+    public partial class AnimationClip : Object
+    {
+        public float length;
+    }
+
+    public partial class AnimationState
+    {
+        public string name;
+        public float speed = 1f;
+        public float normalizedTime;
+    }
+
+    // A blank animation: it keeps its clips' states and plays nothing.
+    public partial class Animation : Behaviour, IEnumerable
+    {
+        readonly List<AnimationState> m_States = new List<AnimationState>();
+
+        // a blank clip of no length, as a prefab's animation has one
+        public AnimationClip clip = new AnimationClip();
+        public WrapMode wrapMode;
+
+        public bool isPlaying { get { return false; } }
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState s = m_States.Find(x => x.name == name);
+                if (s == null)
+                {
+                    s = new AnimationState { name = name };
+                    m_States.Add(s);
+                }
+                return s;
+            }
+        }
+
+        public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+
+        public bool Play() { return clip != null; }
+
+        public bool Play(string animation) { return this[animation] != null; }
+    }
+
+    public partial class Animator : Behaviour { }
+
+    public partial struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+        }
+    }
+
+    public partial class AnimationCurve
+    {
+        public Keyframe[] keys;
+
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        // Hermite interpolation between the keys, clamped at both ends.
+        public float Evaluate(float time)
+        {
+            if (keys == null || keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            Keyframe last = keys[keys.Length - 1];
+            if (time >= last.time) return last.value;
+            for (int i = 0; i < keys.Length - 1; i++)
+            {
+                Keyframe a = keys[i], b = keys[i + 1];
+                if (time > b.time) continue;
+                float dt = b.time - a.time;
+                if (dt <= 0f) return b.value;
+                float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
+                return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.outTangent
+                    + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.inTangent;
+            }
+            return last.value;
+        }
+    }
+
+    public partial struct Particle
+    {
+        public Vector3 position;
+        public float energy, startEnergy;
+    }
+
+    // A blank emitter: it emits nothing, so it has no particles.
+    public partial class ParticleEmitter : Component
+    {
+        public bool emit = true;
+        public bool useWorldSpace;
+        public Particle[] particles = new Particle[0];
+    }
+
+    public partial class ParticleRenderer : Renderer
+    {
+        public Material[] materials = new Material[0];
+    }
+
+    public static partial class Physics
+    {
+        public static void IgnoreLayerCollision(int layer1, int layer2) { }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+    }
+
+    public partial struct LayerMask
+    {
+        // No physics here: every layer name is the default layer.
+        public static int NameToLayer(string layerName) { return 0; }
+    }
+}
