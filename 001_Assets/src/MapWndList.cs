@@ -5,10 +5,7 @@ using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
-using TELRELIN.CommonDefines;
-using TELRELIN.ClientLoadManager;
 using TELRELIN.NetworkTasks;
-using TELRELIN.GraphicMan.SpecialEffects;
 
 
 public class MapWndList : MonoBehaviour

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using TELRELIN.GraphicMan.SpecialEffects;
-using TELRELIN.ClientLoadManager;
-using TELRELIN.CommonDefines;
-using TELRELIN.Exceptions;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Oblefen.Tasks;

@@ -51,6 +51,7 @@ public static class NGUITools
 		float x0 = 0f, y0 = 0f, x1 = 0f, y1 = 0f;
 		foreach (UIWidget w in root.GetComponentsInChildren<UIWidget>())
 		{
+			if (!w.enabled) continue;
 			Vector4 r = w.LocalRect();
 			Transform t = w.transform;
 			Vector3[] corners =

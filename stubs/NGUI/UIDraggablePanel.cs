@@ -34,11 +34,13 @@ public class UIDraggablePanel : MonoBehaviour
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
 	// Scrolls back so that the content's top-left corner is at the clipped region's top-left corner.
+	// A panel that clips nothing shows all of its content, so there is nothing to scroll.
 	public void ResetPosition()
 	{
+		UIPanel p = panel;
+		if (p.clipping == UIDrawCall.Clipping.None) return;
 		Vector4 bounds;
 		if (!NGUITools.CalculateBounds(transform, transform, out bounds)) return;
-		UIPanel p = panel;
 		Vector4 clip = p.clipRange;
 		float dx = scale.x != 0f ? bounds.x - (clip.x - clip.z * 0.5f) : 0f;
 		float dy = scale.y != 0f ? bounds.w - (clip.y + clip.w * 0.5f) : 0f;

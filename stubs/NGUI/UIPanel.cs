@@ -5,7 +5,7 @@ public class UIPanel : MonoBehaviour
 {
 	UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
 	Vector4 mClipRange = Vector4.zero;
-	Vector2 mClipSoftness = new Vector2(40f, 40f);
+	Vector2 mClipSoftness = Vector2.zero;
 
 	// What the visible region was when CheckVisibility was last read.
 	bool mChecked;

@@ -83,6 +83,11 @@ public abstract class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
+	public void Play()
+	{
+		Play(true);
+	}
+
 	// Plays forward (towards "to") or back (towards "from") from where it is.
 	public void Play(bool forward)
 	{

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: coroutines, yield instructions and Invoke on the simulated clock.
+// Stands in for the Unity engine: coroutines and yield instructions on the simulated clock.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,15 +19,14 @@ namespace UnityEngine
 
     public partial class AsyncOperation : YieldInstruction
     {
-        public virtual bool isDone { get { return true; } }
-        public virtual float progress { get { return isDone ? 1f : 0f; } }
+        // Loading here is done at once.
+        public bool isDone { get { return true; } }
     }
 
     public sealed partial class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
         internal string m_Name;
-        internal IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Finished;
         internal Coroutines.Phase m_Phase;
@@ -43,19 +42,9 @@ namespace UnityEngine
 
         static readonly List<Coroutine> s_Running = new List<Coroutine>();
 
-        sealed class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float time;
-            public float repeat;
-        }
-        static readonly List<Invocation> s_Invokes = new List<Invocation>();
-
         internal static void Reset()
         {
             s_Running.Clear();
-            s_Invokes.Clear();
         }
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
@@ -66,9 +55,10 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Name = name, m_Routine = routine };
+            Coroutine co = new Coroutine { m_Owner = owner, m_Name = name };
             co.m_Stack.Push(routine);
             s_Running.Add(co);
+            owner.m_Coroutines++;
             Advance(co);
             return co;
         }
@@ -134,6 +124,7 @@ namespace UnityEngine
             if (co.m_Finished) return;
             co.m_Finished = true;
             s_Running.Remove(co);
+            co.m_Owner.m_Coroutines--;
             Coroutine[] waiters = co.m_Waiters.ToArray();
             co.m_Waiters.Clear();
             foreach (Coroutine w in waiters)
@@ -153,7 +144,6 @@ namespace UnityEngine
 
         internal static void Resume(Phase phase)
         {
-            if (phase == Phase.Update) RunInvokes();
             foreach (Coroutine co in s_Running.ToArray())
             {
                 if (co.m_Finished || co.m_Phase != phase || !Ready(co)) continue;
@@ -169,49 +159,11 @@ namespace UnityEngine
                 if (co.m_Owner == owner && co.m_Name == name) Finish(co);
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_Running.ToArray())
-                if (co.m_Owner == owner && co.m_Routine == routine) Finish(co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == owner) Finish(routine);
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
+            if (owner.m_Coroutines == 0) return;
             foreach (Coroutine co in s_Running.ToArray())
                 if (ReferenceEquals(co.m_Owner, owner)) Finish(co);
-            s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && owner.m_Destroyed);
-        }
-
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(i => ReferenceEquals(i.owner, owner) && i.method == method);
-        }
-
-        static void RunInvokes()
-        {
-            foreach (Invocation i in s_Invokes.ToArray())
-            {
-                if (i.owner.m_Destroyed) { s_Invokes.Remove(i); continue; }
-                if (Time.time < i.time || !i.owner.gameObject.activeInHierarchy) continue;
-                if (i.repeat > 0f) i.time += i.repeat;
-                else s_Invokes.Remove(i);
-                Messages.Invoke(i.owner, i.method, null, false);
-            }
         }
     }
 }

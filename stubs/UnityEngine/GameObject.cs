@@ -15,18 +15,10 @@ namespace UnityEngine
         Transform m_Transform;
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
-        internal GameObject(string name, bool scene)
+        public GameObject(string name)
         {
             this.name = name;
             m_Transform = new Transform();
@@ -56,7 +48,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("use activeSelf/SetActive")]
         public bool active
         {
             get { return activeInHierarchy; }
@@ -80,15 +71,7 @@ namespace UnityEngine
             Runtime.Activate(this);
         }
 
-        public void SetActiveRecursively(bool state)
-        {
-            m_ActiveSelf = state;
-            foreach (Transform c in m_Transform.m_Children.ToArray())
-                c.gameObject.SetActiveRecursively(state);
-            Runtime.Activate(this);
-        }
-
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
@@ -103,17 +86,11 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(string className)
-        {
-            Type t = Runtime.FindType(className);
-            return t == null ? null : AddComponent(t);
-        }
-
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            if (m_Placeholder && Placeholders.CanAdd(type)) return AddComponent(type);
+            if (m_Placeholder && !m_Destroyed && Placeholders.CanAdd(type)) return AddComponent(type);
             return null;
         }
 
@@ -122,25 +99,9 @@ namespace UnityEngine
             return GetComponent(typeof(T)) as T;
         }
 
-        public Component GetComponent(string type)
-        {
-            Type t = Runtime.FindType(type);
-            return t == null ? null : GetComponent(t);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return m_Transform.InChildren(type);
-        }
-
         public T GetComponentInChildren<T>() where T : Component
         {
-            return (T)GetComponentInChildren(typeof(T));
-        }
-
-        public T GetComponentInParent<T>() where T : Component
-        {
-            return (T)m_Transform.InParent(typeof(T));
+            return (T)m_Transform.InChildren(typeof(T));
         }
 
         public Component[] GetComponents(Type type)
@@ -151,14 +112,9 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T[] GetComponents<T>() where T : Component
-        {
-            return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c);
-        }
-
         public T[] GetComponentsInChildren<T>() where T : Component
         {
-            return GetComponentsInChildren<T>(false);
+            return m_Transform.AllInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
@@ -166,14 +122,7 @@ namespace UnityEngine
             return m_Transform.AllInChildren<T>(includeInactive);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return m_Transform.AllInChildren(type, includeInactive);
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -181,10 +130,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
@@ -201,10 +146,6 @@ namespace UnityEngine
             return received;
         }
 
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -214,11 +155,12 @@ namespace UnityEngine
                 Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
+        // The first active object in the scene with this name.
         public static GameObject Find(string name)
         {
-            return Runtime.FindActive(name);
+            foreach (GameObject go in Runtime.s_Objects)
+                if (go.name == name && go.IsInScene && go.activeInHierarchy) return go;
+            return null;
         }
     }
 

@@ -13,14 +13,13 @@ namespace UnityEngine
     public enum TextureFormat
     {
         RGB24 = 3,
-        RGBA32 = 4,
     }
 
     public partial class Texture2D : Texture
     {
         Texture2D() { }
 
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        internal Texture2D(int width, int height) { this.width = width; this.height = height; }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
@@ -37,19 +36,36 @@ namespace UnityEngine
         public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
+    // A blank material that keeps the properties set on it.
     public partial class Material : Object
     {
+        readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
+        readonly HashSet<string> m_Keywords = new HashSet<string>();
+
         public Shader shader;
         public Texture mainTexture;
         public Color color = Color.white;
 
-        public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
+        Material() { }
 
-        public void EnableKeyword(string keyword) { }
-        public void SetMatrix(string propertyName, Matrix4x4 matrix) { }
-        public void SetVector(string propertyName, Vector4 vector) { }
+        public Material(Shader shader) { this.shader = shader; }
+
+        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Properties[propertyName] = matrix; }
+        public void SetVector(string propertyName, Vector4 vector) { m_Properties[propertyName] = vector; }
+        public void SetFloat(string propertyName, float value) { m_Properties[propertyName] = value; }
+        public void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { m_Properties[propertyName + "_Offset"] = offset; }
+
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            m_Properties.Clear();
+            foreach (var pair in mat.m_Properties) m_Properties[pair.Key] = pair.Value;
+            m_Keywords.Clear();
+            m_Keywords.UnionWith(mat.m_Keywords);
+            mainTexture = mat.mainTexture;
+            color = mat.color;
+        }
     }
 
     public partial class AudioClip : Object { }
@@ -63,7 +79,7 @@ namespace UnityEngine
 
         public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.identity; } }
 
-        public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), transform.forward); }
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), transform.rotation * Vector3.forward); }
 
         // An orthographic camera: the screen's height spans twice orthographicSize.
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -80,7 +96,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial;
     }
 
     public partial class Collider : Component
@@ -112,9 +127,7 @@ namespace UnityEngine
 
     public enum WrapMode
     {
-        Default = 0,
         Once = 1,
-        Loop = 2,
     }
 
     public partial class AnimationClip : Object

@@ -27,6 +27,7 @@ namespace UnityEngine
             Runtime.Reset();
             Time.Reset();
             Random.Reset();
+            Screen.Reset();
             Input.EndFrame();
             PlayerPrefs.Forget();
             WWW.ResetPending();

@@ -19,8 +19,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_Destroyed;
@@ -49,51 +47,22 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // Destroy happens at the end of the current frame.
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            Runtime.QueueDestroy(obj, t);
+            if (!IsNull(obj)) Runtime.QueueDestroy(obj);
         }
 
-        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+        public static void DestroyObject(Object obj) { Destroy(obj); }
 
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
-            if (IsNull(obj)) return;
-            Runtime.DestroyNow(obj);
+            if (!IsNull(obj)) Runtime.DestroyNow(obj);
         }
-
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original);
         }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Cloner.Clone(original);
-            Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return copy;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Clone(original);
-        }
-
-        internal virtual void OnDestroyed() { }
     }
 
     // Copies an object tree and its components' fields; references into the copied tree point at the copies.
@@ -114,7 +83,7 @@ namespace UnityEngine
             {
                 Component sc = pair.Key as Component;
                 if (sc != null && !(sc is Transform))
-                    CopyFields(sc, (Component)pair.Value, map);
+                    CopyFields(sc, pair.Value, map);
             }
             Runtime.Activate(copy);
             if (go != null) return copy;
@@ -127,7 +96,8 @@ namespace UnityEngine
             foreach (FieldInfo f in AllFields(original.GetType()))
             {
                 if (f.DeclaringType == typeof(Object)) continue;
-                f.SetValue(copy, CopyValue(f.GetValue(original), f.FieldType, null));
+                object v;
+                if (TryCopy(f.GetValue(original), f.FieldType, null, out v)) f.SetValue(copy, v);
             }
             copy.name = original.name;
             return copy;
@@ -135,11 +105,10 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject dst = new GameObject(src.name, false);
+            GameObject dst = new GameObject(src.name);
             map[src] = dst;
             dst.m_ActiveSelf = src.m_ActiveSelf;
             dst.layer = src.layer;
-            dst.tag = src.tag;
             dst.m_Placeholder = src.m_Placeholder;
             Transform st = src.transform, dt = dst.transform;
             map[st] = dt;
@@ -189,43 +158,66 @@ namespace UnityEngine
             return n == "NGUI" || n == "Plugins";
         }
 
-        static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in AllFields(src.GetType()))
             {
-                if (IsEngineBase(f.DeclaringType) || f.IsStatic) continue;
-                if (!IsSerialized(f)) continue;
-                f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map));
+                if (IsEngineBase(f.DeclaringType) || !IsSerialized(f)) continue;
+                object v;
+                if (TryCopy(f.GetValue(src), f.FieldType, map, out v)) f.SetValue(dst, v);
             }
         }
 
-        static object CopyValue(object v, Type declared, Dictionary<Object, Object> map)
+        // A value as Unity's serializer copies it: references to copied objects go to the copies; values it does not keep are left alone.
+        static bool TryCopy(object v, Type declared, Dictionary<Object, Object> map, out object copy)
         {
-            if (v == null) return null;
+            copy = v;
+            if (typeof(Delegate).IsAssignableFrom(declared)) return false;
+            if (v == null) return true;
             Object o = v as Object;
             if (!ReferenceEquals(o, null))
             {
                 Object m;
-                if (map != null && map.TryGetValue(o, out m)) return m;
-                return o;
+                if (map != null && map.TryGetValue(o, out m)) copy = m;
+                return true;
             }
             Type t = v.GetType();
-            if (t.IsValueType || v is string) return v;
+            if (t.IsValueType || v is string) return true;
             if (t.IsArray)
             {
+                Type e = t.GetElementType();
                 Array a = (Array)v;
-                Array b = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) b.SetValue(CopyValue(a.GetValue(i), t.GetElementType(), map), i);
-                return b;
+                Array b = Array.CreateInstance(e, a.Length);
+                for (int i = 0; i < a.Length; i++)
+                {
+                    object x;
+                    if (!TryCopy(a.GetValue(i), e, map, out x)) return false;
+                    b.SetValue(x, i);
+                }
+                copy = b;
+                return true;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
-                IList a = (IList)v;
+                Type e = t.GetGenericArguments()[0];
                 IList b = (IList)Activator.CreateInstance(t);
-                foreach (object e in a) b.Add(CopyValue(e, t.GetGenericArguments()[0], map));
-                return b;
+                foreach (object item in (IList)v)
+                {
+                    object x;
+                    if (!TryCopy(item, e, map, out x)) return false;
+                    b.Add(x);
+                }
+                copy = b;
+                return true;
             }
-            return v;
+            if (t.IsSerializable && !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object b = Activator.CreateInstance(t);
+                CopyFields(v, b, map);
+                copy = b;
+                return true;
+            }
+            return false;
         }
     }
 }

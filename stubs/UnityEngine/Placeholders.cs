@@ -1,5 +1,4 @@
-// Stands in for the Unity engine: blank prefabs. A script added to a placeholder gets its serialized reference fields
-// filled with placeholder children named after the field, as a prefab would have wired them.
+// Stands in for the Unity engine: blank prefabs, whose scripts get their serialized reference fields filled as a prefab wires them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +16,7 @@ namespace UnityEngine
 
         internal static GameObject NewPrefab(string name)
         {
-            GameObject go = new GameObject(name, false);
+            GameObject go = new GameObject(name);
             go.m_Asset = true;
             go.m_Placeholder = true;
             return go;
@@ -97,7 +96,7 @@ namespace UnityEngine
             for (int i = s_Filling.Count - 1; i >= 0; i--)
                 if (t.IsInstanceOfType(s_Filling[i])) return s_Filling[i];
             if (t != typeof(GameObject) && t != typeof(Transform) && !CanAdd(t)) return null;
-            GameObject child = new GameObject(name, false);
+            GameObject child = new GameObject(name);
             child.m_Placeholder = true;
             child.transform.AttachTo(owner.transform);
             if (t == typeof(GameObject)) return child;

@@ -33,6 +33,13 @@ namespace UnityEngine
     public static partial class Screen
     {
         static int s_Width = 960, s_Height = 640;
+
+        internal static void Reset()
+        {
+            s_Width = 960;
+            s_Height = 640;
+        }
+
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
 
@@ -52,7 +59,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         K = 107,
         Menu = 319,
@@ -61,15 +67,10 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4,
     }
 
     public partial struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -106,7 +107,7 @@ namespace UnityEngine
 
         internal static void Touch(Vector2 position, TouchPhase phase)
         {
-            s_Touches.Add(new Touch { fingerId = s_Touches.Count, position = position, phase = phase });
+            s_Touches.Add(new Touch { position = position, phase = phase });
         }
 
         // Keys pressed and touches made by the host last one frame.
@@ -216,19 +217,6 @@ namespace UnityEngine
         {
             object v;
             return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-        }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_Objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
-        static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> s_PendingDestroy = new List<Object>();
 
         internal static void Reset()
         {
@@ -26,6 +26,7 @@ namespace UnityEngine
         {
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null) return;
+            mb.m_Registered = true;
             s_Behaviours.Add(mb);
             Refresh(mb);
         }
@@ -66,7 +67,11 @@ namespace UnityEngine
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null)
                 {
-                    if (!s_Behaviours.Contains(mb)) s_Behaviours.Add(mb);
+                    if (!mb.m_Registered)
+                    {
+                        mb.m_Registered = true;
+                        s_Behaviours.Add(mb);
+                    }
                     Refresh(mb);
                 }
             }
@@ -74,9 +79,9 @@ namespace UnityEngine
                 Activate(t.gameObject);
         }
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
-            s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            s_PendingDestroy.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -104,14 +109,11 @@ namespace UnityEngine
                 t.m_Parent = null;
                 foreach (GameObject g in objects)
                 {
-                    foreach (Component c in g.m_Components)
-                    {
-                        c.m_Destroyed = true;
-                        if (c is MonoBehaviour) s_Behaviours.Remove((MonoBehaviour)c);
-                    }
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
                     g.m_Destroyed = true;
-                    s_Objects.Remove(g);
                 }
+                s_Behaviours.RemoveAll(x => x.m_Destroyed);
+                s_Objects.RemoveAll(x => x.m_Destroyed);
             }
             else if (comp != null)
             {
@@ -134,7 +136,6 @@ namespace UnityEngine
             else
             {
                 obj.m_Destroyed = true;
-                obj.OnDestroyed();
             }
         }
 
@@ -147,18 +148,12 @@ namespace UnityEngine
 
         internal static void ProcessDestroys()
         {
-            if (s_PendingDestroy.Count == 0) return;
-            var due = new List<Object>();
-            for (int i = 0; i < s_PendingDestroy.Count; i++)
+            while (s_PendingDestroy.Count > 0)
             {
-                if (s_PendingDestroy[i].Value <= Time.time)
-                {
-                    due.Add(s_PendingDestroy[i].Key);
-                    s_PendingDestroy.RemoveAt(i);
-                    i--;
-                }
+                Object[] due = s_PendingDestroy.ToArray();
+                s_PendingDestroy.Clear();
+                foreach (Object o in due) DestroyNow(o);
             }
-            foreach (Object o in due) DestroyNow(o);
         }
 
         static IEnumerable<MonoBehaviour> Live()
@@ -200,32 +195,6 @@ namespace UnityEngine
                     if (e != null && mb.m_Live) Coroutines.Start(mb, e, "Start");
                 }
             }
-        }
-
-        internal static GameObject FindActive(string name)
-        {
-            foreach (GameObject go in s_Objects)
-                if (go.name == name && go.IsInScene && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-
-        internal static Type FindType(string name)
-        {
-            Type found;
-            if (s_Types.TryGetValue(name, out found)) return found;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try { types = a.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (Type t in types)
-                    if (t != null && t.Name == name && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
-                if (found != null) break;
-            }
-            s_Types[name] = found;
-            return found;
         }
     }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public static float time { get { return s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
-        public static float fixedDeltaTime { get { return Host.FrameStep * timeScale; } set { } }
         public static float fixedTime { get { return s_FixedTime; } }
         public static float realtimeSinceStartup { get { return s_RealTime; } }
         public static float unscaledTime { get { return s_RealTime; } }
@@ -43,30 +42,18 @@ namespace UnityEngine
 
         internal static void Reset() { s_Random = new System.Random(Seed); }
 
-        public static float value { get { return (float)s_Random.NextDouble(); } }
-
         // min and max inclusive, as Unity's float Range
         public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
 
         // max exclusive, as Unity's int Range
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
-
-        public static Vector3 insideUnitSphere
-        {
-            get { return new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)).normalized * value; }
-        }
     }
 
     public static partial class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message, Object context) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine(message); }
-        public static void LogError(object message, Object context) { Console.WriteLine(message); }
         public static void LogException(Exception exception) { Console.WriteLine(exception); }
-        public static void Break() { }
-        public static bool isDebugBuild { get { return true; } }
     }
 }

@@ -150,6 +150,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         readonly List<string> m_Order = new List<string>();
+        readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
 
         AssetBundle() { }
 
@@ -199,13 +200,20 @@ namespace UnityEngine
             return ext == ".txt" || ext == ".xml" || ext == ".bytes" || ext == ".json" || ext == ".csv";
         }
 
+        // Each asset is made once and handed out again, as a bundle does.
         Object Asset(string entry, Type type)
         {
             string name = Path.GetFileNameWithoutExtension(entry);
-            if (IsText(entry) && (type == typeof(TextAsset) || type == typeof(Object)))
-                return new TextAsset(m_Files[entry]) { name = name };
-            if (type == typeof(TextAsset)) return null;
-            return Assets.Placeholder(name, type);
+            bool text = IsText(entry) && (type == typeof(TextAsset) || type == typeof(Object));
+            if (!text && type == typeof(TextAsset)) return null;
+            string key = (text ? "TextAsset" : type.FullName) + ":" + entry;
+            Object asset;
+            if (!m_Loaded.TryGetValue(key, out asset))
+            {
+                asset = text ? new TextAsset(m_Files[entry]) { name = name } : Assets.Placeholder(name, type);
+                m_Loaded[key] = asset;
+            }
+            return asset;
         }
 
         public Object Load(string name) { return Load(name, typeof(Object)); }
@@ -231,6 +239,9 @@ namespace UnityEngine
 
         public void Unload(bool unloadAllLoadedObjects)
         {
+            if (unloadAllLoadedObjects)
+                foreach (Object o in m_Loaded.Values) Object.DestroyImmediate(o);
+            m_Loaded.Clear();
             m_Destroyed = true;
         }
     }

@@ -5,7 +5,7 @@ using TELRELIN.Data;
 using TELRELIN.Tasks;
 using TELRELIN.Tasks.Base;
 using TELRELIN.GameData;
-using FY.DataStructure;
+using TELRELIN.DataStructure;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient;

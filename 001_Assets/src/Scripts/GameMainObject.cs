@@ -12,17 +12,13 @@ using TELRELIN.Debug.Loggers;
 using TELRELIN.Tasks;
 using TELRELIN.Tasks.Base;
 using TELRELIN.GameData;
-using FY.Map;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.FieldServer;
 using Oblefen;
 using Oblefen.Tasks;
-using Oblefen.Tasks.Client;
 using UnityEngine;
-using Solrevan.UI;
 using Facebook;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -459,7 +455,7 @@ public class GameMainObject : MonoBehaviour
 					{
 						FB.ActivateApp();
 					},
-					FY.GameData._STRINGDATA_.GetString(158),
+					TELRELIN.GameData._STRINGDATA_.GetString(158),
 					(bool shown) =>
 					{
 		                Time.timeScale = shown ? 1 : 0;
@@ -550,7 +546,7 @@ public class GameMainObject : MonoBehaviour
 				{
 					wait = false;
 				},
-				FY.GameData._STRINGDATA_.GetString(158),
+				TELRELIN.GameData._STRINGDATA_.GetString(158),
 				(bool shown) =>
 				{
 	                Time.timeScale = shown ? 1 : 0;

@@ -5,7 +5,6 @@ using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.FieldServer;
 
 public class WorkshopObj : MonoBehaviour
 {

@@ -30,6 +30,18 @@ namespace TELRELIN
                 VIP_CHARGE_DAILY = 12,	//VIP儲值每日任务
             }
 
+            // QuestType as the client names it
+            public enum Type : byte
+            {
+                MAIN = 1, MINOR = 2, TRIAL = 3, ACHIEVE = 9, ADVENTURE = 13, MASTER = 14,
+            }
+
+            // DB_QUEST_DATA.cStep
+            public enum StepType : byte
+            {
+                COMPLETE = 1,	// 達成, 未領獎
+            }
+
             //VIP月任务开始
             public const uint VIP_CHARGE_QUEST_START = 100021;
             //VIP月任务数

@@ -43,6 +43,19 @@ namespace TELRELIN
             {
                 GUILD = 1,
                 PERSONAL = 2,
+                LEAGUE_ATTRIBUTE = GUILD, RESEARCH = PERSONAL, T_ADVANTURE = PERSONAL, SHOP_TYPE_CARD = PERSONAL,
+            }
+
+            /// <summary>
+            /// type, as the client names it (values of Type)
+            /// </summary>
+            public enum TechType : byte
+            {
+                HPPERCT = 1, ATKPERCT = 2, DEFPERCT = 3, APMAXSLOT = 4,
+                WINEXPSLOT = 5, MELTINGPOTSLOT = 6, ADVANTURESLOT = 7,
+                FRIENDLIMITSLOT = 8, MELTINGPOTEXPSLOT = 9,
+                DROPRATE = 10, HEROSLOT = 11, PACKSLOT = 12,
+                COST = 13, DAILYREWARD = 17,
             }
 
             public enum Sort : byte

@@ -442,7 +442,7 @@ public class PvEWnd : GeneralWnd<PvEWnd>
 
             if (GData.PlayerParams.IsItemFull() == true)
             {
-                AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), GData._GAMEDATA_<uint, _STRINGDATA_>.GetData(4917).pString);
+                AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(4917).pString);
                 return;
             }
 

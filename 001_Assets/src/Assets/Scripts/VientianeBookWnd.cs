@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using TELRELIN.GameData;
-using FY.GameLogic;
+using TELRELIN.GameLogic;
 using System.Linq;
 using System.Collections.Generic;
 using TELRELIN.Network.Protocols.GameClient.GameServer;

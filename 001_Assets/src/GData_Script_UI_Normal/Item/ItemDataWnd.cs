@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
-using FY.GameConstDef;
+using TELRELIN.GameConstDef;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;

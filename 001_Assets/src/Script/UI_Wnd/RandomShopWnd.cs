@@ -3,14 +3,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using FY.GameParamData;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.GameClient.MapServer;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN;
 using TELRELIN.NetworkTasks;
-using FY.Database;
 using Oblefen.Tasks;
 
 

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;

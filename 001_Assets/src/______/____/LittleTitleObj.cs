@@ -4,27 +4,12 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;
 using UnityEngine;
-using _ArmyList_ = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._ARMYLIST_>;
-using _ARMYLIST_ = TELRELIN.GameData._ARMYLIST_;
-using _ArmyMan_ = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._ARMYMAN_>;
-using _ARMYMAN_ = TELRELIN.GameData._ARMYMAN_;
 using _QuestData_ = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._QUESTDATA_>;
 using _MapData_ = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._MAPDATA_>;
 using _STRINGDATA_ = TELRELIN.GameData._STRINGDATA_;
-using _TEMPLETDATA_ = TELRELIN.GameData._TEMPLETDATA_;
 using _SKILLDATA_ = TELRELIN.GameData._SKILLDATA_;
-using _GLYPHDATA_ = TELRELIN.GameData._GLYPHDATA_;
-using _SKILLLIST_ = TELRELIN.GameData._SKILLLIST_;
-using _PLAYERPROP_ = TELRELIN.GameData._PLAYERPROP_;
-using _GLYPHLIST_ = TELRELIN.GameData._GLYPHLIST_;
-using _BUFFS_ = TELRELIN.GameData._BUFFS_;
-using _ARMYINFO_ = TELRELIN.GameData._ARMYINFO_;
 using _EQUIPDATA_ = TELRELIN.GameData._EQUIPDATA_;
 using _ITEMDATA_ = TELRELIN.GameData._ITEMDATA_;
-using _TALISMANDATA_ = TELRELIN.GameData._TALISMANDATA_;
-using _ERROR_ = TELRELIN.GameData._ERROR_;
-using _TEMPLET_ = TELRELIN.GameData._TEMPLET_;
-using _KILLSCRIPTDATA_ = TELRELIN.GameData._KILLSCRIPTDATA_;
 
 /// <summary>
 /// 小标题物体

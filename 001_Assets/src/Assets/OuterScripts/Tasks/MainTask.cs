@@ -1,8 +1,6 @@
 using UnityEngine;
 using TELRELIN.Network;
-using TELRELIN.Network.MSGPack;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using FY.Serializer;
 using TELRELIN.GameData;
 
 namespace Oblefen.Tasks

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TELRELIN;
 using TELRELIN.GameData;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Battle;
 
 using Effect.Function;

@@ -79,7 +79,7 @@ public class MapAreaWnd : MonoBehaviour
             }
             else
             {
-                data = _AREADATA_.GetAreaData(_AREADATA_.Type.MAP);
+                data = _AREADATA_.GetAreaData(_AREADATA_.Type.MAP, true);
             }
 
             foreach (_AREADATA_ p in data)

@@ -205,7 +205,7 @@ public class InviteRewardWnd: GeneralWnd<InviteRewardWnd>
         string tmpString = string.Format(str, m_MyInviteID.text);
 
 
-        StartCoroutine(TELRELIN.GameMainObject.ShareToFB(_STRINGDATA_.GetString(211), tmpString, FBShareCallBack));
+        StartCoroutine(GameMainObject.ShareToFB(_STRINGDATA_.GetString(211), tmpString, FBShareCallBack));
     }
 
     private void clickShareBtnNo()

@@ -1,7 +1,6 @@
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;
-using FY.Scripts;
 using UnityEngine;
 
 public class CharmChara : MonoBehaviour 

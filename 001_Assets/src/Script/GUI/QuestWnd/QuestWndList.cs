@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using TELRELIN;
-using FY.GameParamData;
 using TELRELIN.GameData;
 
 public class QuestWndList : MonoBehaviour

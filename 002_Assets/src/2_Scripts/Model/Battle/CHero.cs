@@ -81,6 +81,7 @@ namespace TELRELIN.Battle
             SIZE_2_SET1_BTM = 3,//怪物兩格大小第一側下方一格
             SIZE_2_SET2_FRONT = 4,//怪物兩格大小第二側前方一格
             SIZE_2_SET2_BACK = 5,//怪物兩格大小第二側後方一格
+            L = SIZE_1, S = SIZE_2_SET1_TOP, SS = SIZE_2_SET1_BTM, M = SIZE_2_SET2_FRONT, LL = SIZE_2_SET2_BACK,//client names: L one cell, the rest two cells
         }
 
         #endregion Variables

@@ -14,6 +14,8 @@ namespace TELRELIN.GameData
         {
             POINT,
             MONEY,
+            Item,
+            DIAMOND = POINT, LABA_PLAYER = MONEY,
         }
         /// <summary>
         /// KEY_ID group

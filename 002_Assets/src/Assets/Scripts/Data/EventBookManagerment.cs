@@ -18,7 +18,8 @@ namespace TELRELIN.GameData
         {
             HERO,
             EQUIP,
-            NOT_SHOW
+            NOT_SHOW,
+            HERO_GET = HERO, EQUIP_GET = EQUIP
         }
         /// <summary>
         /// KEY_ID title

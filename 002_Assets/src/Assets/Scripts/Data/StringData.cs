@@ -8,6 +8,14 @@ namespace TELRELIN.GameData
          // KEY_ID
          public string pString = GetString("text");
 
+         // string ids
+         public const uint SIDX_HERO_ALBUM_HERO_COST = 178;
+         public const uint SIDX_HERO_DETAIL_GROUP_BOTH = 1173, SIDX_HERO_DETAIL_GROUP_CHL = 1174, SIDX_HERO_DETAIL_GROUP_ZONIA = 1175,
+             SIDX_HERO_DETAIL_GROUP_NOERTH = 1176, SIDX_HERO_DETAIL_GROUP_BANDIT = 1177;
+         public const uint SIDX_HERO_DETAIL_ACTIVE_SKILL = 4572;   // +0..3: the four skills
+         public const uint SIDX_HERO_ALBUM_HERO_CV = 9401;
+         public const uint SIDX_HERO_DETAIL_HG_SKILL_WITH_OTHERS = 9402;
+
          new public static string GetString(uint k)
          {
              _STRINGDATA_ data = GetData(k);

@@ -31,7 +31,8 @@ namespace TELRELIN.Battle
             BUFF_DMG,           // buff傷害
             HP_RECOVER,         // 回復HP
             SP_RECOVER,         // 回復SP
-            RESIST              // 抗性
+            RESIST,             // 抗性
+            ATK = BUFF_DMG, HP = HP_RECOVER, SP = SP_RECOVER, SP_ADD = SP_RECOVER
         };
 
         public BattleCalc()

@@ -10,6 +10,13 @@ namespace TELRELIN
     public static class Utility
     {
         private static Random m_Random = new Random();
+        private static long m_lUnique = 0;
+
+        /// <summary>本機產生的唯一ID (負數遞減, 不與伺服器ID重複)</summary>
+        public static long lUnique
+        {
+            get { return System.Threading.Interlocked.Decrement(ref m_lUnique); }
+        }
 
         /// <summary>四捨五入取整</summary>
         public static int ToInt(float fValue)

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SGameDefine;
 using TELRELIN.GameData;
-using Network.Handler;
 using Protocols = TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.Network;
 using TELRELIN.NetworkTasks;

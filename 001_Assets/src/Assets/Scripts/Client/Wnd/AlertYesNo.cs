@@ -80,8 +80,8 @@ public class AlertYesNo : GeneralWnd<AlertYesNo>
 			UIEventListener.Get(m_ReturnBtn).onClick += OnReturn;
 		}
 		
-		m_OKTitle.text = (pOKTitle == string.Empty ? GData._STRINGDATA_.GetString(46u) : pOKTitle);
-        string cancel = GData._STRINGDATA_.GetString(47u);
+		m_OKTitle.text = (pOKTitle == string.Empty ? TELRELIN.GameData._STRINGDATA_.GetString(46u) : pOKTitle);
+        string cancel = TELRELIN.GameData._STRINGDATA_.GetString(47u);
         m_CancelTitle.text = (pCancelTitle == string.Empty ? cancel : pCancelTitle);
 
         if (pCancelTitle != string.Empty && pCancelTitle != cancel)
@@ -150,7 +150,7 @@ public class AlertYesNo : GeneralWnd<AlertYesNo>
     /// </summary>  
 	void OnCancel(GameObject obj)
 	{
-		if (null != OnCancelBack && m_CancelTitle.text != GData._STRINGDATA_.GetString(47u)) GData.soundManager.PlaySound("click_next", "ResDATA/SOUND");
+		if (null != OnCancelBack && m_CancelTitle.text != TELRELIN.GameData._STRINGDATA_.GetString(47u)) GData.soundManager.PlaySound("click_next", "ResDATA/SOUND");
 		else GData.soundManager.PlaySound("click_cancel", "ResDATA/SOUND");
 		if(OnCancelBack != null)
 		{

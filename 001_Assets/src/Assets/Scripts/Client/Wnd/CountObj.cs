@@ -30,7 +30,7 @@ public class CountObj : MonoBehaviour
         }
         if (count == -1)
         {
-            this.m_CounterLabel.text = GData._STRINGDATA_.GetString(175);
+            this.m_CounterLabel.text = TELRELIN.GameData._STRINGDATA_.GetString(175);
             this.m_CounterLabel.color = Color.red;
             this.m_CounterLabel.effectColor = Color.black;
             GameObject.DestroyImmediate(this.m_Background.gameObject);
@@ -38,7 +38,7 @@ public class CountObj : MonoBehaviour
         }
         if (count == -2)
         {
-            this.m_CounterLabel.text = GData._STRINGDATA_.GetString(174);
+            this.m_CounterLabel.text = TELRELIN.GameData._STRINGDATA_.GetString(174);
             this.m_CounterLabel.color = Color.yellow;
             this.m_CounterLabel.effectColor = Color.black;
             GameObject.DestroyImmediate(this.m_Background.gameObject);

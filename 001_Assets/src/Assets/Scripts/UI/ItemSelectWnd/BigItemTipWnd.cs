@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using TELRELIN.GameData;
+using TELRELIN.GameConstDef;
 public class ItemTipWnd : GeneralWnd<ItemTipWnd>
 {
 	public TweenPosition			m_Tween;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TELRELIN.GameData;
+using TELRELIN.GameConstDef;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 public class ItemSelectWnd : GeneralWnd<ItemSelectWnd>

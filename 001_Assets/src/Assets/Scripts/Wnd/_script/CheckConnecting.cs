@@ -1,6 +1,5 @@
 using UnityEngine;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.AS2519.Stuffs;
 using TELRELIN.NetworkTasks;
 
 public class CheckConnecting : MonoBehaviour

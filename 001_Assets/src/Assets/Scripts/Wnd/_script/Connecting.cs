@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Oblefen.UI;
 using TELRELIN.NetworkTasks;
 using Oblefen.Tasks;
 

@@ -2,8 +2,7 @@ using UnityEngine;
 using Oblefen;
 using TELRELIN.NetworkTasks;
 using TELRELIN.GameData;
-using FY.GameLogic;
-using TELRELIN.Network.Protocols.AS2519.Utils;
+using TELRELIN.GameLogic;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 public class CreateRoleWnd : MonoBehaviour

@@ -1,14 +1,10 @@
 using UnityEngine;
 using Oblefen.Tasks;
-using Oblefen.UI;
 using Oblefen;
-using Oblefen.Services;
 using TELRELIN.GameData;
-using FY.GameLogic;
-using FY.UOC;
+using TELRELIN.GameLogic;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System.Linq;
-using TELRELIN.Network.Protocols.AS2519.Utils;
 
 public class MenuBtn01 : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.Login;
 using System.Linq;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;
-using FY.Scripts;
 using UnityEngine;
 
 public class BuyPointWnd : GeneralWnd<BuyPointWnd>

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TELRELIN;
 using TELRELIN.GameData;
-using TELRELIN.Network.Protocols.Client.CenterServer;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 public class DrawCardAnim : MonoBehaviour
@@ -116,7 +115,7 @@ public class DrawCardAnim : MonoBehaviour
         if(self != null)
             Destroy(self.gameObject);
 
-        GameObject newObject = TELRELIN.GData.dataLoadManager.LoadObject("DrawCardAnim", "ResGUI/ShopWnd/");
+        GameObject newObject = GData.dataLoadManager.LoadObject("DrawCardAnim", "ResGUI/ShopWnd/");
         DrawCardAnim newWindow = newObject.GetComponent<DrawCardAnim>();
         newWindow.SetParamBeforeStart(heroDbData);
         NGUITools.SetActive(newWindow.gameObject, true);
@@ -171,7 +170,7 @@ public class DrawCardAnim : MonoBehaviour
             if ((GData.GetCountry() != GameMainObject.Country.JP && GData.GetCountry() != GameMainObject.Country.JPT && xmlData.cRank > 3) 
                 || ((GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT) && xmlData.cRank > 4)) //히어로 3스랭크이상
             {
-                if (!TELRELIN.GData.PlayerParams.IsLogHeroPicID(xmlData.uPicid)) //PicID + uID 합쳐서 하나임
+                if (!GData.PlayerParams.IsLogHeroPicID(xmlData.uPicid)) //PicID + uID 합쳐서 하나임
                     m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.DOUBLE_PLUS);
                 else
                     m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.DOUBLE);
@@ -190,7 +189,7 @@ public class DrawCardAnim : MonoBehaviour
                 if (bContinue)
                     continue;
 
-                if (TELRELIN.GData.PlayerParams.IsLogHero(dbData.uXID) || TELRELIN.GData.PlayerParams.IsLogHeroPicID(xmlData.uPicid))
+                if (GData.PlayerParams.IsLogHero(dbData.uXID) || GData.PlayerParams.IsLogHeroPicID(xmlData.uPicid))
                 { }
                 else
                 {

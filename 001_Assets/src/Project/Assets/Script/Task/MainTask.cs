@@ -4,14 +4,12 @@ using UnityEngine;
 using TELRELIN;
 using TELRELIN.Tasks;
 using TELRELIN.Tasks.Base;
-using FY.Error;
 using TELRELIN.GameData;
 using BWXMPPSdk.component;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;
-using FY.Struct;
 
 namespace Oblefen.Tasks
 {

@@ -1,7 +1,6 @@
 namespace Oblefen.Tasks
 {
     using TELRELIN.GameData;
-    using FY.GameTypes;
     using TELRELIN.Network;
     using TELRELIN.Network.Protocols.GameClient.GameServer;
     using TELRELIN.NetworkTasks;

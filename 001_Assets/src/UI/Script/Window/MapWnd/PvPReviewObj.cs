@@ -7,7 +7,6 @@ using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Tasks.Warning;
 using TELRELIN.GameData;
 
 public class PvPReviewObj : MonoBehaviour

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using TELRELIN.GameTasks;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Tasks.Warning;
 
 public class PvPShopWnd : GeneralWnd<PvPShopWnd>
 {

@@ -85,6 +85,11 @@ namespace TELRELIN.GameData
 
 	public class CSkill
     {
+		public enum SkillType : byte
+		{
+			CASTSTOP = (byte)_SKILLDATA_.Type.ACTIVE,	// cast with a cut-in
+		}
+
 		public uint uXid;
 		public _SKILLDATA_ SkillData;
 		public _SKILLPICDATA_ SkillPicData;

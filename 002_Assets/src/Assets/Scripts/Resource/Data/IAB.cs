@@ -15,7 +15,8 @@ namespace TELRELIN.GameData
 		{
 			GooglePlay = 1,
             MyCard,
-            AppStore
+            AppStore,
+            T_POINT,
 		}
 
 		public string pSku = GetString("sku");

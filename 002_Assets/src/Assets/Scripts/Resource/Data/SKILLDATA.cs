@@ -10,7 +10,8 @@ namespace TELRELIN.GameData
         {
             BUFF = 0,
             DMG,
-            RECOVERY
+            RECOVERY,
+            ATK = DMG, HEAL = RECOVERY
         }
 
         public enum Type : byte
@@ -30,6 +31,8 @@ namespace TELRELIN.GameData
             ENEMY_SWEEP,
             MY_THROUGH,
             ENEMY_THROUGH,
+            SELF = MYSELF, ALLY = MY_ONE, ENEMY = ENEMY_ONE, ALLY_ALL = MY_ALL,
+            ALLY_JN = MY_SWEEP, ENEMY_JN = ENEMY_SWEEP, ALLY_PIERCE = MY_THROUGH, ENEMY_PIERCE = ENEMY_THROUGH,
         }
         public static uint BerserkID = 9999999;
         public static uint BubbleHeal = 9999995;

@@ -10,6 +10,7 @@ namespace TELRELIN.GameData
             MAIN = 0, //主角
             SUB1 = 1, //頁籤1
             SUB2 = 2, //頁籤2
+            SUB = SUB1, HERO = SUB2, //client names: sub story, hero story
         }
         
 		

@@ -369,7 +369,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             POINT,
             MONEY,
             LINK,
-            ACHIEVEMENT
+            ACHIEVEMENT,
+            GT_NULL,
+            GT_ITEM = ITEM, GT_SCORE = POINT, GT_CASH = MONEY, GT_EMOTION = LINK, GT_TROPHY = ACHIEVEMENT,
+            POINT_LINK = LINK, POINT_ACHIEVEMENT = ACHIEVEMENT
         }
 
         public Int32 id;

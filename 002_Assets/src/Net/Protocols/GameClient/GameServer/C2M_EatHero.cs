@@ -55,6 +55,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             /// 不能吃
             /// </summary>
             F_CANT_EAT_HERO = 7,
+            USE_MONEY = MONEY, USE_POINT = POINT,
         }
 
         public C2M_EatHero()

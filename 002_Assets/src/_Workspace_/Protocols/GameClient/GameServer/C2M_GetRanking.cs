@@ -13,6 +13,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
             NULL = 3,                                 //协议：无排行榜：关闭排行榜和数据刷新
 
+            RT_POWER = 4,
+
+            RT_LEVEL = PLAYER_RANK, RT_GUILD_EXP = GUILD_INVESTMENT, RT_PVP = PLAYER_PVP,
+
         }
         public byte eType;
         public C2M_GetRanking()

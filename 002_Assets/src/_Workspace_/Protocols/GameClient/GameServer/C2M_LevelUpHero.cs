@@ -18,6 +18,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             F_NO_EXP = 5,    //没有英雄经验
 
             F_ERROR_TYPE = 6,     //错误class
+
+            HeroLeveUpType_INVALID = NONE, HeroLeveUpType_LEVEL_UP = LEVELUP, HeroLeveUpType_MAX_LEVEL_UP = MAXLEVELUP, HERO_LEVEL_UP_MAX = MAXLEVELUP,
         }
 
         public long lUniqID;

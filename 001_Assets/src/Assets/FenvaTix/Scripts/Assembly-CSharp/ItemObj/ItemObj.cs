@@ -1,7 +1,6 @@
 using UnityEngine;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
-using Utility;
 
 public class ItemObj : MonoBehaviour
 {

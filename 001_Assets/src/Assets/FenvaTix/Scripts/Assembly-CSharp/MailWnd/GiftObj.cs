@@ -1,6 +1,5 @@
 using UnityEngine;
 using TELRELIN.GameData;
-using Utility;
 
 public class GiftObj : MonoBehaviour 
 {

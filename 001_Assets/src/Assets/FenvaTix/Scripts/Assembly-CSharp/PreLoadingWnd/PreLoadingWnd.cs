@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TELRELIN.GameData;
 using System.Collections;
-using Utility;
 
 public class PreLoadingWnd : MonoBehaviour
 {

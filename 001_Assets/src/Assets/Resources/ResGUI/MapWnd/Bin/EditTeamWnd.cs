@@ -7,7 +7,6 @@ using TELRELIN.NetworkTasks;
 using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.Network;
-using FY.UI;
 
 public class EditTeamWnd : GeneralWnd<EditTeamWnd>
 {

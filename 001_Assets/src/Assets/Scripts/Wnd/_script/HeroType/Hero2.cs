@@ -1,5 +1,5 @@
 using UnityEngine;
-using FY.GameLogic;
+using TELRELIN.GameLogic;
 using System.Collections.Generic;
 using System.Linq;
 

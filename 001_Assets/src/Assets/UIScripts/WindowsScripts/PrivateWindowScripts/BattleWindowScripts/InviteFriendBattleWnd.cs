@@ -5,12 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN;
 using TELRELIN.Network;
-using TELRELIN.Network.UserProtocols;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.MC2S;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Utility;
 using Newtonsoft.Json;
 
 public class CreateBattleCheckNeedData

@@ -84,11 +84,11 @@ public class BuyPointBtn : MonoBehaviour {
 
     private void CheckFirstCharge()
     {
-        if (TELRELIN.GameData.GData.PlayerParams.m_SelfData.nTotalPoints == 0 && m_IabData.nFirstAccCharge == 1 && TELRELIN.GameData.GData.GetCountry() != GameMainObject.Country.JP && TELRELIN.GameData.GData.GetCountry() != GameMainObject.Country.JPT)
+        if (GData.PlayerParams.m_SelfData.nTotalPoints == 0 && m_IabData.nFirstAccCharge == 1 && GData.GetCountry() != GameMainObject.Country.JP && GData.GetCountry() != GameMainObject.Country.JPT)
         {
             AlertYesNo.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), _STRINGDATA_.GetString(7707), BuyPoint, null);
         }
-        else if (TELRELIN.GameData.GData.PlayerParams.m_SelfData.nTotalPoints == 0 && m_IabData.nFirstAccCharge == 0 && TELRELIN.GameData.GData.GetCountry() != GameMainObject.Country.JP && TELRELIN.GameData.GData.GetCountry() != GameMainObject.Country.JPT)
+        else if (GData.PlayerParams.m_SelfData.nTotalPoints == 0 && m_IabData.nFirstAccCharge == 0 && GData.GetCountry() != GameMainObject.Country.JP && GData.GetCountry() != GameMainObject.Country.JPT)
         {
             AlertYesNo.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), _STRINGDATA_.GetString(7708), BuyPoint, null);
         }
@@ -120,13 +120,13 @@ public class BuyPointBtn : MonoBehaviour {
             return;
         }
         System.DateTime dtyear = new System.DateTime(nYear, nMonth, 1);
-        if (TELRELIN.GameData.GData.PlayerParams.GetServerTimeTicks() < dtyear.Ticks)
+        if (GData.PlayerParams.GetServerTimeTicks() < dtyear.Ticks)
         {
             AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500),
             _STRINGDATA_.GetString(2012), null, false);
             return;
         }
-        System.DateTime dtz = new System.DateTime(TELRELIN.GameData.GData.PlayerParams.GetServerTimeTicks() - dtyear.Ticks);
+        System.DateTime dtz = new System.DateTime(GData.PlayerParams.GetServerTimeTicks() - dtyear.Ticks);
         if (dtz.Year > 100)
         {
             AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500),
@@ -144,8 +144,8 @@ public class BuyPointBtn : MonoBehaviour {
             string.Format(_STRINGDATA_.GetString(2010), m_LabelTitle.text), CheckFirstCharge, CantBuyPoint, _STRINGDATA_.GetString(75), _STRINGDATA_.GetString(76));
         }
 
-        TELRELIN.GameData.GData.PlayerParams.m_SelfData.lBirthdayTicks = dtyear.Ticks;
-        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SaveBirthDayTicks() { lBirthDayTicks = TELRELIN.GameData.GData.PlayerParams.m_SelfData.lBirthdayTicks });
+        GData.PlayerParams.m_SelfData.lBirthdayTicks = dtyear.Ticks;
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_SaveBirthDayTicks() { lBirthDayTicks = GData.PlayerParams.m_SelfData.lBirthdayTicks });
         return;
     }
 
@@ -156,11 +156,11 @@ public class BuyPointBtn : MonoBehaviour {
             return;
         }
         m_IabData = iabData;
-        m_LabelTitle.text = m_IabData.nFirstAccCharge == 1 && TELRELIN.GameData.GData.PlayerParams.m_SelfData.nTotalPoints == 0 ? "[00FF00]" + _STRINGDATA_.GetString(102) + ":" + (m_IabData.nPoint * 2).ToString() : m_IabData.pName;
+        m_LabelTitle.text = m_IabData.nFirstAccCharge == 1 && GData.PlayerParams.m_SelfData.nTotalPoints == 0 ? "[00FF00]" + _STRINGDATA_.GetString(102) + ":" + (m_IabData.nPoint * 2).ToString() : m_IabData.pName;
         m_LabelTradeNum.text = m_IabData.nPrice.ToString();
         if (m_Ad != null)
         {
-            if (m_IabData.nFirstAccCharge == 1 && TELRELIN.GameData.GData.PlayerParams.m_SelfData.nTotalPoints == 0)
+            if (m_IabData.nFirstAccCharge == 1 && GData.PlayerParams.m_SelfData.nTotalPoints == 0)
             {
                 m_Ad.SetActive(true);
             }

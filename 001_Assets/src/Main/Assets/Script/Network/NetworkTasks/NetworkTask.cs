@@ -242,7 +242,7 @@ namespace TELRELIN.NetworkTasks
         {
             if (m_ConnectStatus != ConnectStatus.Connected)
             {
-                Debug.Log("NetworkTask: not connected, " + protocol.ID + " not sent");
+                UnityEngine.Debug.Log("NetworkTask: not connected, " + protocol.ID + " not sent");
                 return;
             }
 

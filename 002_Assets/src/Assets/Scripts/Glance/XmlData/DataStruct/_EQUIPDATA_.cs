@@ -18,6 +18,10 @@ namespace TELRELIN.GameData
             DEF     =3,                     //防御系数
             CRIT    =4,                      //暴击系数
         }
+        public enum ATTRIB : byte           //cAttrib
+        {
+            R = 1, G = 2, B = 3,
+        }
         public const float HP_REIN_SCALE = 0.01f;
         public const float HP_REIN_ADD = 50f;     
         public const float ATK_REIN_SCALE = 0.01f;

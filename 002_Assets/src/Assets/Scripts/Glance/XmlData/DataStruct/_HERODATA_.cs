@@ -32,6 +32,16 @@ namespace TELRELIN.GameData
             SOLDIER,  //出征士
         }
 
+        public enum ATTRIB : byte       //cAttrib
+        {
+            R = 1, G = 2, B = 3,
+        }
+
+        public enum HERO_GROUP : byte   //GroupData.cGroup
+        {
+            DARK = 1, HEAVEN = 2, ELF = 3, HUMAN = 4, MONSTER = 5,
+        }
+
         #region Protected
         public uint uPicid = GetUInt("pic_id");
         public string pName = GetString("name");

@@ -25,6 +25,17 @@ namespace TELRELIN.GameData
             RANKUP    = 14,
         }
 
+        // values of the type column as the client names them (M_ITEM = Type.ITEM, EQUIP = Type.EQUIP)
+        public enum ITEM_TYPE : byte
+        {
+            M_ITEM = 0, M_GOLDBAR = 15, M_LOOP, M_TREAS, M_TREASKEY, M_TREAS_MISSION, M_SCROLL, M_EXPITEM, M_PRAYER, M_REGENERATE,
+        }
+
+        public enum ItemType : byte
+        {
+            EQUIP = 2, CARDITEM = 24, MATERIALITEM, UNLOCKEQUIP, RARE,
+        }
+
         public enum EquipType : byte
         {
             WEAPON  = 1,

@@ -18,6 +18,7 @@ namespace TELRELIN.GameData
 			EVENT,
 			BOSS,
 			NEWHAND,
+			MAP = NORMAL, INS_NORMAL = NORMAL, ELITE = BOSS, INS_ELITE = BOSS, ACTIVITY = EVENT, SPECIAL = EVENT, LITTLE_NEW_HAND = NEWHAND,
 		}
 		
 		public string pName = GetString("name");

@@ -535,7 +535,7 @@ public class MailWnd : MonoBehaviour
 
     void UpdatePage()
     {
-        m_MailCount.text = string.Format(GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_MAIL_CNT_), m_nTotalCnt.ToString());
+        m_MailCount.text = string.Format(TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_MAIL_CNT_), m_nTotalCnt.ToString());
         m_MailPage.text = m_nPage + "/" + (m_nMaxPage == 0 ? 1 : m_nMaxPage);
     }
     #endregion
@@ -577,10 +577,10 @@ public class MailWnd : MonoBehaviour
         switch (protocol.cResult)
         {
             case 0:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_FAIL_), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_FAIL_), null, false);
                 break;
             case 1:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_SUC_), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_SUC_), null, false);
 
                 if (m_MailWrite != null)
                 {
@@ -590,19 +590,19 @@ public class MailWnd : MonoBehaviour
 
                 break;
             case 2:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_NONEXIST_), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_NONEXIST_), null, false);
                 break;
             case 3:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_PLEASE_WRITE_TITLE), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_PLEASE_WRITE_TITLE), null, false);
                 break;
             case 4:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_PLEASE_WRITE_CONTENT), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_PLEASE_WRITE_CONTENT), null, false);
                 break;
             case 5:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_MONEY_NOTENOUGH), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_MONEY_NOTENOUGH), null, false);
                 break;    
             default:
-                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_FAIL_), null, false);
+                AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1500), TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_FAIL_), null, false);
                 break;
         }
     }

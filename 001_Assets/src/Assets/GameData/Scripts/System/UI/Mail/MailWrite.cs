@@ -40,7 +40,7 @@ public class MailWrite : MailShow
         UIEventListener.Get(m_SendCancel.gameObject).onClick += ClickSendCancel;
         UIEventListener.Get(m_ChooseFriendBtn.gameObject).onClick += ClickChooseFriend;
 
-        m_SendMailCost.text = 100.ToString() + GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_DIAMOND_COST);
+        m_SendMailCost.text = 100.ToString() + TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_DIAMOND_COST);
 
         if (GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT)
         {
@@ -77,8 +77,8 @@ public class MailWrite : MailShow
         }
 
         m_Warning.gameObject.SetActive(true);
-        m_WarningMsg1.text = string.Format(GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_TEXT_FIRST_), m_Receiver.text);
-        m_WarningMsg2.text = string.Format(GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_TEXT_SECOND_), 100);
+        m_WarningMsg1.text = string.Format(TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_TEXT_FIRST_), m_Receiver.text);
+        m_WarningMsg2.text = string.Format(TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_SEND_TEXT_SECOND_), 100);
     }
 
     void ClickSendConfirm(GameObject go)
@@ -111,13 +111,13 @@ public class MailWrite : MailShow
     public void ResetAll()
     {
         m_Receiver.text = string.Empty;
-        m_Receiver.label.text = GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_RECEIVER_TEXT);
+        m_Receiver.label.text = TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_RECEIVER_TEXT);
 
         m_Title.text = string.Empty;
-        m_Title.label.text = GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_TITLE_TEXT);
+        m_Title.label.text = TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_TITLE_TEXT);
 
         m_Content.text = string.Empty;
-        m_Content.label.text = GData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_CONTENT_TEXT);
+        m_Content.label.text = TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_CONTENT_TEXT);
 
         m_Warning.gameObject.SetActive(false);
     }

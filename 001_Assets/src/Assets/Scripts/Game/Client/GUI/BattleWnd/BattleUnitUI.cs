@@ -320,8 +320,8 @@ public class BattleUnitUI : MonoBehaviour
                 if (aHero != null && aHero.AFSkill != null && aHero.AFSkill.SkillData != null)
                 {
                     t_sName = aHero.AFSkill.SkillData.pName;
-                    t_cTarget = aHero.AFSkill.SkillData.cTarget;
-                    t_cActType = aHero.AFSkill.SkillData.cActType;
+                    t_cTarget = (TELRELIN.GameData._SKILLDATA_.Target)aHero.AFSkill.SkillData.cTarget;
+                    t_cActType = (TELRELIN.GameData._SKILLDATA_.ActType)aHero.AFSkill.SkillData.cActType;
                 }
             }
             else
@@ -330,8 +330,8 @@ public class BattleUnitUI : MonoBehaviour
                 if (aHero != null && aHero.ARSkill != null && aHero.ARSkill.SkillData != null)
                 {
                     t_sName = aHero.ARSkill.SkillData.pName;
-                    t_cTarget = aHero.ARSkill.SkillData.cTarget;
-                    t_cActType = aHero.ARSkill.SkillData.cActType;
+                    t_cTarget = (TELRELIN.GameData._SKILLDATA_.Target)aHero.ARSkill.SkillData.cTarget;
+                    t_cActType = (TELRELIN.GameData._SKILLDATA_.ActType)aHero.ARSkill.SkillData.cActType;
                 }
             }
         }

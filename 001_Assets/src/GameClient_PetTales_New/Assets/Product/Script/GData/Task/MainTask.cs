@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.Network;
-using FY.File;
 
 namespace Oblefen.Tasks
 {

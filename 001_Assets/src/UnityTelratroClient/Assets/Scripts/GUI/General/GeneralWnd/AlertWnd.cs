@@ -1,6 +1,5 @@
 using UnityEngine;
 using TELRELIN.GameData;
-using TELRELIN.Network.Common.Defines;
 
 // 通用警告視窗
 public class AlertWnd : GeneralWnd<AlertWnd> {

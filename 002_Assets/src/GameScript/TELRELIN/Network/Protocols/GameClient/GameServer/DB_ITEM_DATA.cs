@@ -4,6 +4,11 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
 	public class DB_ITEM_DATA: ProtocolBase
 	{
+		public enum ITEMTYPE : byte	// _ITEMDATA_.cType
+		{
+			EQUIPITEM = 2,	// _ITEMDATA_.Type.EQUIP
+		}
+
 		public DB_ITEM_DATA()
 			:base()
 		{
