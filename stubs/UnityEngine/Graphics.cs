@@ -70,6 +70,18 @@ namespace UnityEngine
 
     public partial class AudioClip : Object { }
 
+    // No sound is made: the source only keeps its state.
+    public partial class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+    }
+
     public partial class Camera : Behaviour
     {
         public float orthographicSize = 1f;

@@ -153,19 +153,19 @@ public class SelectNumWnd : MonoBehaviour
 		switch (CurrencyType)
 		{
 		case 1:
-			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.BUY_SHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND, false, "", null);
+			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.BUY_SHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND);
 			break;
 		case 2:
-			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.CHARM_SHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND, false, "", null);
+			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.CHARM_SHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND);
 			break;
 		case 3:
-			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.PVP_WND_SHOP, BackKeys.BackBtnType.SELECT_NUM_WND, false, "", null);
+			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.PVP_WND_SHOP, BackKeys.BackBtnType.SELECT_NUM_WND);
 			break;
 		case 4:
-			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.RANDOMSHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND, false, "", null);
+			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.RANDOMSHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND);
 			break;
 		case 6:
-			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.PVE_SHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND, false, "", null);
+			MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.PVE_SHOP_WND, BackKeys.BackBtnType.SELECT_NUM_WND);
 			break;
 		}
 	}

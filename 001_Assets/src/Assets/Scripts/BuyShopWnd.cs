@@ -123,7 +123,7 @@ public class BuyShopWnd : GeneralWnd<BuyShopWnd>
 		m_AnnounceBtn.SetActive(GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT);
 	}
 
-	public void ObjShow(bool bShow, DB_SHOP_ITEM_DATA[] aProductDatas)
+	public void ObjShow(bool bShow, DB_SHOP_ITEM_DATA[] aProductDatas = null)
 	{
 		m_bShow = bShow;
 		if (bShow)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -85,6 +86,43 @@ namespace TELRELIN
                     return i;
             }
             return -1;
+        }
+
+        // SQL 查詢會中斷或被改寫的字元與片段
+        private static readonly string[] m_SQLFilterWords = { "'", "\"", ";", "\\", "--", "/*", "*/" };
+
+        /// <summary>字串是否含有 SQL 查詢用的過濾字 (引號, 分號, 反斜線, 註解符號)</summary>
+        public static bool IsSQLFilterWord(string pText)
+        {
+            if (string.IsNullOrEmpty(pText))
+                return false;
+            foreach (string pWord in m_SQLFilterWords)
+            {
+                if (pText.IndexOf(pWord, StringComparison.Ordinal) >= 0)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>解析 "a=1&amp;b=2" 形式的查詢字串 (可帶網址, '?' 或 '#' 之前的部分略過), 值經 URL 解碼</summary>
+        public static Hashtable ParseQuery(string pQuery)
+        {
+            Hashtable table = new Hashtable();
+            if (string.IsNullOrEmpty(pQuery))
+                return table;
+            int nStart = pQuery.IndexOfAny(new char[] { '?', '#' });
+            if (nStart >= 0)
+                pQuery = pQuery.Substring(nStart + 1);
+            foreach (string pPair in pQuery.Split('&'))
+            {
+                if (pPair.Length == 0)
+                    continue;
+                int nEq = pPair.IndexOf('=');
+                string pKey = nEq >= 0 ? pPair.Substring(0, nEq) : pPair;
+                string pValue = nEq >= 0 ? pPair.Substring(nEq + 1) : string.Empty;
+                table[Uri.UnescapeDataString(pKey.Replace('+', ' '))] = Uri.UnescapeDataString(pValue.Replace('+', ' '));
+            }
+            return table;
         }
 
         /// <summary>字串 (UTF-8) 的 MD5, 32 位小寫十六進位</summary>

@@ -101,6 +101,15 @@ public class MenuBtn01 : MonoBehaviour
         QUEST_INVITE_REWARD = 7,
         FRIEND_APPLY = 8,
         GUILD_APPLY = 9,
+        // 呼叫端的別名
+        NONE_COUNTER = NONE,
+        QUEST_COUNTER = QUEST_DAY_ACTIVITY,
+        MAIN_QUEST_COUNTER = QUEST_MAIN,
+        SUB_QUEST_COUNTER = QUEST_SUB,
+        BKEVENT_COUNTER = QUEST_BKEVENT,
+        FRIEND = FRIEND_APPLY,
+        MYGUILD = GUILD_APPLY,
+        GUILD_MEMBER = GUILD_APPLY,
     }
 
     public CounterType m_CounterType;

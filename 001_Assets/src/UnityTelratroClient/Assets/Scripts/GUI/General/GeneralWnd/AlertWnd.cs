@@ -28,7 +28,7 @@ public class AlertWnd : GeneralWnd<AlertWnd> {
 		}
 	}
 
-	public static new AlertWnd Create(Transform parentTrans, Vector3 localPos, string pText, OnCallBack tOnOKBack, bool bCancel = false) {
+	public static new AlertWnd Create(Transform parentTrans, Vector3 localPos, string pText, OnCallBack tOnOKBack = null, bool bCancel = false) {
 		GeneralWnd<AlertWnd>.Create("AlertWnd", "ResGUI/CommonWnd/");
 		m_Self.transform.parent = parentTrans;
 		m_Self.transform.localPosition = localPos;

@@ -72,7 +72,7 @@ public class CharmShopWnd : GeneralWnd<CharmShopWnd> {
         this.Init();
     }
 
-	public void ObjShow(bool bShow, DB_SHOP_ITEM_DATA[] aProductDatas)
+	public void ObjShow(bool bShow, DB_SHOP_ITEM_DATA[] aProductDatas = null)
     {
         m_bShow = bShow;
         if (bShow)

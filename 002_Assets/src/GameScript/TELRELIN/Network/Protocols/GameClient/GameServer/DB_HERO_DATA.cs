@@ -1,4 +1,5 @@
 using System;
+using TELRELIN.Network.Protocols.GameDB;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {
@@ -12,7 +13,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 		public uint uXID;		// 武将表ID
 		public int nLevel;		// 等级
 		public long lExp;		// 经验值
-		public uint uFlag;		// 标志 (0x1 主将, 0x10 锁定)
+		public uint uFlag;		// 标志 (0x1 主将, 0x10 锁定, 0x40 冒险中, 0x780 PvP队伍栏位 PARTY_CARDSLOT_TYPE)
 		public uint uGP;
 		public long lDeleteTime;		// 删除时间
 		public uint uWeapon;		// 武器
@@ -268,6 +269,58 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 		public bool IsLock()
 		{
 			return (uFlag & 0x10) != 0;
+		}
+
+		// PvP队伍第1~4栏
+		private const uint PVP_TEAM_FLAG = (uint)(PARTY_CARDSLOT_TYPE.PVP1STON | PARTY_CARDSLOT_TYPE.PVP2NDON | PARTY_CARDSLOT_TYPE.PVP3RDON | PARTY_CARDSLOT_TYPE.PVP4THON);
+
+		/// <summary>
+		/// 是否冒险中
+		/// </summary>
+		public bool IsAdvanture()
+		{
+			return (uFlag & 0x40) != 0;
+		}
+
+		/// <summary>
+		/// 是否在PvP队伍中
+		/// </summary>
+		public bool IsPvPTeam()
+		{
+			return (uFlag & PVP_TEAM_FLAG) != 0;
+		}
+
+		/// <summary>
+		/// 是否可以解雇 (非主将, 未锁定, 不在冒险中, 不在PvP队伍中)
+		/// </summary>
+		public bool CanFire()
+		{
+			return CanFire(uFlag);
+		}
+
+		private static bool CanFire(uint uFlag)
+		{
+			return (uFlag & (0x1 | 0x10 | 0x40 | PVP_TEAM_FLAG)) == 0;
+		}
+
+		/// <summary>
+		/// 是否可以被吃掉 (可以解雇且不在任何队伍中)
+		/// </summary>
+		public static bool CanBeAte(long lUniqID, uint uFlag, DB_PARTY[] parties)
+		{
+			if (!CanFire(uFlag))
+			{
+				return false;
+			}
+			foreach (DB_PARTY party in parties)
+			{
+				if (party.lMain1 == lUniqID || party.lMain2 == lUniqID || party.lMain3 == lUniqID
+					|| party.lMain4 == lUniqID || party.lSub1 == lUniqID || party.lSub2 == lUniqID)
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 	}
 }
