@@ -20,7 +20,7 @@ public class PvEShopWnd : GeneralWnd<PvEShopWnd>
     public DrawCardAnim m_DrawCardAnim;
     public SelectNumWnd m_SelectNumWnd;
 
-    public void ObjShow(bool bShow, DB_SHOP_ITEM_DATA[] aProductDatas)
+    public void ObjShow(bool bShow, DB_SHOP_ITEM_DATA[] aProductDatas = null)
     {
         m_bShow = bShow;
         if (bShow)

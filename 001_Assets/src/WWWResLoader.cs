@@ -441,7 +441,7 @@ public class WWWResLoader : MonoBehaviour {
             }
         }
 
-        foreach (TELRELIN.Network.Protocols.GameClient.GameServer.DB_PARTY partydata in GData.PlayerParams.m_Party)
+        foreach (TELRELIN.Network.Protocols.GameDB.DB_PARTY partydata in GData.PlayerParams.m_Party)
         {
             if (partydata == null)
                 continue;
@@ -1039,7 +1039,7 @@ public class WWWResLoader : MonoBehaviour {
         return "ests." + ((TELRELIN.Network.Protocols.ALL_DEFINE.COUNTRY_VERSION)1).ToString() + "." + pFullPathName.Replace("//", "/").Replace("/", ".") + ".unity3d";
     }
 
-    public void PreLoad(LoadResBack delback, object obj)
+    public void PreLoad(LoadResBack delback, object obj = null)
     {
         GData.wwwResLoader.SetPreLoadingWndType(PreLoadingWnd.WND_TYPE.PATCH);
 

@@ -119,7 +119,7 @@ public class RecoverApWnd : MonoBehaviour
 	private void OpenFriendWnd(GameObject go)
 	{
 		this.m_Tween.Play(false);
-		MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.RECOVER_AP_WND, BackKeys.BackBtnType.FRIEND_WND, false, "", null);
+		MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.RECOVER_AP_WND, BackKeys.BackBtnType.FRIEND_WND);
 		MainScreen.self.OpenFindFriendWnd(FriendWnd.WndType.FRIEND_MENU);
 	}
 

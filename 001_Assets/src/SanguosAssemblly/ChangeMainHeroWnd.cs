@@ -169,7 +169,7 @@ public class ChangeMainHeroWnd : MonoBehaviour
 		{
 			m_HeroFace.pivot = UIWidget.Pivot.TopLeft;
 			m_HeroFace.transform.localPosition = new Vector3(178f, -563f, 30f) + new Vector3(protoHero.GroupData.nCenterX, protoHero.GroupData.nCenterY, 0f);
-			HeroDetailWnd.SetFaceEffect(protoHero.XmlData, m_HeroFace.transform.parent, new Vector3(178f, -163f, 30f), removeOldEffect: true);
+			HeroDetailWnd.SetFaceEffect(protoHero.XmlData, m_HeroFace.transform.parent, new Vector3(178f, -163f, 30f), bReset: true);
 		}
 	}
 

@@ -75,6 +75,32 @@ public class GameMainObject : MonoBehaviour
 		PTBUS,
 		LJ,	// !ÂµÂ¥Ã¶ Â½ÂÃÃÃÃÃ
 		WDJ,
+		ZALRIVAN,
+		CYTAZO,
+	}
+
+	// hero attribute (_HERODATA_.cAttrib)
+	public enum _RACE_
+	{
+		_R_PHYSICS_ = 1,
+		_G_PHYSICS_ = 2,
+		_B_PHYSICS_ = 3,
+	}
+
+	// C2M_FBShare.cShareType (2 is the level-up share LvUpTip sends)
+	public enum ShareType : byte
+	{
+		GET_NEW_HERO = 1,
+		REVIEW = 6,
+	}
+
+	// C2M_FBShare.cFBType
+	public enum ShareResult : byte
+	{
+		SHARE_SUCCESS = 1,
+		CANCEL_SHARE = 2,
+		SHARE_FAILED = 3,
+		SHARE_NO_RET_VAL = 4,
 	}
 	
 	StartState m_StartState;

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using TELRELIN.NetworkTasks;
 
 public class MainWnd : MonoBehaviour

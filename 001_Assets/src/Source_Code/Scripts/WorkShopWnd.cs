@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using TELRELIN.NetworkTasks;
 
 public class WorkShopWnd : MonoBehaviour {
@@ -193,7 +194,7 @@ public class WorkShopWnd : MonoBehaviour {
                 string strParties = string.Empty;
                 foreach (DB_PARTY party in partysNeedWipe)
                 {
-                    strParties += _STRINGDATA_.GetString(4601 + party.cNum) + ", ";
+                    strParties += _STRINGDATA_.GetString(4601u + party.cNum) + ", ";
                 }
                 str += string.Format(_STRINGDATA_.GetString(5326), strParties);
             }

@@ -4,6 +4,7 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using TELRELIN.GameData;
 
 public class PartyObj : MonoBehaviour {

@@ -320,10 +320,10 @@ public class BattleWnd : MonoBehaviour
         aTeam.Init( this, false );
         m_Teams.Add( BattleCalc.TeamIndex( aTeam.bLeft ), aTeam );
 
-        m_vUnitUIPos.Add( CTeamPos.CTP_NORMAL1, new Vector3( 0, 0, 0 ) );
-        m_vUnitUIPos.Add( CTeamPos.CTP_NORMAL2, new Vector3( 360, 0, 0 ) );
-        m_vUnitUIPos.Add( CTeamPos.CTP_NORMAL3, new Vector3( 0, -180, 0 ) );
-        m_vUnitUIPos.Add( CTeamPos.CTP_NORMAL4, new Vector3( 360, -180, 0 ) );
+        m_vUnitUIPos.Add( CTeamPos.Main_1, new Vector3( 0, 0, 0 ) );
+        m_vUnitUIPos.Add( CTeamPos.Main_2, new Vector3( 360, 0, 0 ) );
+        m_vUnitUIPos.Add( CTeamPos.Main_3, new Vector3( 0, -180, 0 ) );
+        m_vUnitUIPos.Add( CTeamPos.Main_4, new Vector3( 360, -180, 0 ) );
 
         UIEventListener.Get( m_StartBtn ).onClick += ClickOnStart;
         UIEventListener.Get( m_SkipBtn ).onClick += ClickOnSkip;
@@ -334,9 +334,9 @@ public class BattleWnd : MonoBehaviour
         {
             if ( eItem == CTeamPos.CTP_NONE )
                 continue;
-            if ( eItem == CTeamPos.CTP_LEAD )
+            if ( eItem == CTeamPos.Sub_1 )
                 continue;
-            if ( eItem == CTeamPos.CTP_TLEAD )
+            if ( eItem == CTeamPos.Sub_2 )
                 continue;
             InitUnitUI( eItem, eItem, true );
         }
@@ -378,9 +378,9 @@ public class BattleWnd : MonoBehaviour
     {   
         if ( aActPos == CTeamPos.CTP_NONE )
             return null;
-        if ( aActPos == CTeamPos.CTP_LEAD )
+        if ( aActPos == CTeamPos.Sub_1 )
             return null;
-        if ( aActPos == CTeamPos.CTP_TLEAD )
+        if ( aActPos == CTeamPos.Sub_2 )
             return null;
 
         BattleUnitUI aData = null;
@@ -949,7 +949,7 @@ public class BattleWnd : MonoBehaviour
 				continue;
 			if ( ui.aHero == null || ui.aHero.XmlData == null )
 				continue;
-			if ( ui.m_ActPos != CTeamPos.CTP_NORMAL1 && ui.m_ActPos != CTeamPos.CTP_NORMAL2 && ui.m_ActPos != CTeamPos.CTP_NORMAL3 && ui.m_ActPos != CTeamPos.CTP_NORMAL4 )
+			if ( ui.m_ActPos != CTeamPos.Main_1 && ui.m_ActPos != CTeamPos.Main_2 && ui.m_ActPos != CTeamPos.Main_3 && ui.m_ActPos != CTeamPos.Main_4 )
 				continue;
 			
 			uids.Add( ui.aHero.XmlData.uPicid );
@@ -1509,10 +1509,10 @@ public class BattleWnd : MonoBehaviour
 
         if ( m_Teams[ aHero.m_cTeam ].AddUnit( aHero ) && aHero.m_cTeam == BattleCalc.TeamIndex( false ) )
         {
-            if ( aHero.m_ActPos == CTeamPos.CTP_NORMAL1 ||
-                 aHero.m_ActPos == CTeamPos.CTP_NORMAL2 ||
-                 aHero.m_ActPos == CTeamPos.CTP_NORMAL3 ||
-                 aHero.m_ActPos == CTeamPos.CTP_NORMAL4 )
+            if ( aHero.m_ActPos == CTeamPos.Main_1 ||
+                 aHero.m_ActPos == CTeamPos.Main_2 ||
+                 aHero.m_ActPos == CTeamPos.Main_3 ||
+                 aHero.m_ActPos == CTeamPos.Main_4 )
             {
                 BattleUnitUI aUI = InitUnitUI( aHero.TeamPos, aHero.m_ActPos, true );
                 aUI.transform.localPosition = m_vUnitUIPos[ aHero.m_ActPos ];
@@ -1544,9 +1544,9 @@ public class BattleWnd : MonoBehaviour
             {
                 if ( eItem == CTeamPos.CTP_NONE )
                     continue;
-                if ( eItem == CTeamPos.CTP_LEAD )
+                if ( eItem == CTeamPos.Sub_1 )
                     continue;
-                if ( eItem == CTeamPos.CTP_TLEAD )
+                if ( eItem == CTeamPos.Sub_2 )
                     continue;
                 InitUnitUI( eItem, eItem, true );
             }
@@ -1604,10 +1604,10 @@ public class BattleWnd : MonoBehaviour
 
             if ( ActHero.m_cTeam == BattleCalc.TeamIndex( false ) )
             {
-                if ( ActHero.m_ActPos == CTeamPos.CTP_NORMAL1 ||
-                     ActHero.m_ActPos == CTeamPos.CTP_NORMAL2 ||
-                     ActHero.m_ActPos == CTeamPos.CTP_NORMAL3 ||
-                     ActHero.m_ActPos == CTeamPos.CTP_NORMAL4 )
+                if ( ActHero.m_ActPos == CTeamPos.Main_1 ||
+                     ActHero.m_ActPos == CTeamPos.Main_2 ||
+                     ActHero.m_ActPos == CTeamPos.Main_3 ||
+                     ActHero.m_ActPos == CTeamPos.Main_4 )
                 {
                     BattleUnitUI aUnitUi = InitUnitUI( ActHero.TeamPos, ActHero.m_ActPos, false );
                     if ( aUnitUi != null )
@@ -2982,10 +2982,10 @@ public class BattleWnd : MonoBehaviour
 
         if ( t_cTeam == BattleCalc.TeamIndex( false ) )
         {
-            if ( t_ActPos == CTeamPos.CTP_NORMAL1 ||
-                 t_ActPos == CTeamPos.CTP_NORMAL2 ||
-                 t_ActPos == CTeamPos.CTP_NORMAL3 ||
-                 t_ActPos == CTeamPos.CTP_NORMAL4 )
+            if ( t_ActPos == CTeamPos.Main_1 ||
+                 t_ActPos == CTeamPos.Main_2 ||
+                 t_ActPos == CTeamPos.Main_3 ||
+                 t_ActPos == CTeamPos.Main_4 )
             {
                 BattleUnitUI aBattleUnitUI = InitUnitUI( o_TeamPos, t_ActPos, true );
                 if ( SetHero != null )
@@ -3252,7 +3252,7 @@ public class BattleWnd : MonoBehaviour
             {
                 if ( aKeyValue2.Key == CTeamPos.CTP_NONE )
                     continue;
-                if ( aKeyValue2.Key == CTeamPos.CTP_LEAD || aKeyValue2.Key == CTeamPos.CTP_TLEAD )
+                if ( aKeyValue2.Key == CTeamPos.Sub_1 || aKeyValue2.Key == CTeamPos.Sub_2 )
                     continue;
                 total += ( byte )aKeyValue2.Value;
             }
@@ -3261,7 +3261,7 @@ public class BattleWnd : MonoBehaviour
             {
                 if ( aKeyValue2.Key == CTeamPos.CTP_NONE )
                     continue;
-                if ( aKeyValue2.Key == CTeamPos.CTP_LEAD || aKeyValue2.Key == CTeamPos.CTP_TLEAD )
+                if ( aKeyValue2.Key == CTeamPos.Sub_1 || aKeyValue2.Key == CTeamPos.Sub_2 )
                     continue;
                 num += ( byte )aKeyValue2.Value;
             }
@@ -3270,7 +3270,7 @@ public class BattleWnd : MonoBehaviour
             {
                 foreach ( KeyValuePair< CTeamPos, CTeamPos > aKeyValue2 in aKeyValue.Value )
                 {
-                    if ( aKeyValue2.Key == CTeamPos.CTP_NONE || aKeyValue2.Key == CTeamPos.CTP_LEAD || aKeyValue2.Key == CTeamPos.CTP_TLEAD )
+                    if ( aKeyValue2.Key == CTeamPos.CTP_NONE || aKeyValue2.Key == CTeamPos.Sub_1 || aKeyValue2.Key == CTeamPos.Sub_2 )
                         continue;
                     TeamCmd cmd = new TeamCmd( BattleCmd.BC_SWITCH, aKeyValue.Key, aKeyValue2.Value, aKeyValue.Key, aKeyValue2.Key );
                     m_BattleAction.TeamAction( cmd );
@@ -3299,7 +3299,7 @@ public class BattleWnd : MonoBehaviour
                 continue;
             m_SwitchHeroActPos[ BattleCalc.TeamIndex( false ) ][ eItem ] = aCTeam.m_HeroActPos[ eItem ];
 
-            if ( eItem == CTeamPos.CTP_LEAD || eItem == CTeamPos.CTP_TLEAD )
+            if ( eItem == CTeamPos.Sub_1 || eItem == CTeamPos.Sub_2 )
                 continue;
             UnitUIMove( BattleCalc.TeamIndex( false ), aCTeam.m_HeroActPos[ eItem ], eItem, 0.5f, 0, null );
         }

@@ -43,7 +43,7 @@ public class RecommendWnd : GeneralWnd<RecommendWnd> {
                     _HEROGROUPDATA_ heroGroupData = _GAMEDATA_<uint, _HEROGROUPDATA_>.GetData(uiID);
                     if (heroGroupData != null)
                     {
-                        GiftObj.Create(m_HeroObjs.transform, Vector3.zero, false, heroGroupData.uHeroXID);
+                        GiftObj.Create(m_HeroObjs.transform, Vector3.zero, false, heroGroupData.uHeroXID, 0, false);
                     }
                 }
 

@@ -25,7 +25,7 @@ public class CharmChara : MonoBehaviour
         m_ShopData = ShopData;
         m_SpecialItemData = _GAMEDATA_<uint, _SPECIALITEMDATA_>.GetData(m_ShopData.uShopItemID);
         m_HeroData = _GAMEDATA_<uint, _HERODATA_>.GetData((uint)m_SpecialItemData.nItem[0]);
-        ProtoHero tHero = new ProtoHero(m_HeroData.id, 1);
+        ProtoHero tHero = new ProtoHero(m_HeroData.id, 1, CTeamPos.POS_NONE);
         WWWResLoader.LoadResBack tResLoadBack = new WWWResLoader.LoadResBack(SetChangeHeroStandIcon);
         this.m_Base.m_HeroStand.LoadAndSetIconEx("large", "face", "ResDATA/MERC/" + m_HeroData.uPicid + "/", tResLoadBack, tHero);
     }
@@ -38,7 +38,7 @@ public class CharmChara : MonoBehaviour
             m_Base.m_HeroStand.pivot = UIWidget.Pivot.TopLeft;
             m_Base.m_HeroStand.transform.localPosition = new Vector3(0,-525,0) + new Vector3(tHero.GroupData.nCenterX, tHero.GroupData.nCenterY, 0.0f);
 
-            HeroDetailWnd.SetFaceEffect(_GAMEDATA_<uint, _HERODATA_>.GetData(tHero.uXID), m_Base.m_HeroStand.transform.parent, new Vector3(0, -125, -110));
+            HeroDetailWnd.SetFaceEffect(_GAMEDATA_<uint, _HERODATA_>.GetData(tHero.uXID), m_Base.m_HeroStand.transform.parent, new Vector3(0, -125, -110), false);
         }
     }
 }

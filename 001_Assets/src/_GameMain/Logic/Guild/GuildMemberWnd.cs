@@ -108,7 +108,7 @@ public class GuildMemberWnd : MonoBehaviour {
 			Listview.transform.localPosition = Vector3.zero;
 			NGUITools.SetActive(Listview.gameObject, true);
 		
-			Listview.m_HeroBall = HeroBall.Create(Listview.transform, new Vector3(-261.5f, 0.5f, -3),members[i].mainHeroDBData, false);
+			Listview.m_HeroBall = HeroBall.Create(Listview.transform, new Vector3(-261.5f, 0.5f, -3),members[i].mainHeroDBData, false, HeroSelectWnd.FilterResult.NONE);
 			Listview.m_HeroBall.gameObject.AddComponent<UIDragPanelContents>();
 			Listview.m_HeroBall.gameObject.SetActive(true)	;		
 			Listview.m_HeroBall.m_StateLabel.gameObject.SetActive(false);

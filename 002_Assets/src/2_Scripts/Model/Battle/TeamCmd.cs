@@ -13,6 +13,7 @@ namespace TELRELIN.Battle
         TOUCH_BUBBLE = 3,       // 點擊氣泡
         CHECK_STATE = 4,        // 檢查狀態
         REBIRTH = 5,            // 再起一戰
+        BC_NORMAL = HERO_ATK, BC_CAST = HERO_SKILL_CAST, BC_SWITCH = HERO_SWITCH_POS, BC_REBIRTH = REBIRTH,
     }
 
     /// <summary>
@@ -30,6 +31,12 @@ namespace TELRELIN.Battle
         public TeamCmd(BattleCmd t_BCmd)
         {
             BCmd = t_BCmd;
+        }
+
+        public TeamCmd(BattleCmd t_BCmd, int t_bubbleIndex)
+        {
+            BCmd = t_BCmd;
+            bubbleIndex = t_bubbleIndex;
         }
 
         public TeamCmd(BattleCmd t_BCmd, byte t_cActTeam, CTeamPos t_ActTeamPos)

@@ -15,6 +15,8 @@ namespace TELRELIN.GameData
          public const uint SIDX_HERO_DETAIL_ACTIVE_SKILL = 4572;   // +0..3: the four skills
          public const uint SIDX_HERO_ALBUM_HERO_CV = 9401;
          public const uint SIDX_HERO_DETAIL_HG_SKILL_WITH_OTHERS = 9402;
+         public const uint SIDX_SKILL_TIP_DMG = 9403, SIDX_SKILL_TIP_RECOVERY = 9404, SIDX_SKILL_TIP_BUFF = 9405;
+         public const uint SIDX_SKILL_TIP_TARGET = 9410;   // +_SKILLDATA_.Target
 
          new public static string GetString(uint k)
          {

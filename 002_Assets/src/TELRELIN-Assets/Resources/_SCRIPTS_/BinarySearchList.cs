@@ -7,7 +7,7 @@ namespace TELRELIN.Util
     /// </summary>
     public static class BinarySearchList
     {
-        public static List<KeyValuePair<K, V>> Range<K, V>(SortedList<K, V> list, K lower, K upper)
+        public static List<KeyValuePair<K, V>> Range<K, V>(this SortedList<K, V> list, K lower, K upper)
         {
             List<KeyValuePair<K, V>> result = new List<KeyValuePair<K, V>>();
             if (list == null)

@@ -19,6 +19,13 @@ namespace TELRELIN
             get { return System.Threading.Interlocked.Decrement(ref m_lUnique); }
         }
 
+        /// <summary>遊戲啟動時呼叫: 亂數來源重新產生, 本機唯一ID 從頭遞減</summary>
+        public static void Initialize()
+        {
+            m_Random = new Random();
+            m_lUnique = 0;
+        }
+
         /// <summary>四捨五入取整</summary>
         public static int ToInt(float fValue)
         {
@@ -41,6 +48,12 @@ namespace TELRELIN
         public static float GetRandomFloat(float fMin, float fMax)
         {
             return GetRandomFloat(m_Random, fMin, fMax);
+        }
+
+        /// <summary>亂數 [0, 1)</summary>
+        public static float GetRandomFloat()
+        {
+            return GetRandomFloat(m_Random, 0f, 1f);
         }
 
         /// <summary>亂數 [min, max] (含 max)</summary>

@@ -344,7 +344,7 @@ public class MeltingPotWnd : MonoBehaviour
 
         MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.NULL, BackKeys.BackBtnType.ALERT_HERO_SELECT);
         m_SelectWnd = AlertHeroSelectWnd.Create(transform, new Vector3(0, -40, -50), HeroSelectWnd.WndSize.ROWS_3, MAX_SELECT_NUM, HeroSelectWnd.HeroNumType.TYPE_A, SetSelectHero,
-            m_IsSell ? HeroSelectWnd.FilterType.WILL_EXP : HeroSelectWnd.FilterType.NONE);
+            m_IsSell ? HeroSelectWnd.FilterType.SELL : HeroSelectWnd.FilterType.NONE);
     }
 
     public void SetSelectHero(List<Protocols.DB_HERO_DATA> list)

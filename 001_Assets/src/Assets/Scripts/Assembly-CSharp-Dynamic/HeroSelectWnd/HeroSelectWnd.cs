@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using Oblefen.Tasks;
 using UnityEngine;
 
@@ -42,7 +43,8 @@ public class HeroSelectWnd : MonoBehaviour
     public enum WndSize
     {
         ROWS_3,
-        ROWS_4
+        ROWS_4,
+        ROWS_2
     }
 
     public enum HeroNumType
@@ -179,7 +181,7 @@ public class HeroSelectWnd : MonoBehaviour
     }
 
     public static HeroSelectWnd Create(Transform parentTrans, Vector3 localPos, WndSize wndSize, int nSelectLimit,
-    HeroNumType heroNumType, ClickDelegate clickD, FilterType filterType)
+    HeroNumType heroNumType, ClickDelegate clickD, FilterType filterType = FilterType.NONE)
     {
         HeroSelectWnd component = GData.dataLoadManager.LoadObject("HeroSelectWnd", "ResGUI/CommonWnd/").GetComponent<HeroSelectWnd>();
         NGUITools.SetActive(component.gameObject, true);

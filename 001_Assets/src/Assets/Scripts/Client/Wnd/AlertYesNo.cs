@@ -44,7 +44,7 @@ public class AlertYesNo : GeneralWnd<AlertYesNo>
 	/// <summary>  
     /// 创建AlertYesNo。  
     /// </summary>  
-	public static AlertYesNo Create(Transform parentTrans, Vector3 localPos, string pText, OnCallBack tOnOKBack, OnCallBack tOnCancelBack,
+	public static AlertYesNo Create(Transform parentTrans, Vector3 localPos, string pText, OnCallBack tOnOKBack, OnCallBack tOnCancelBack = null,
 		string pOKTitle = "", string pCancelTitle = "", bool bPoint = false, bool bMoney = false, bool bReturn = false)
 	{
         AlertYesNo comp = GData.dataLoadManager.LoadObject("AlertYesNo", "ResGUI/CommonWnd/").GetComponent<AlertYesNo>();

@@ -14,6 +14,14 @@ public class CountObj : MonoBehaviour
         MENU_HERO,
         MENU_MAIN,
         MENU_SOCIAL,
+        // the same counters under the names some callers use
+        HERO = MENU_HERO,
+        HeroUpCount = MENU_HERO,
+        GuildFull = MENU_HERO,
+        ITEM = MENU_MAIN,
+        Update = MENU_MAIN,
+        PET_NUM = MENU_MAIN,
+        MAINFUNCTION = MENU_MAIN,
     }
 
 

@@ -26,7 +26,7 @@ public class InputWnd : MonoBehaviour {
 		UIEventListener.Get( m_Black ).onClick += Destroy;
     }
 
-	public static InputWnd Create( Transform parentTrans, Vector3 localPos, string pTitle, string pText, string pInput, OnCallBack tOnOKBack, OnCallBack tOnCancelBack, int nMaxChar = -1 ) {
+	public static InputWnd Create( Transform parentTrans, Vector3 localPos, string pTitle, string pText, string pInput, OnCallBack tOnOKBack, OnCallBack tOnCancelBack = null, int nMaxChar = -1 ) {
 		InputWnd tempWnd = GData.dataLoadManager.LoadObject("InputWnd", "ResGUI/CommonWnd/").GetComponent<InputWnd>();
 		tempWnd.transform.parent = parentTrans;
 		tempWnd.transform.localPosition = localPos;

@@ -222,7 +222,7 @@ public class BackKeys : MonoBehaviour
 		return m_parentList[m_parentList.Count - 1];
 	}
 
-	public void PlayBack(GameObject go)
+	public void PlayBack(GameObject go = null)
 	{
 		if (TELRELIN.NetworkTasks.NetworkTask.m_Connecting != null)
 		{

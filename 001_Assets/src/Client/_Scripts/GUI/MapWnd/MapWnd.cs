@@ -2,6 +2,7 @@ using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using TELRELIN.NetworkTasks;
 using System;
 using System.Collections;

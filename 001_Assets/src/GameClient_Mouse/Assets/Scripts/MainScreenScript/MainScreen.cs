@@ -442,7 +442,7 @@ public class MainScreen : MonoBehaviour
             Application.LoadLevel(0);
 	}
 
-	public void CloseWnd(bool bUnload, bool bForceUnload = false)
+	public void CloseWnd(bool bUnload = false, bool bForceUnload = false)
 	{
         StopAllCoroutines();
 
@@ -757,7 +757,7 @@ public class MainScreen : MonoBehaviour
 
 		if(GData.PlayerParams.CheckNewHandFlag(TELRELIN.Network.Protocols.GameClient.GameServer.PlayerDBData.NEW_HAND_FLAG.SWITCH_TO_MAP_WND_LIST) == false)
 		{
-            NewHandWnd.ShowNewHand(3, new NewHandWnd.EndDo(GeneralWnd<MapWnd>.m_Self.ShowPage2));
+            NewHandWnd.ShowNewHand(3, new NewHandWnd.EndDo(delegate { GeneralWnd<MapWnd>.m_Self.ShowPage2(); }));
 		}
         else if (GData.PlayerParams.CheckNewHandFlag(TELRELIN.Network.Protocols.GameClient.GameServer.PlayerDBData.NEW_HAND_FLAG.CLOSE_DIALOGUE_OF_CHANGE_TEAM) == false)
         {
@@ -1490,7 +1490,7 @@ public class MainScreen : MonoBehaviour
 		OpenMeltingPotWnd(true);
 	}
 
-    public void OpenMeltingPotWnd(bool bCloseWnd, bool bActiveDrawCardBtn = true)
+    public void OpenMeltingPotWnd(bool bCloseWnd = false, bool bActiveDrawCardBtn = true)
 	{
         if (m_MeltingPotWnd == null)
         {
@@ -1645,7 +1645,7 @@ public class MainScreen : MonoBehaviour
         }
     }
 
-    public void ChangeTitleAndBg(uint uTitleStringID, string pTitleSprite, string pBgSprite, string pBgAtlas)
+    public void ChangeTitleAndBg(uint uTitleStringID, string pTitleSprite, string pBgSprite = "", string pBgAtlas = "ui01")
 	{
 		m_WndTitle.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(uTitleStringID).pString;
 		m_WndTitleBg.spriteName = pTitleSprite;
@@ -1665,9 +1665,15 @@ public class MainScreen : MonoBehaviour
  		}
 	}
 
-	public void ShowMenu(GameObject parent, Transform[] trans, Vector3[] v3vel, bool bPushOut, bool bCloseGameObj, CallBack callFunc, object[] callObjs)
+	public void ShowMenu(GameObject parent, Transform[] trans, Vector3[] v3vel, bool bPushOut = true, bool bCloseGameObj = false, CallBack callFunc = null, params object[] callObjs)
 	{
 		StartCoroutine(ShowMenuAll(parent,trans, v3vel, TWEEN_TIME, DELAY_TIME, bPushOut, bCloseGameObj, callFunc, callObjs));
+	}
+
+	// the form without bCloseGameObj: the menu's own object stays active
+	public void ShowMenu(GameObject parent, Transform[] trans, Vector3[] v3vel, bool bPushOut, CallBack callFunc, params object[] callObjs)
+	{
+		ShowMenu(parent, trans, v3vel, bPushOut, false, callFunc, callObjs);
 	}
 
 	public IEnumerator ShowMenuAll(GameObject parent, Transform[] trans, Vector3[] v3vel, float fPlayTime, float fTimeInterval, bool bPushOut, bool bCloseGameObj, CallBack callFunc, object[] callObjs)

@@ -171,9 +171,9 @@ public class DrawCardAnim : MonoBehaviour
                 || ((GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT) && xmlData.cRank > 4)) //히어로 3스랭크이상
             {
                 if (!GData.PlayerParams.IsLogHeroPicID(xmlData.uPicid)) //PicID + uID 합쳐서 하나임
-                    m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.DOUBLE_PLUS);
+                    m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.NoLogHero);
                 else
-                    m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.DOUBLE);
+                    m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.Rare);
             }
             else
             {
@@ -216,7 +216,7 @@ public class DrawCardAnim : MonoBehaviour
                         if(deleteData != null)
                             m_ShowNewHeroList.Remove(deleteData);
                     }
-                    m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.DOUBLE_PLUS);
+                    m_ShowNewHeroList.Add(dbData, NewHeroWnd.NewHeroType.NoLogHero);
                 }
             }
         }
@@ -254,7 +254,7 @@ public class DrawCardAnim : MonoBehaviour
             resList.Add(new WWWResLoader.WWWRes(strFaceID, strFaceID));
         }
 
-        GData.wwwResLoader.LoadRes(resList.ToArray());
+        GData.wwwResLoader.LoadRes(resList.ToArray(), false, null, null);
     }
 
     #region 화면 소환 시아 그대!
@@ -303,7 +303,7 @@ public class DrawCardAnim : MonoBehaviour
                 m_Icons[i].LoadAndSetIconEx(PHero.GroupData.uSDPicID + "w-00", PHero.GroupData.pPicPath, "ResDATA/MERC_PIC/" + PHero.GroupData.pPicPath + "/", AfterSetIcon, i, false, true);
                 m_Icons[i].transform.localPosition = IconLocPos1[i] + new Vector3(0f, -30f - PHero.GroupData.nOffsetY, 0f);
 
-                m_HeroBalls[i] = HeroBall.Create(m_HeroBallWnd.transform, HeroBallLocPos[i], m_HeroDBData[i].lUniqID, true); //여기서부터
+                m_HeroBalls[i] = HeroBall.Create(m_HeroBallWnd.transform, HeroBallLocPos[i], m_HeroDBData[i].lUniqID, true, HeroSelectWnd.FilterResult.NONE); //여기서부터
                 m_HeroBalls[i].m_HeroBallBtn.name = string.Format("{0:00}", i);
                 m_HeroBalls[i].m_ClickEvt = UpdateHeroDetail;
             }

@@ -12,5 +12,7 @@ namespace TELRELIN.GameData
 		Main_4 = 4,
 		Sub_1 = 5,
 		Sub_2 = 6,
+		POS_NONE = None, POS_NOUSED = None, INVALID = None, CTP_NONE = None, UNKNOW = None, NONE = None,
+		// no alias for the other positions: Enum.GetValues(typeof(CTeamPos)) (CTeam.Clear, BattleWnd) must list each once
 	}
 }

@@ -59,7 +59,7 @@ public class MapObj : MonoBehaviour
 
             //队伍费用判断
             int nCostLimit = GData.PlayerParams.GetCostLimit();
-            foreach(TELRELIN.Network.Protocols.GameClient.GameServer.DB_PARTY Party in GData.PlayerParams.m_Party)
+            foreach(TELRELIN.Network.Protocols.GameDB.DB_PARTY Party in GData.PlayerParams.m_Party)
             {
                 int nCost = 0;
                 long[] aTid = {Party.lMain1, Party.lMain2, Party.lMain3, Party.lMain4, Party.lSub1, Party.lSub2};

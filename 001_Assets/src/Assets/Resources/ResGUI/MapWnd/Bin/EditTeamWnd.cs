@@ -3,6 +3,7 @@ using Oblefen;
 using Oblefen.Tasks;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
 using TELRELIN.NetworkTasks;
 using System.Collections;
 using System.Collections.Generic;

@@ -731,7 +731,7 @@ public class InviteFriendObj : MonoBehaviour
         }
     }
 
-    public static InviteFriendObj Create(Transform Parent, Vector3 Pos, CLIENT_FRIEND_DATA FriendData, OnClickFriendObj Func, ShowFriendDataTip ShowFriendDataTip)
+    public static InviteFriendObj Create(Transform Parent, Vector3 Pos, CLIENT_FRIEND_DATA FriendData, OnClickFriendObj Func = null, ShowFriendDataTip ShowFriendDataTip = null)
     {
         InviteFriendObj l_InviteFriendObj = GData.dataLoadManager.LoadObject("InviteFriendObj", "ResGUI/BattleWnd/").GetComponent<InviteFriendObj>();
 

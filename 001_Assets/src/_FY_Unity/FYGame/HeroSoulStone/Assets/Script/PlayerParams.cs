@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.Network.Protocols.GameDB;
+using TELRELIN.Util;
 using System.Linq;
 using System.Linq.Expressions;
 

@@ -154,7 +154,7 @@ public class BubbleBtn : MonoBehaviour
         {
             return;
         }
-        TeamCmd cmd = new TeamCmd(BattleCmd.subType.TEAM, m_Bubble.id);
+        TeamCmd cmd = new TeamCmd(BattleCmd.TOUCH_BUBBLE, m_Bubble.id);
         m_BattleWnd.m_BattleAction.TeamAction(cmd);
 
         GData.soundManager.PlaySound("unit_sommon", "ResDATA/SOUND");

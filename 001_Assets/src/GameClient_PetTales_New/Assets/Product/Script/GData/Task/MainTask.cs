@@ -247,7 +247,7 @@ namespace Oblefen.Tasks
                     {
                         if (MainScreen.self.m_QuestWndList.m_QuestWnd != null)
                         {
-                            MainScreen.self.m_QuestWndList.m_QuestWnd.CloseQuestTip();
+                            MainScreen.self.m_QuestWndList.m_QuestWnd.CloseQuestTip(null);
                             MainScreen.self.m_QuestWndList.m_QuestWnd.RemoveAchievementObj(_mccpfa.AchievementData.XID);
                             SendNote(_GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + _GAMEDATA_<uint, _ACHIEVEMENT_>.GetData(_mccpfa.AchievementData.XID).GetRewardString());
                         }
@@ -317,7 +317,7 @@ namespace Oblefen.Tasks
                                 }
                             }
 
-                            MainScreen.self.m_QuestWndList.m_QuestWnd.CloseQuestTip();
+                            MainScreen.self.m_QuestWndList.m_QuestWnd.CloseQuestTip(null);
                             MainScreen.self.m_QuestWndList.m_QuestWnd.UpdateQuestList();
                         }
                     }

@@ -72,7 +72,7 @@ public class EquipDataWnd : GeneralWnd<EquipDataWnd>
     /// </param>
 	public static EquipDataWnd Create( Transform Parent, Vector3 Pos )
     {
-        EquipDataWnd wnd = EquipDataWnd.Create<EquipDataWnd>( "EquipDataWnd", "ResGUI/EquipWnd/", false );
+        EquipDataWnd wnd = GeneralWnd<EquipDataWnd>.Create( "EquipDataWnd", "ResGUI/EquipWnd/", false );
         wnd.transform.parent = Parent;
         wnd.transform.localPosition = Pos;
 		
