@@ -86,9 +86,70 @@ namespace UnityEngine
                 return;
             }
             if (!Fillable(t, standIn)) return;
+            if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && !IsStandIn(t) && SetAtRunTime(f)) return;
             Object cur = f.GetValue(owner) as Object;
             if (!ReferenceEquals(cur, null)) return;
             f.SetValue(owner, Make(owner, t, f.Name));
+        }
+
+        // A script's slot for another script that the game's own code fills (a window it loads and keeps) is
+        // not wired in the prefab: found by a store into the field anywhere in the game's code, constructors aside.
+        static readonly Dictionary<Assembly, HashSet<FieldInfo>> s_Stored = new Dictionary<Assembly, HashSet<FieldInfo>>();
+        static Dictionary<short, System.Reflection.Emit.OpCode> s_OpCodes;
+
+        static bool SetAtRunTime(FieldInfo f)
+        {
+            Assembly asm = f.DeclaringType.Assembly;
+            HashSet<FieldInfo> stored;
+            if (!s_Stored.TryGetValue(asm, out stored))
+            {
+                stored = new HashSet<FieldInfo>();
+                foreach (Type type in asm.GetTypes())
+                    foreach (MethodInfo m in type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
+                        CollectStores(m, stored);
+                s_Stored[asm] = stored;
+            }
+            return stored.Contains(f);
+        }
+
+        static void CollectStores(MethodInfo m, HashSet<FieldInfo> stored)
+        {
+            if (s_OpCodes == null)
+            {
+                s_OpCodes = new Dictionary<short, System.Reflection.Emit.OpCode>();
+                foreach (FieldInfo op in typeof(System.Reflection.Emit.OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    var code = (System.Reflection.Emit.OpCode)op.GetValue(null);
+                    s_OpCodes[code.Value] = code;
+                }
+            }
+            MethodBody body = m.GetMethodBody();
+            if (body == null) return;
+            byte[] il = body.GetILAsByteArray();
+            int i = 0;
+            while (i < il.Length)
+            {
+                short v = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+                System.Reflection.Emit.OpCode code;
+                if (!s_OpCodes.TryGetValue(v, out code)) return;
+                i += code.Size;
+                if (code == System.Reflection.Emit.OpCodes.Stfld)
+                {
+                    try { stored.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i))); } catch (Exception) { }
+                }
+                switch (code.OperandType)
+                {
+                    case System.Reflection.Emit.OperandType.InlineNone: break;
+                    case System.Reflection.Emit.OperandType.ShortInlineBrTarget:
+                    case System.Reflection.Emit.OperandType.ShortInlineI:
+                    case System.Reflection.Emit.OperandType.ShortInlineVar: i += 1; break;
+                    case System.Reflection.Emit.OperandType.InlineVar: i += 2; break;
+                    case System.Reflection.Emit.OperandType.InlineI8:
+                    case System.Reflection.Emit.OperandType.InlineR: i += 8; break;
+                    case System.Reflection.Emit.OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+                    default: i += 4; break;
+                }
+            }
         }
 
         static Object Make(Component owner, Type t, string name)
