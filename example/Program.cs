@@ -27,7 +27,7 @@ using UnityEngine;
  *   show                  print every active object holding a label, sprite, checkbox or input, with its state
  * After tap, type and key the game settles for a few frames.
  */
-static class Example
+public static class Example
 {
 	const string Usage = "usage: dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT] [--patch-port N] [--data DIR]";
 
@@ -37,9 +37,10 @@ static class Example
 	static GameMainObject.Country s_Country;
 	static int s_Failures;
 
-	static int Main(string[] args)
+	public static int Main(string[] args)
 	{
 		string scenario = null, script = null, data = null;
+		s_Failures = 0;
 		string country = Environment.GetEnvironmentVariable("GAME_COUNTRY");
 		int patchPort = 0;
 		for (int i = 0; i < args.Length; i++)

@@ -1,0 +1,63 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    // Runs the game from GameMainObject through the example host, as README's start command does:
+    // the servers stand-in answers from the scenario, the script taps its way to a job; returns what was printed.
+    public static class JobRun
+    {
+        public static string Run(string scenarioJson, string script, string country = "FY")
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "jobtest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string scenario = Path.Combine(dir, "scenario.json");
+            string input = Path.Combine(dir, "script.txt");
+            File.WriteAllText(scenario, scenarioJson);
+            File.WriteAllText(input, script);
+            // its own process, as README's start command: every run begins with the game's statics fresh
+            ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Example.dll"), "--scenario", scenario, "--script", input, "--country", country })
+                start.ArgumentList.Add(arg);
+            string output;
+            using (Process run = Process.Start(start))
+            {
+                output = run.StandardOutput.ReadToEnd();
+                run.WaitForExit();
+            }
+            Directory.Delete(dir, true);
+            return output;
+        }
+
+        // The scenario of README's example (login as Ayla), with the replies of a job added to its "replies".
+        public static string Login(string replies = "")
+        {
+            string json = Scenario("login.json");
+            if (replies.Length == 0)
+                return json;
+            int at = json.IndexOf("\"replies\"", StringComparison.Ordinal);
+            at = json.IndexOf('{', at) + 1;
+            return json.Substring(0, at) + replies + "," + json.Substring(at);
+        }
+
+        public static string Scenario(string name)
+        {
+            return File.ReadAllText(Path.Combine(Root(), "example", "scenarios", name));
+        }
+
+        // Start-up and login, up to the main screen.
+        public const string ToMainScreen = "wait 8\ntap m_BtnStart\nwait 3\n";
+
+        static string Root()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Game.slnx")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+    }
+}
