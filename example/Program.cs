@@ -22,6 +22,7 @@ using UnityEngine;
  * Script, one command a line (# starts a comment):
  *   tap NAME[#N]          tap the N-th (from 1) active object named NAME, as UICamera sends a touch
  *   type NAME[#N] TEXT    type TEXT into the input field NAME and submit it
+ *   drag NAME[#N] DX DY   swipe on the N-th active object named NAME: pressed, moved by (DX, DY) pixels, let go
  *   key KEYCODE           press a key (Escape: the back key) during the next frame
  *   wait SECONDS          run the frame loop for SECONDS of simulated time
  *   show                  print every active object holding a label, sprite, checkbox or input, with its state
@@ -166,6 +167,17 @@ public static class Example
 				Settle();
 				return true;
 			}
+			case "drag":
+			{
+				GameObject go = arg == null ? null : Find(arg);
+				string[] xy = parts.Length > 2 ? parts[2].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+				float dx, dy;
+				if (go == null || xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+					|| !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy) || !UICamera.Drag(go, new Vector2(dx, dy)))
+					return false;
+				Settle();
+				return true;
+			}
 			case "key":
 			{
 				KeyCode key;
@@ -244,7 +256,7 @@ public static class Example
 			if (label != null && label.text.Length > 0)
 				state.Add(Quote(label.text));
 			UISprite sprite = First<UISprite>(go);
-			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+			if (sprite != null && sprite.atlas != null && !string.IsNullOrEmpty(sprite.spriteName)) // a sprite without atlas draws nothing
 				state.Add("sprite=" + sprite.spriteName);
 			if (sprite != null && sprite.fillAmount != 1f)
 				state.Add("fill=" + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));

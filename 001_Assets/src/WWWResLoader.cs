@@ -216,8 +216,8 @@ public class WWWResLoader : MonoBehaviour {
 
 		switch(GData.GetCountry()){
 		case GameMainObject.Country.TW:
-            WWW_URL = "http://cdn-tw.example/mobilegame/ests/Android/";
-			WWW_FRONTSTART_URL = "http://203.0.113.1/connection/Android/";
+            WWW_URL = PatchSettings.PatchUrl("http://cdn-tw.example/mobilegame/ests/Android/");
+			WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://203.0.113.1/connection/Android/");
 
             m_Connection = new WWW(WWW_FRONTSTART_URL + "connection.xml");
             m_Agreement = new WWW(WWW_FRONTSTART_URL + "agreement.txt");

@@ -5,7 +5,7 @@ public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
-		// A tap never drags.
+		// A tap never drags; a swipe does.
 		public bool dragStarted;
 	}
 
@@ -39,6 +39,26 @@ public class UICamera : MonoBehaviour
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			if (go != null) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		}
+		finally
+		{
+			currentTouch = null;
+		}
+		return true;
+	}
+
+	// The host's entry for a swipe on go: OnPress(true), OnDrag(delta) and OnPress(false) go to every script on it,
+	// as a touch that moves by delta and is let go. An object that takes no tap takes no swipe: then false is returned.
+	public static bool Drag(GameObject go, Vector2 delta)
+	{
+		if (!Accepts(go)) return false;
+		currentTouch = new MouseOrTouch();
+		currentTouch.dragStarted = true;
+		try
+		{
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			if (go != null) go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+			if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		}
 		finally
 		{

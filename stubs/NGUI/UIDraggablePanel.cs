@@ -33,6 +33,24 @@ public class UIDraggablePanel : MonoBehaviour
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
+	Vector2 mDragged;
+
+	// The content is pressed (a drag starts) or let go: a drag along an axis the content moves on (scale not 0),
+	// in a direction allowed by m_bCallingFrom..., at least mCallingDragEventRange long, sends mDragEvent the drag.
+	public void Press(bool pressed)
+	{
+		if (pressed) { mDragged = Vector2.zero; return; }
+		if (mDragEventTarget == null || string.IsNullOrEmpty(mDragEvent)) return;
+		bool x = scale.x != 0f && mDragged.x != 0f && (mDragged.x > 0f ? m_bCallingFromPositiveX : m_bCallingFromNegativeX) && Mathf.Abs(mDragged.x) >= mCallingDragEventRange.x;
+		bool y = scale.y != 0f && mDragged.y != 0f && (mDragged.y > 0f ? m_bCallingFromPositiveY : m_bCallingFromNegativeY) && Mathf.Abs(mDragged.y) >= mCallingDragEventRange.y;
+		if (x || y) mDragEventTarget.SendMessage(mDragEvent, mDragged, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public void Drag(Vector2 delta)
+	{
+		mDragged += delta;
+	}
+
 	// Scrolls back so that the content's top-left corner is at the clipped region's top-left corner.
 	// A panel that clips nothing shows all of its content, so there is nothing to scroll.
 	public void ResetPosition()
@@ -62,6 +80,16 @@ public class UIDragPanelContents : MonoBehaviour
 			return mPanel;
 		}
 		set { mPanel = value; }
+	}
+
+	void OnPress(bool pressed)
+	{
+		if (enabled && draggablePanel != null) draggablePanel.Press(pressed);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (enabled && draggablePanel != null) draggablePanel.Drag(delta);
 	}
 }
 

@@ -4,7 +4,8 @@ using UnityEngine;
 public class UIPanel : MonoBehaviour
 {
 	UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
-	Vector4 mClipRange = Vector4.zero;
+	// The region a prefab sets is not known for a placeholder panel: it is the screen.
+	Vector4 mClipRange = new Vector4(0f, 0f, Screen.width, Screen.height);
 	Vector2 mClipSoftness = Vector2.zero;
 
 	// What the visible region was when CheckVisibility was last read.

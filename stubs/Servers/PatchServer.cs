@@ -1,4 +1,4 @@
-// Stands in for the game's patch server: connection.xml, agreement.txt, the version pack and the settings pack over HTTP.
+// Stands in for the game's patch server: connection.xml, agreement.txt, buypointlaws.txt, the version pack and the settings pack over HTTP.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +11,7 @@ using System.Threading;
  * Serves from root (002_Assets/Data):
  *   .../connection.xml, .../getconnection.php, .../getuoconnection.php   root/connection.xml
  *   .../agreement.txt                                                    root/agreement.txt
+ *   .../buypointlaws.txt                                                 root/buypointlaws.txt
  *   .../ests.<COUNTRY_VERSION>.<pack>.unity3d?v=N                        a pack (WWWResLoader.GetPackName)
  * Packs are zips made at start (an asset bundle of the engine stand-in):
  *   setting, setting_tw, setting_ch, setting_jp   every root/xml/*.xml at the top ("hero.xml" -> TextAsset "hero")
@@ -29,6 +30,7 @@ public class PatchServer
     Thread m_Thread;
     byte[] m_Connection;
     byte[] m_Agreement;
+    byte[] m_BuyPointLaws;
     readonly Dictionary<string, byte[]> m_Packs = new Dictionary<string, byte[]>();
 
     public static PatchServer Start(string host, int port, string root)
@@ -36,6 +38,7 @@ public class PatchServer
         PatchServer server = new PatchServer();
         server.m_Connection = File.ReadAllBytes(Path.Combine(root, "connection.xml"));
         server.m_Agreement = File.ReadAllBytes(Path.Combine(root, "agreement.txt"));
+        server.m_BuyPointLaws = File.ReadAllBytes(Path.Combine(root, "buypointlaws.txt"));
 
         string[] tables = Directory.GetFiles(Path.Combine(root, "xml"), "*.xml");
         Array.Sort(tables, StringComparer.Ordinal);
@@ -140,6 +143,11 @@ public class PatchServer
         else if (name == "agreement.txt")
         {
             body = m_Agreement;
+            type = "text/plain; charset=utf-8";
+        }
+        else if (name == "buypointlaws.txt")
+        {
+            body = m_BuyPointLaws;
             type = "text/plain; charset=utf-8";
         }
         else

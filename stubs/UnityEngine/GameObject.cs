@@ -90,7 +90,7 @@ namespace UnityEngine
         {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            if (m_Placeholder && !m_Destroyed && Placeholders.CanAdd(type)) return AddComponent(type);
+            if (m_Placeholder && !m_Destroyed && Placeholders.CanAdd(type)) return AddComponent(Placeholders.ScriptOf(name, type));
             return null;
         }
 

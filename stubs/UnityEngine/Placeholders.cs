@@ -28,6 +28,13 @@ namespace UnityEngine
                 && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
         }
 
+        // A prefab named after a script that derives from the asked one holds that script (Hero1 asked for as MainHero).
+        internal static Type ScriptOf(string name, Type type)
+        {
+            Type named = type.Assembly.GetType(name, false);
+            return named != null && named.IsSubclassOf(type) && CanAdd(named) ? named : type;
+        }
+
         static bool IsStandIn(Type t)
         {
             string n = t.Assembly.GetName().Name;
@@ -68,10 +75,16 @@ namespace UnityEngine
             {
                 Type e = t.GetElementType();
                 if (!Fillable(e, standIn)) return;
+                // slots of a kind no placeholder can hold (an abstract base such as UITweener) are left out: no slots
+                if (e != typeof(GameObject) && e != typeof(Transform) && !CanAdd(e))
+                {
+                    if (f.GetValue(owner) == null) f.SetValue(owner, Array.CreateInstance(e, 0));
+                    return;
+                }
                 Array a = (Array)f.GetValue(owner);
                 if (a == null || a.Length == 0)
                 {
-                    a = Array.CreateInstance(e, ArrayLength);
+                    a = Array.CreateInstance(e, LengthFor(owner, f));
                     f.SetValue(owner, a);
                 }
                 for (int i = 0; i < a.Length; i++)
@@ -80,16 +93,137 @@ namespace UnityEngine
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
-                // a serialized list is never missing
-                if (Fillable(t.GetGenericArguments()[0], standIn) && f.GetValue(owner) == null)
-                    f.SetValue(owner, Activator.CreateInstance(t));
+                // a serialized list is never missing; one that the code counts slots of holds as many as the prefab has
+                Type e = t.GetGenericArguments()[0];
+                if (!Fillable(e, standIn)) return;
+                IList l = (IList)f.GetValue(owner);
+                if (l == null)
+                    f.SetValue(owner, l = (IList)Activator.CreateInstance(t));
+                int slots;
+                if (l.Count == 0 && s_SlotCounts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out slots))
+                    for (int i = 0; i < slots; i++) l.Add(Make(owner, e, f.Name));
                 return;
             }
             if (!Fillable(t, standIn)) return;
-            if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && !IsStandIn(t) && SetAtRunTime(f)) return;
+            if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && (!IsStandIn(t) || IsTween(t)) && SetAtRunTime(f)) return;
             Object cur = f.GetValue(owner) as Object;
             if (!ReferenceEquals(cur, null)) return;
-            f.SetValue(owner, Make(owner, t, f.Name));
+            f.SetValue(owner, Make(owner, t, f.Name, ParentRead(f)));
+        }
+
+        // A slot whose object's parent the code reads (shows, hides or asks it) sits under a holder of its own in
+        // the prefab, not right under the script: found where the code takes the field's transform.parent.
+        static readonly Dictionary<Assembly, HashSet<FieldInfo>> s_ParentRead = new Dictionary<Assembly, HashSet<FieldInfo>>();
+
+        static bool ParentRead(FieldInfo f)
+        {
+            Assembly asm = f.DeclaringType.Assembly;
+            HashSet<FieldInfo> read;
+            if (!s_ParentRead.TryGetValue(asm, out read))
+            {
+                read = new HashSet<FieldInfo>();
+                foreach (Type type in asm.GetTypes())
+                    foreach (MethodInfo m in type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
+                    {
+                        FieldInfo field = null;
+                        int step = 0;
+                        WalkIL(m, (code, il, at) =>
+                        {
+                            string called = null;
+                            if (code == System.Reflection.Emit.OpCodes.Call || code == System.Reflection.Emit.OpCodes.Callvirt)
+                            {
+                                try { called = m.Module.ResolveMethod(BitConverter.ToInt32(il, at)).Name; } catch (Exception) { }
+                            }
+                            if (step == 1 && called == "get_transform") { step = 2; return; }
+                            if (step == 2 && called == "get_parent") read.Add(field);
+                            step = 0;
+                            if (code == System.Reflection.Emit.OpCodes.Ldfld)
+                            {
+                                try { field = m.Module.ResolveField(BitConverter.ToInt32(il, at)); step = 1; } catch (Exception) { }
+                            }
+                        });
+                    }
+                s_ParentRead[asm] = read;
+            }
+            return read.Contains(f);
+        }
+
+        // A tween slot that the game's code fills (adds the tween and its finish call itself) is not wired either.
+        static bool IsTween(Type t)
+        {
+            for (; t != null; t = t.BaseType)
+                if (t.Name == "UITweener") return true;
+            return false;
+        }
+
+        // A prefab's array that the script's loops walk in step with its own fixed arrays (set when it is made) is as
+        // long as those: found where a method takes the array's Length and reads such an own array; never shorter
+        // than the highest constant index the code uses on it.
+        static readonly Dictionary<FieldInfo, List<FieldInfo>> s_InStep = new Dictionary<FieldInfo, List<FieldInfo>>();
+        static readonly Dictionary<FieldInfo, int> s_ConstIndex = new Dictionary<FieldInfo, int>();
+        static readonly HashSet<Type> s_Walked = new HashSet<Type>();
+
+        // Arrays whose number of slots the code counts on but nothing above finds (it loops over them next to a data
+        // table's fixed arrays, or wires each slot by its index): as many as the prefab has. "Script.field" -> slots.
+        static readonly Dictionary<string, int> s_SlotCounts = new Dictionary<string, int>
+        {
+            { "EditTeamWnd.m_EditTemObjs", 6 }, { "SelectMainHeroWnd.m_AllMainHero", 3 },
+            { "HeroRankUpWnd.m_NeedItemBtn", 5 }, { "HeroRankUpWnd.m_NeedItemIcon", 5 }, { "HeroRankUpWnd.m_NeedItemIconBg", 5 },
+            { "HeroRankUpWnd.m_LabelNeedNum", 5 }, { "HeroRankUpWnd.m_LabelOwnNum", 5 }, { "HeroRankUpWnd.m_AnimText", 4 },
+            { "ExplodeWnd.m_OddsGetItemIcon", 8 }, { "ExplodeWnd.m_OddsGetItemBG", 8 },
+        };
+
+        static int LengthFor(Component owner, FieldInfo f)
+        {
+            int slots;
+            if (s_SlotCounts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out slots)) return slots;
+            Type type = f.DeclaringType;
+            if (s_Walked.Add(type))
+                WalkLoops(type, type);
+            List<FieldInfo> own;
+            int n = ArrayLength;
+            if (s_InStep.TryGetValue(f, out own))
+                foreach (FieldInfo g in own)
+                {
+                    Array a = g.GetValue(owner) as Array;
+                    if (a != null && a.Length > 0 && a.Length < n) n = a.Length;
+                }
+            int c;
+            if (s_ConstIndex.TryGetValue(f, out c) && c >= n) n = c + 1;
+            return n;
+        }
+
+        static void WalkLoops(Type type, Type walked)
+        {
+            foreach (MethodInfo m in walked.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
+            {
+                List<FieldInfo> lengths = new List<FieldInfo>(), own = new List<FieldInfo>();
+                FieldInfo last = null;
+                WalkIL(m, (code, il, at) =>
+                {
+                    if (last != null)
+                    {
+                        if (code == System.Reflection.Emit.OpCodes.Ldlen) lengths.Add(last);
+                        int c = code.Value >= 0x16 && code.Value <= 0x1E ? code.Value - 0x16 : code == System.Reflection.Emit.OpCodes.Ldc_I4_S ? (sbyte)il[at] : -1, old;
+                        if (c >= 0 && (!s_ConstIndex.TryGetValue(last, out old) || c > old)) s_ConstIndex[last] = c;
+                        last = null;
+                    }
+                    if (code != System.Reflection.Emit.OpCodes.Ldfld) return;
+                    FieldInfo g;
+                    try { g = m.Module.ResolveField(BitConverter.ToInt32(il, at)); } catch (Exception) { return; }
+                    if (g.DeclaringType != type || !g.FieldType.IsArray) return;
+                    if (g.IsPublic || g.IsDefined(typeof(SerializeField), true)) last = g;
+                    else own.Add(g);
+                });
+                foreach (FieldInfo f in lengths)
+                {
+                    List<FieldInfo> list;
+                    if (!s_InStep.TryGetValue(f, out list)) s_InStep[f] = list = new List<FieldInfo>();
+                    list.AddRange(own);
+                }
+            }
+            foreach (Type nested in walked.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public))
+                WalkLoops(type, nested);
         }
 
         // A script's slot for another script that the game's own code fills (a window it loads and keeps) is
@@ -114,6 +248,18 @@ namespace UnityEngine
 
         static void CollectStores(MethodInfo m, HashSet<FieldInfo> stored)
         {
+            WalkIL(m, (code, il, at) =>
+            {
+                if (code == System.Reflection.Emit.OpCodes.Stfld)
+                {
+                    try { stored.Add(m.Module.ResolveField(BitConverter.ToInt32(il, at))); } catch (Exception) { }
+                }
+            });
+        }
+
+        // Calls back each instruction of a method's body with the position of its operand.
+        static void WalkIL(MethodInfo m, Action<System.Reflection.Emit.OpCode, byte[], int> each)
+        {
             if (s_OpCodes == null)
             {
                 s_OpCodes = new Dictionary<short, System.Reflection.Emit.OpCode>();
@@ -133,10 +279,7 @@ namespace UnityEngine
                 System.Reflection.Emit.OpCode code;
                 if (!s_OpCodes.TryGetValue(v, out code)) return;
                 i += code.Size;
-                if (code == System.Reflection.Emit.OpCodes.Stfld)
-                {
-                    try { stored.Add(m.Module.ResolveField(BitConverter.ToInt32(il, i))); } catch (Exception) { }
-                }
+                each(code, il, i);
                 switch (code.OperandType)
                 {
                     case System.Reflection.Emit.OperandType.InlineNone: break;
@@ -152,14 +295,22 @@ namespace UnityEngine
             }
         }
 
-        static Object Make(Component owner, Type t, string name)
+        static Object Make(Component owner, Type t, string name, bool held = false)
         {
             for (int i = s_Filling.Count - 1; i >= 0; i--)
                 if (t.IsInstanceOfType(s_Filling[i])) return s_Filling[i];
             if (t != typeof(GameObject) && t != typeof(Transform) && !CanAdd(t)) return null;
             GameObject child = new GameObject(name);
             child.m_Placeholder = true;
-            child.transform.AttachTo(owner.transform);
+            Transform parent = owner.transform;
+            if (held)
+            {
+                GameObject holder = new GameObject(name + "Parent");
+                holder.m_Placeholder = true;
+                holder.transform.AttachTo(owner.transform);
+                parent = holder.transform;
+            }
+            child.transform.AttachTo(parent);
             if (t == typeof(GameObject)) return child;
             if (t == typeof(Transform)) return child.transform;
             return child.AddComponent(t);

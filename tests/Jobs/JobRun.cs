@@ -24,6 +24,8 @@ namespace Tests
             foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Example.dll"), "--scenario", scenario, "--script", input, "--country", country })
                 start.ArgumentList.Add(arg);
             string output;
+            // the game server takes connection.xml's port: one run at a time on this machine
+            using (FileStream machineLock = LockPort())
             using (Process run = Process.Start(start))
             {
                 output = run.StandardOutput.ReadToEnd();
@@ -31,6 +33,16 @@ namespace Tests
             }
             Directory.Delete(dir, true);
             return output;
+        }
+
+        static FileStream LockPort()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "jobrun-port.lock");
+            while (true)
+            {
+                try { return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
+                catch (IOException) { System.Threading.Thread.Sleep(50); }
+            }
         }
 
         // The scenario of README's example (login as Ayla), with the replies of a job added to its "replies".

@@ -50,6 +50,7 @@ public class ChangeMainHeroWnd : MonoBehaviour
 	private void Start()
 	{
 		UIEventListener.Get(m_OpenSelectHeroWndBtn).onClick = OpenSelectHeroWnd;
+		UIEventListener.Get(m_Rename).onClick = delegate { OnRename(); };
 		switch (GData.GetCountry())
 		{
 		case GameMainObject.Country.FY:

@@ -82,7 +82,7 @@ namespace TELRELIN
                 _1002_QieCuo = 63,
                 DrawCardWnd_1 = 64,
                 HeroWnd_1 = 65,
-                Formation = 66,
+                Formation = FIRST_TEAM_EDIT,
                 Wait6 = 67,
                 Wait7 = 68,
                 Wait8 = 69,

@@ -170,6 +170,11 @@ public class PvEWnd : GeneralWnd<PvEWnd>
 
     void InitAllBtn()
     {
+        // the prefab numbers each slot in its name: the handlers below read the wave, chest, sort and team slot from it
+        for (int i = 0; i < m_WaveObj.Length; i++) { m_WaveObj[i].name = "Wave" + (i + 1); m_WaveChest[i].name = "Chest" + (i + 1); }
+        for (int i = 0; i < m_SortHeroBtnList.Length; i++) m_SortHeroBtnList[i].name = "SortHeroBtn" + i;
+        for (int i = 0; i < m_EditTemObjs.Length; i++) m_EditTemObjs[i].name = "EditTemObj" + (i + 1);
+
         foreach (GameObject o in m_WaveObj)
         {
             o.AddComponent<UIDragPanelContents>();

@@ -35,15 +35,17 @@ namespace TELRELIN.GameConstDef
         public const byte ITEM_ENCHANT          = 32;
         public const byte HPOTION               = 33;
         public const byte SPOTION               = 34;
-        public const byte ITEM_CROWNOFLOTUS     = 35;
-        public const byte ITEM_COMBINATION      = 36;
-        public const byte ITEM_SCROLL           = 37;
+        public const byte ITEM_CROWNOFLOTUS     = (byte)TELRELIN.GameData._ITEMDATA_.Type.SMITH_R;     // 強化石 (SelectReinforce)
+        public const byte ITEM_COMBINATION      = (byte)TELRELIN.GameData._ITEMDATA_.Type.SMITH_G;
+        public const byte ITEM_SCROLL           = (byte)TELRELIN.GameData._ITEMDATA_.Type.SMITH_B;
 
         // 裝備 (_EQUIPDATA_.cType)
-        public const byte WEAPON            = (byte)TELRELIN.GameData._EQUIPDATA_.Type.WEAPON;
-        public const byte ARMOR             = (byte)TELRELIN.GameData._EQUIPDATA_.Type.ARMOR;
-        public const byte HELP              = 3;
-        public const byte ITEM_WEAPON       = WEAPON;
-        public const byte ITEM_ARMOR        = ARMOR;
+        public const byte ITEM_WEAPON       = (byte)TELRELIN.GameData._EQUIPDATA_.Type.WEAPON;
+        public const byte ITEM_ARMOR        = (byte)TELRELIN.GameData._EQUIPDATA_.Type.ARMOR;
+
+        // 裝備強化的材料 (_ITEMDATA_.cType): 強化石
+        public const byte WEAPON            = (byte)TELRELIN.GameData._ITEMDATA_.Type.SMITH_G;
+        public const byte ARMOR             = (byte)TELRELIN.GameData._ITEMDATA_.Type.SMITH_B;
+        public const byte HELP              = (byte)TELRELIN.GameData._ITEMDATA_.Type.SMITH_R;
     }
 }

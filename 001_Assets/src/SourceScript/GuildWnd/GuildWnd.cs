@@ -56,6 +56,7 @@ public class GuildWnd : GeneralWnd<GuildWnd>
         }
 
         UIEventListener.Get(m_GetMoneyBtn).onClick += OnGetMoney;
+        UIEventListener.Get(m_Rename).onClick = delegate { OnRename(); };
 
         m_GuildName.text = GData.PlayerParams.m_GuildInfo.pName;
         m_GuildLevel.text = GData.PlayerParams.m_GuildInfo.cLevel.ToString();

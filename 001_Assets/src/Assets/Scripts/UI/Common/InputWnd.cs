@@ -28,6 +28,7 @@ public class InputWnd : MonoBehaviour {
 
 	public static InputWnd Create( Transform parentTrans, Vector3 localPos, string pTitle, string pText, string pInput, OnCallBack tOnOKBack, OnCallBack tOnCancelBack = null, int nMaxChar = -1 ) {
 		InputWnd tempWnd = GData.dataLoadManager.LoadObject("InputWnd", "ResGUI/CommonWnd/").GetComponent<InputWnd>();
+		tempWnd.m_Input2 = null; // the one-line prefab has no second field
 		tempWnd.transform.parent = parentTrans;
 		tempWnd.transform.localPosition = localPos;
 		NGUITools.SetActive( tempWnd.gameObject, true );

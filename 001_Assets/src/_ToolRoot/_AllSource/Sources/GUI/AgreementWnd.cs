@@ -24,11 +24,18 @@ public class AgreementWnd : MonoBehaviour
     public TextWrapper m_CachedWrapper;
     public BoxCollider m_OKCollider;
     public UILabel m_OKText;
+    public BoxCollider m_CancelCollider;
 
     public uint cServerID;
     public string pAccount = string.Empty;
 
     private List<TextWrapper> m_Wrappers = new List<TextWrapper>();
+
+    protected void Start()
+    {
+        UIEventListener.Get(this.m_OKCollider.gameObject).onClick = delegate { this.OnOK(); };
+        UIEventListener.Get(this.m_CancelCollider.gameObject).onClick = delegate { this.OnCancel(); };
+    }
 
     protected void LateUpdate()
     {

@@ -13,9 +13,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         /// </summary>
         public enum MEMBER_TYPE
         {
-            MEMBER_TYPE_MEMBER,
-            MEMBER_TYPE_SUBMASTER,
-            MEMBER_TYPE_MASTER,
+            MEMBER_TYPE_MEMBER = 1,
+            MEMBER_TYPE_SUBMASTER = 99,     // 继任者 (SocialMenuWnd)
+            MEMBER_TYPE_MASTER = 100,       // 会长 (SocialMenuWnd)
         }
 
         public A2M_ChangeMemberLevel()

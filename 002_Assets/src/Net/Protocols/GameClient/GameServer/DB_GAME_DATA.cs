@@ -13,7 +13,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         /// </summary>
         public enum FLAGS : long
         {
-            _63_FIRST_CHARGE_GIFT = long.MinValue,
+            _63_FIRST_CHARGE_GIFT = 1L << 62,
         }
 
         public DB_GAME_DATA()

@@ -132,6 +132,7 @@ namespace TELRELIN.NetworkTasks
                 IPAddress address = Array.Find(Dns.GetHostAddresses(server.ipaddress), delegate(IPAddress a) { return a.AddressFamily == AddressFamily.InterNetwork; });
                 m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 m_Socket.Blocking = false;
+                m_Socket.NoDelay = true;       // each request leaves at once, answered or not
                 m_Socket.Connect(new IPEndPoint(address, server.port));
             }
             catch (SocketException e)
@@ -319,6 +320,7 @@ namespace TELRELIN.NetworkTasks
             NetworkTask t = (NetworkTask)GData.GetTask(TaskType.NetworkTask);
             if (null == t || t.ConnectStatus != ConnectStatus.Connected)
             {
+                ShowConnectingObject(5.0f);     //ends in Connecting.D_Disconnected: reconnect, then the backup list is resent
                 if (null != callBack)
                 {
                     callBack(false, param);

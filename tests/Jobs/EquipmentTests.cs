@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace Tests
+{
+    // J11 equipment: a hero's menu → EquipWnd → EquipUpgradeWnd: pick smith stones (ItemSelectWnd), pay; once without enough gold.
+    public class EquipmentTests
+    {
+        [Fact]
+        public void UpgradesAWeaponWithSmithStones()
+        {
+            string items = ", \"ItemDatas\": [ { \"lUniqID\": 903, \"uNum\": 2, \"uXID\": 3004 }, { \"lUniqID\": 905, \"uNum\": 3, \"uXID\": 3003 }, { \"lUniqID\": 906, \"uNum\": 1, \"uXID\": 1003 } ]";
+            string replies = "\"C2M_SmithEquip\": [ [ { \"protocol\": \"M2C_SmithEquip\", \"fields\": { \"cResult\": 6, \"cEquipType\": 1 } } ], " +
+                "[ { \"protocol\": \"M2C_SmithEquip\", \"fields\": { \"cResult\": 5, \"cEquipType\": 1, \"accResData\": " + HeroTests.Res +
+                ", \"uUpgradeStatus\": [ 0, 1, 0, 0 ], \"uBouns\": 1, \"aHeroDBData\": " + HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1, \"uWReinATK\": 1") + " } } ] ]";
+            string screen = JobRun.Run(HeroTests.Player(35, HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1"), items, replies), JobRun.ToMainScreen +
+                "tap m_MainMenu#3\nwait 1\ntap m_HeroBallBtn#1\nwait 1\ntap m_Btns#2\nwait 2\nshow\ntap m_EquipBtns#1\nwait 2\n" +
+                "tap m_TheEightL\nwait 3\ntap m_Section#2\nwait 1\nshow\ntap m_Bg#2\ntap m_Bg#3\ntap m_BtnConfirm\nwait 1\nshow\n" +
+                "tap m_MoneyBtn\ntap m_OK\nwait 1\nshow\ntap m_OK\ntap m_MoneyBtn\ntap m_OK\nwait 4\nshow\n");
+            Assert.Contains("EquipWndObj1/m_EquipName  \"Iron Sword\"", screen);
+            Assert.Contains("EquipWndObj2/m_EquipName  \"Leather Armor\"", screen);
+            // the stones only: the rank-up stone is no upgrade material
+            Assert.Contains("ItemSelectWnd/m_Grid/3004/m_ItemNum  \"X2\"", screen);
+            Assert.DoesNotContain("ItemSelectWnd/m_Grid/1003", screen);
+            Assert.Contains("EquipUpgradeWnd/m_UpgradeEquipSpend  \"Gold5000\"", screen);
+            Assert.Contains("EquipUpgradeWnd/m_SuccessOdds  \"60%\"", screen);
+            Assert.Contains("<- C2M_SmithEquip {\"lHeroUID\":1,\"lUpgradeItemUIDs\":[903,905],\"nCostMoney\":5000,\"cEquipType\":1}", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Not enough gold.\"", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Equipment upgraded.\\nATK + 1\"", screen);
+            Assert.Contains("EquipUpgradeWnd/m_HeroEquipStatusArea/Equip_GrGrowed0", screen);
+        }
+    }
+}
