@@ -134,6 +134,7 @@ public class GameServer
     {
         Connection c = new Connection();
         c.socket = m_Listener.AcceptSocket();
+        c.socket.NoDelay = true;    // every reply leaves at once: a second reply to one request is not held back
         c.number = ++m_ConnectionCount;
         m_Connections.Add(c);
         Log("#" + c.number + " connected");

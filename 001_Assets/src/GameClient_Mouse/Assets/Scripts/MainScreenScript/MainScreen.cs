@@ -172,6 +172,7 @@ public class MainScreen : MonoBehaviour
         UIEventListener.Get(m_MainMenu[2].gameObject).onClick += new UIEventListener.VoidDelegate(OpenHeroWnd);
         UIEventListener.Get(m_MainMenu[3].gameObject).onClick += new UIEventListener.VoidDelegate(OpenShopWnd);
         UIEventListener.Get(m_MainMenu[4].gameObject).onClick += new UIEventListener.VoidDelegate(UpdateSociaData);
+        UIEventListener.Get(m_Rename).onClick += delegate { OnRename(); };
 
         m_MenuBottoms.SetBlock(false,true);
 

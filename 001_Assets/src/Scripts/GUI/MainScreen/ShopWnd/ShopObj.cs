@@ -273,12 +273,12 @@ public class ShopObj : MonoBehaviour
                 if (m_CurrencyType == 3 && m_ShopData.cShopProductType != 1)
                 {
                     string comment = GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT ? string.Format(GameData._STRINGDATA_.GetString(4923), GameData._STRINGDATA_.GetString(8228) + m_ShopData.uShopProductPrice, m_ShopData.pShopProductName) : string.Format(GameData._STRINGDATA_.GetString(4923), m_ShopData.uShopProductPrice + GameData._STRINGDATA_.GetString(8228), "1" + GameData._STRINGDATA_.GetString(4905) + m_ShopData.pShopProductName);
-                    AlertYesNo.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), comment, BuyShopItem, null, GameData._STRINGDATA_.GetString(46), GameData._STRINGDATA_.GetString(47), true, false, false);
+                    AlertYesNo.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), comment, BuyPvPShopItem, null, GameData._STRINGDATA_.GetString(46), GameData._STRINGDATA_.GetString(47), true, false, false);
                 }
                 else if (m_CurrencyType == 6 && m_ShopData.cShopProductType != 1)
                 {
                     string comment = GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT ? string.Format(GameData._STRINGDATA_.GetString(4923), GameData._STRINGDATA_.GetString(8317) + m_ShopData.uShopProductPrice, m_ShopData.pShopProductName) : string.Format(GameData._STRINGDATA_.GetString(4923), m_ShopData.uShopProductPrice + GameData._STRINGDATA_.GetString(8317), "1" + GameData._STRINGDATA_.GetString(4905) + m_ShopData.pShopProductName);
-                    AlertYesNo.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), comment, BuyShopItem, null, GameData._STRINGDATA_.GetString(46), GameData._STRINGDATA_.GetString(47), true, false, false);
+                    AlertYesNo.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), comment, BuyPvEShopItem, null, GameData._STRINGDATA_.GetString(46), GameData._STRINGDATA_.GetString(47), true, false, false);
                 }
                 else
                 {

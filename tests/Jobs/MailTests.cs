@@ -1,0 +1,55 @@
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    // J7 mail: MainWnd's mail button → the list (pages, unread filter) → read a mail, take its gifts, delete it → write one.
+    public class MailTests
+    {
+        // the login scenario with the tutorial done (every new-hand flag set) and the replies of tests/Jobs/scenarios/NAME;
+        // replies to a request the login already answers are sent after the login's own
+        internal static string LoginWith(string name)
+        {
+            JObject scenario = JObject.Parse(JobRun.Login());
+            scenario["replies"]["C2M_MapLogin"][0]["fields"]["SelfData"]["lFlag"] = -1L;
+            foreach (JProperty reply in JObject.Parse(JobRun.Scenario("../../tests/Jobs/scenarios/" + name)).Properties())
+            {
+                JArray login = scenario["replies"][reply.Name] as JArray;
+                if (login == null)
+                    scenario["replies"][reply.Name] = reply.Value;
+                else
+                    foreach (JToken item in (JArray)reply.Value)
+                        login.Add(item);
+            }
+            return scenario.ToString();
+        }
+
+        [Fact]
+        public void ListsReadsTakesGiftsDeletesAndWritesMail()
+        {
+            string screen = JobRun.Run(LoginWith("mail.json"), JobRun.ToMainScreen +
+                "tap m_MainMenu#1\nwait 1\ntap m_MailBtn\nwait 1\nshow\n" +
+                "drag m_DragConent#1 -80 0\nwait 2\nshow\ntap m_UnReadBtn\nwait 1\nshow\n" +
+                "tap MailObj#1\nwait 1\nshow\ntap m_Respond\nwait 1\nshow\ntap m_Delete\nwait 1\n" +
+                // a mail without a title is not sent
+                "tap m_WriteMailBtn\nwait 1\ntype m_Receiver Bren\ntype m_Content Thanks!\ntap m_Send\nwait 1\nshow\ntap m_OK\n" +
+                "type m_Title Re: Hi there\ntap m_Send\ntap m_SendConfirm\nwait 1\nshow\n");
+            Assert.Contains("MailObj/m_MailTitle  \"Welcome gift\"", screen);
+            Assert.Contains("MailObj/m_SenderName  \"Bren\"", screen);
+            Assert.Contains("MailWnd/m_MailPage  \"2/2\"", screen);
+            Assert.Contains("<- C2M_LoadMailList {\"bUnReadOnly\":true,\"nPage\":1}", screen);
+            Assert.Contains("MailWnd/m_MailCount  \"1 mails\"", screen);
+            Assert.Contains("MailRead/m_Content  \"Thanks for playing!\"", screen);
+            Assert.Contains("GiftObj/m_Num  \"x500\"", screen);
+            Assert.Contains("<- C2M_GetMailGift {\"lID\":12}", screen);
+            Assert.Contains("GiftObj/m_Pic  sprite=attaendancebook_stamp", screen);
+            Assert.Contains("MainScreen/m_Money  \"52500\"", screen);
+            Assert.Contains("<- C2M_DeleteMail {\"lMaiIDs\":[12]}", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Enter a title.\"", screen);
+            Assert.Single(Regex.Matches(screen, "<- C2M_SendMail"));
+            Assert.Contains("<- C2M_SendMail {\"pRName\":\"Bren\",\"pTitle\":\"Re: Hi there\",\"pContent\":\"Thanks!\",\"lFAid\":0}", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Mail sent.\"", screen);
+        }
+    }
+}
