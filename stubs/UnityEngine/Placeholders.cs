@@ -197,13 +197,20 @@ namespace UnityEngine
         {
             foreach (MethodInfo m in walked.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
             {
-                List<FieldInfo> lengths = new List<FieldInfo>(), own = new List<FieldInfo>();
+                List<FieldInfo> own = new List<FieldInfo>();
                 FieldInfo last = null;
                 WalkIL(m, (code, il, at) =>
                 {
                     if (last != null)
                     {
-                        if (code == System.Reflection.Emit.OpCodes.Ldlen) lengths.Add(last);
+                        // a loop's bound goes with the own arrays its body read: a for loop tests its bound after the body
+                        if (code == System.Reflection.Emit.OpCodes.Ldlen)
+                        {
+                            List<FieldInfo> list;
+                            if (!s_InStep.TryGetValue(last, out list)) s_InStep[last] = list = new List<FieldInfo>();
+                            list.AddRange(own);
+                            own.Clear();
+                        }
                         int c = code.Value >= 0x16 && code.Value <= 0x1E ? code.Value - 0x16 : code == System.Reflection.Emit.OpCodes.Ldc_I4_S ? (sbyte)il[at] : -1, old;
                         if (c >= 0 && (!s_ConstIndex.TryGetValue(last, out old) || c > old)) s_ConstIndex[last] = c;
                         last = null;
@@ -215,12 +222,6 @@ namespace UnityEngine
                     if (g.IsPublic || g.IsDefined(typeof(SerializeField), true)) last = g;
                     else own.Add(g);
                 });
-                foreach (FieldInfo f in lengths)
-                {
-                    List<FieldInfo> list;
-                    if (!s_InStep.TryGetValue(f, out list)) s_InStep[f] = list = new List<FieldInfo>();
-                    list.AddRange(own);
-                }
             }
             foreach (Type nested in walked.GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public))
                 WalkLoops(type, nested);
