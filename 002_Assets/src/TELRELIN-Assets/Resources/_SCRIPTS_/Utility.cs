@@ -19,10 +19,10 @@ namespace TELRELIN
             get { return System.Threading.Interlocked.Decrement(ref m_lUnique); }
         }
 
-        /// <summary>遊戲啟動時呼叫: 亂數來源重新產生, 本機唯一ID 從頭遞減</summary>
+        /// <summary>遊戲啟動時呼叫: 亂數來源由引擎的亂數重新產生, 本機唯一ID 從頭遞減</summary>
         public static void Initialize()
         {
-            m_Random = new Random();
+            m_Random = new Random(UnityEngine.Random.Range(0, int.MaxValue));
             m_lUnique = 0;
         }
 
