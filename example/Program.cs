@@ -13,11 +13,10 @@ using UnityEngine;
 
 /*
  * dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT]
- *                                 [--patch-port N] [--data DIR]
  *
  * The country defaults to $GAME_COUNTRY, else to GameMainObject's own default (FY). The patch server takes a free
- * port unless one is given; the game server listens on the port connection.xml names. --data keeps PlayerPrefs and
- * the download cache in DIR between runs; without it every run starts from a fresh folder.
+ * port; the game server listens on the port connection.xml names. Every run starts from a fresh folder for
+ * PlayerPrefs and the download cache.
  *
  * Script, one command a line (# starts a comment):
  *   tap NAME[#N]          tap the N-th (from 1) active object named NAME, as UICamera sends a touch
@@ -30,7 +29,7 @@ using UnityEngine;
  */
 public static class Example
 {
-	const string Usage = "usage: dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT] [--patch-port N] [--data DIR]";
+	const string Usage = "usage: dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT]";
 
 	// Frames run after a tap, a typed text or a key, so that the game and the servers answer it.
 	const int SettleFrames = 10;
@@ -40,10 +39,8 @@ public static class Example
 
 	public static int Main(string[] args)
 	{
-		string scenario = null, script = null, data = null;
-		s_Failures = 0;
+		string scenario = null, script = null;
 		string country = Environment.GetEnvironmentVariable("GAME_COUNTRY");
-		int patchPort = 0;
 		for (int i = 0; i < args.Length; i++)
 		{
 			string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -52,8 +49,6 @@ public static class Example
 				case "--scenario": scenario = value; break;
 				case "--script": script = value; break;
 				case "--country": country = value; break;
-				case "--patch-port": patchPort = int.Parse(value, CultureInfo.InvariantCulture); break;
-				case "--data": data = value; break;
 				default: Console.Error.WriteLine(Usage); return 2;
 			}
 		}
@@ -71,11 +66,8 @@ public static class Example
 
 		string root = FindRoot();
 		string patchRoot = Path.Combine(root, "002_Assets", "Data");
-		if (patchPort == 0)
-			patchPort = FreePort();
-		bool freshData = data == null;
-		if (freshData)
-			data = Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"));
+		int patchPort = FreePort();
+		string data = Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 
 		// PatchSettings: WWWResLoader.SetWWWURL points at the patch server through these (only the last part of a path counts there)
@@ -109,10 +101,7 @@ public static class Example
 		finally
 		{
 			Servers.Stop();
-			if (freshData)
-			{
-				try { Directory.Delete(data, true); } catch (IOException) { }
-			}
+			try { Directory.Delete(data, true); } catch (IOException) { }
 		}
 		return s_Failures == 0 ? 0 : 1;
 	}

@@ -18,8 +18,8 @@ public static class NGUITools
 	public static void AddWidgetCollider(GameObject go)
 	{
 		if (go == null) return;
-		Component[] found = go.GetComponents(typeof(BoxCollider));
-		BoxCollider box = found.Length > 0 ? (BoxCollider)found[0] : go.AddComponent<BoxCollider>();
+		BoxCollider box = First<BoxCollider>(go);
+		if (box == null) box = go.AddComponent<BoxCollider>();
 		Vector4 b;
 		if (CalculateBounds(go.transform, go.transform, out b))
 		{
@@ -33,13 +33,20 @@ public static class NGUITools
 		}
 	}
 
+	// The first T on the object, without adding one (asking a placeholder for a component adds it).
+	internal static T First<T>(GameObject go) where T : Component
+	{
+		Component[] found = go.GetComponents(typeof(T));
+		return found.Length > 0 ? (T)found[0] : null;
+	}
+
 	// The nearest T on the object or above it, without adding one.
 	internal static T FindInParents<T>(GameObject go) where T : Component
 	{
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
-			Component[] found = t.gameObject.GetComponents(typeof(T));
-			if (found.Length > 0) return (T)found[0];
+			T found = First<T>(t.gameObject);
+			if (found != null) return found;
 		}
 		return null;
 	}

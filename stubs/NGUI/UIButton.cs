@@ -3,40 +3,25 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	GameObject mTweenTarget;
 	bool mEnabled = true;
 
-	// The object whose look follows the button's state: the button itself unless set.
-	public GameObject tweenTarget
-	{
-		get
-		{
-			if (mTweenTarget == null) mTweenTarget = gameObject;
-			return mTweenTarget;
-		}
-		set { mTweenTarget = value; }
-	}
+	// The object whose look follows the button's state: the button itself.
+	public GameObject tweenTarget { get { return gameObject; } }
 
 	// A disabled button takes no taps: its collider is switched off with it.
 	public bool isEnabled
 	{
 		get
 		{
-			Collider c = FirstCollider(gameObject);
+			Collider c = NGUITools.First<Collider>(gameObject);
 			return c != null ? c.enabled : mEnabled;
 		}
 		set
 		{
 			mEnabled = value;
-			Collider c = FirstCollider(gameObject);
+			Collider c = NGUITools.First<Collider>(gameObject);
 			if (c != null) c.enabled = value;
 		}
-	}
-
-	internal static Collider FirstCollider(GameObject go)
-	{
-		Component[] cs = go.GetComponents(typeof(Collider));
-		return cs.Length > 0 ? (Collider)cs[0] : null;
 	}
 }
 

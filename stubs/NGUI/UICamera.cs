@@ -20,8 +20,8 @@ public class UICamera : MonoBehaviour
 			foreach (GameObject go in Host.AllObjects())
 			{
 				if (!go.activeInHierarchy) continue;
-				Component[] cams = go.GetComponents(typeof(Camera));
-				if (cams.Length > 0) return (Camera)cams[0];
+				Camera cam = NGUITools.First<Camera>(go);
+				if (cam != null) return cam;
 			}
 			return null;
 		}

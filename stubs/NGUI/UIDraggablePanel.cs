@@ -6,7 +6,6 @@ public class UIDraggablePanel : MonoBehaviour
 	public enum DragEffect
 	{
 		None,
-		Momentum,
 		MomentumAndSpring,
 	}
 

@@ -16,7 +16,6 @@ public class UIEventListener : MonoBehaviour
 	void OnClick() { if (onClick != null) onClick(gameObject); }
 	void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
 	void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
-	void OnDrop(GameObject go) { if (onDrop != null) onDrop(gameObject, go); }
 
 	// The object's listener, added when it has none.
 	public static UIEventListener Get(GameObject go)

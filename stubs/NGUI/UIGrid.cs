@@ -7,7 +7,6 @@ public class UIGrid : MonoBehaviour
 	public enum Arrangement
 	{
 		Horizontal,
-		Vertical,
 	}
 
 	public Arrangement arrangement = Arrangement.Horizontal;
@@ -42,7 +41,7 @@ public class UIGrid : MonoBehaviour
 		mResetPanel = bResetPanel;
 	}
 
-	// Places the active children in cells, left to right then top to bottom (Horizontal) or top to bottom then left to right (Vertical).
+	// Places the active children in cells, left to right then top to bottom.
 	public void Reposition()
 	{
 		List<Transform> list = new List<Transform>();
@@ -57,9 +56,7 @@ public class UIGrid : MonoBehaviour
 		foreach (Transform t in list)
 		{
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
 				x = 0;

@@ -55,8 +55,13 @@ public class UISlider : MonoBehaviour
 	// 0 to 1, snapped to numberOfSteps when there are more than one.
 	public float sliderValue
 	{
-		get { return Stepped(mValue); }
-		set { Set(value); }
+		get { return mSteps > 1 ? Mathf.Round(mValue * (mSteps - 1)) / (mSteps - 1) : mValue; }
+		set
+		{
+			float before = sliderValue;
+			mValue = Mathf.Clamp01(value);
+			Notify(before);
+		}
 	}
 
 	public int numberOfSteps
@@ -68,19 +73,6 @@ public class UISlider : MonoBehaviour
 			mSteps = value;
 			Notify(before);
 		}
-	}
-
-	float Stepped(float v)
-	{
-		if (mSteps > 1) return Mathf.Round(v * (mSteps - 1)) / (mSteps - 1);
-		return v;
-	}
-
-	void Set(float value)
-	{
-		float before = sliderValue;
-		mValue = Mathf.Clamp01(value);
-		Notify(before);
 	}
 
 	// A changed value goes up to the window holding the slider as OnSliderChange, as the prefabs wire it.

@@ -179,11 +179,5 @@ public class UIFont : MonoBehaviour
 public class BMFont
 {
 	// A blank font's glyph size in pixels.
-	int mSize = 24;
-
-	public int charSize
-	{
-		get { return mSize; }
-		set { mSize = value; }
-	}
+	public int charSize { get { return 24; } }
 }

@@ -7,9 +7,6 @@ public class UISprite : UIWidget
 	public enum FillDirection
 	{
 		Horizontal,
-		Vertical,
-		Radial90,
-		Radial180,
 		Radial360,
 	}
 
@@ -121,8 +118,8 @@ public class UISprite : UIWidget
 		Transform p = transform.parent;
 		if (p != null)
 		{
-			Component[] ws = p.gameObject.GetComponents(typeof(UIWidget));
-			if (ws.Length > 0) c = ((UIWidget)ws[0]).color;
+			UIWidget w = NGUITools.First<UIWidget>(p.gameObject);
+			if (w != null) c = w.color;
 		}
 		c.a = alpha;
 		color = c;

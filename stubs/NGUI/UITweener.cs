@@ -144,8 +144,7 @@ public abstract class UITweener : MonoBehaviour
 	// The first widget on the object, without adding one.
 	protected UIWidget Widget()
 	{
-		Component[] ws = gameObject.GetComponents(typeof(UIWidget));
-		return ws.Length > 0 ? (UIWidget)ws[0] : null;
+		return NGUITools.First<UIWidget>(gameObject);
 	}
 }
 
@@ -220,8 +219,8 @@ public class TweenPosition : UITweener
 	// Moves the object from where it is to pos over duration seconds.
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		Component[] found = go.GetComponents(typeof(TweenPosition));
-		TweenPosition comp = found.Length > 0 ? (TweenPosition)found[0] : go.AddComponent<TweenPosition>();
+		TweenPosition comp = NGUITools.First<TweenPosition>(go);
+		if (comp == null) comp = go.AddComponent<TweenPosition>();
 		comp.from = go.transform.localPosition;
 		comp.to = pos;
 		comp.duration = duration;

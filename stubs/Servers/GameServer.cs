@@ -215,8 +215,6 @@ public class GameServer
     {
         if (entry == null)
             return new JArray();
-        if (entry is JObject)
-            return new JArray(entry);
         JArray list = (JArray)entry;
         if (list.Count == 0 || !(list[0] is JArray))
             return list;

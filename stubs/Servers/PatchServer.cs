@@ -26,19 +26,22 @@ public class PatchServer
     static readonly Regex PackName = new Regex(@"^ests\.[^.]+\.(.+)\.unity3d$");
     static readonly DateTimeOffset PackTime = new DateTimeOffset(2015, 1, 1, 0, 0, 0, TimeSpan.Zero);
 
+    // root's files served by name (connection.xml under its other names too)
+    static readonly string[] Files = { "connection.xml", "agreement.txt", "buypointlaws.txt" };
+
     HttpListener m_Listener;
     Thread m_Thread;
-    byte[] m_Connection;
-    byte[] m_Agreement;
-    byte[] m_BuyPointLaws;
+    readonly Dictionary<string, byte[]> m_Files = new Dictionary<string, byte[]>();
     readonly Dictionary<string, byte[]> m_Packs = new Dictionary<string, byte[]>();
 
     public static PatchServer Start(string host, int port, string root)
     {
         PatchServer server = new PatchServer();
-        server.m_Connection = File.ReadAllBytes(Path.Combine(root, "connection.xml"));
-        server.m_Agreement = File.ReadAllBytes(Path.Combine(root, "agreement.txt"));
-        server.m_BuyPointLaws = File.ReadAllBytes(Path.Combine(root, "buypointlaws.txt"));
+        foreach (string name in Files)
+        {
+            server.m_Files[name] = File.ReadAllBytes(Path.Combine(root, name));
+        }
+        server.m_Files["getconnection.php"] = server.m_Files["getuoconnection.php"] = server.m_Files["connection.xml"];
 
         string[] tables = Directory.GetFiles(Path.Combine(root, "xml"), "*.xml");
         Array.Sort(tables, StringComparer.Ordinal);
@@ -103,15 +106,7 @@ public class PatchServer
             {
                 context = m_Listener.GetContext();
             }
-            catch (HttpListenerException)
-            {
-                return;
-            }
-            catch (ObjectDisposedException)
-            {
-                return;
-            }
-            catch (InvalidOperationException)
+            catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
             {
                 return;
             }
@@ -133,22 +128,11 @@ public class PatchServer
         string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
         string name = path.Substring(path.LastIndexOf('/') + 1);
 
-        byte[] body = null;
+        byte[] body;
         string type = "application/octet-stream";
-        if (name == "connection.xml" || name == "getconnection.php" || name == "getuoconnection.php")
+        if (m_Files.TryGetValue(name, out body))
         {
-            body = m_Connection;
-            type = "text/xml; charset=utf-8";
-        }
-        else if (name == "agreement.txt")
-        {
-            body = m_Agreement;
-            type = "text/plain; charset=utf-8";
-        }
-        else if (name == "buypointlaws.txt")
-        {
-            body = m_BuyPointLaws;
-            type = "text/plain; charset=utf-8";
+            type = name.EndsWith(".txt", StringComparison.Ordinal) ? "text/plain; charset=utf-8" : "text/xml; charset=utf-8";
         }
         else
         {

@@ -12,11 +12,11 @@ public static class Servers
     public const string Host = "127.0.0.1";
     public const int DefaultPatchPort = 8080;
     public const int DefaultGamePort = 9000;
+    const string Usage = "usage: Servers [--patch-port N] [--game-port N] [--root DIR] [--scenario FILE]";
 
     static PatchServer s_PatchServer;
     static GameServer s_GameServer;
 
-    public static PatchServer Patch { get { return s_PatchServer; } }
     public static GameServer Game { get { return s_GameServer; } }
 
     // patchRoot: the folder the patch server serves from; scenarioPath: the game server's replies (null: none)
@@ -47,23 +47,18 @@ public static class Servers
         int gamePort = DefaultGamePort;
         string root = "002_Assets/Data";
         string scenario = null;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        for (int i = 0; i < args.Length; i += 2)
         {
-            switch (args[i])
+            switch (i + 1 < args.Length ? args[i] : "")
             {
                 case "--patch-port": patchPort = int.Parse(args[i + 1]); break;
                 case "--game-port": gamePort = int.Parse(args[i + 1]); break;
                 case "--root": root = args[i + 1]; break;
                 case "--scenario": scenario = args[i + 1]; break;
                 default:
-                    Console.Error.WriteLine("usage: Servers [--patch-port N] [--game-port N] [--root DIR] [--scenario FILE]");
+                    Console.Error.WriteLine(Usage);
                     return 2;
             }
-        }
-        if (args.Length % 2 != 0)
-        {
-            Console.Error.WriteLine("usage: Servers [--patch-port N] [--game-port N] [--root DIR] [--scenario FILE]");
-            return 2;
         }
 
         Start(patchPort, root, gamePort, scenario);

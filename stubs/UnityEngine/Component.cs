@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInParent<T>() where T : Component { return (T)transform.InParent(typeof(T)); }
         public T[] GetComponentsInChildren<T>() where T : Component { return transform.AllInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return transform.AllInChildren<T>(includeInactive); }
 
@@ -57,7 +56,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Coroutines.Start(this, routine, null);
+            return Coroutines.Start(this, routine);
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -78,10 +77,8 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            return Coroutines.Start(this, e, methodName);
+            return Coroutines.Start(this, e);
         }
-
-        public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
     }

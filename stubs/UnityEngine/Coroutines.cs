@@ -17,22 +17,18 @@ namespace UnityEngine
 
     public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
-    public partial class AsyncOperation : YieldInstruction
-    {
-        // Loading here is done at once.
-        public bool isDone { get { return true; } }
-    }
+    // Loading here is done at once: nothing waits for it.
+    public partial class AsyncOperation : YieldInstruction { }
 
     public sealed partial class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal string m_Name;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Finished;
         internal Coroutines.Phase m_Phase;
         internal float m_ResumeTime;
         internal int m_Frame;
-        internal object m_WaitFor;
+        internal WWW m_WaitFor;
         internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
     }
 
@@ -47,7 +43,7 @@ namespace UnityEngine
             s_Running.Clear();
         }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy || !owner.gameObject.IsInScene)
@@ -55,7 +51,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Name = name };
+            Coroutine co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             s_Running.Add(co);
             owner.m_Coroutines++;
@@ -113,7 +109,7 @@ namespace UnityEngine
                 co.m_ResumeTime = 0f;
                 if (y is WaitForEndOfFrame) { co.m_Phase = Phase.EndOfFrame; return; }
                 if (y is WaitForFixedUpdate) { co.m_Phase = Phase.FixedUpdate; return; }
-                if (y is WWW || y is AsyncOperation) co.m_WaitFor = y;
+                co.m_WaitFor = y as WWW;
                 co.m_Phase = Phase.Update;
                 return;
             }
@@ -135,11 +131,7 @@ namespace UnityEngine
         {
             if (co.m_Phase != Phase.EndOfFrame && co.m_Frame >= Time.frameCount) return false;
             if (co.m_ResumeTime > 0f && Time.time < co.m_ResumeTime) return false;
-            WWW www = co.m_WaitFor as WWW;
-            if (www != null && !www.isDone) return false;
-            AsyncOperation op = co.m_WaitFor as AsyncOperation;
-            if (op != null && !op.isDone) return false;
-            return true;
+            return co.m_WaitFor == null || co.m_WaitFor.isDone;
         }
 
         internal static void Resume(Phase phase)
@@ -151,12 +143,6 @@ namespace UnityEngine
                 co.m_WaitFor = null;
                 Advance(co);
             }
-        }
-
-        internal static void Stop(MonoBehaviour owner, string name)
-        {
-            foreach (Coroutine co in s_Running.ToArray())
-                if (co.m_Owner == owner && co.m_Name == name) Finish(co);
         }
 
         internal static void StopAll(MonoBehaviour owner)

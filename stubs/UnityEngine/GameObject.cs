@@ -48,11 +48,7 @@ namespace UnityEngine
             }
         }
 
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
+        public bool active { get { return activeInHierarchy; } }
 
         internal bool IsInScene
         {
@@ -129,21 +125,6 @@ namespace UnityEngine
             bool received = Messages.Send(this, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = Broadcast(this, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        static bool Broadcast(GameObject go, string methodName, object parameter)
-        {
-            bool received = Messages.Send(go, methodName, parameter);
-            foreach (Transform c in go.m_Transform.m_Children.ToArray())
-                if (c.gameObject.activeInHierarchy) received |= Broadcast(c.gameObject, methodName, parameter);
-            return received;
         }
 
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)

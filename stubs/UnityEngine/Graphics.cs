@@ -1,14 +1,10 @@
 // Stands in for the Unity engine: rendering, audio, animation and physics objects, blank placeholders that keep their state.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public partial class Texture : Object
-    {
-        public int width, height;
-    }
+    public partial class Texture : Object { }
 
     public enum TextureFormat
     {
@@ -17,11 +13,9 @@ namespace UnityEngine
 
     public partial class Texture2D : Texture
     {
-        Texture2D() { }
+        internal Texture2D() { }
 
-        internal Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { }
 
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
@@ -45,8 +39,6 @@ namespace UnityEngine
         public Shader shader;
         public Texture mainTexture;
         public Color color = Color.white;
-
-        Material() { }
 
         public Material(Shader shader) { this.shader = shader; }
 
@@ -91,7 +83,8 @@ namespace UnityEngine
 
         public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.identity; } }
 
-        public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(position), transform.rotation * Vector3.forward); }
+        // No physics here: a ray hits nothing, so it carries nothing.
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
 
         // An orthographic camera: the screen's height spans twice orthographicSize.
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -107,7 +100,6 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         public bool enabled = true;
-        public Material material;
     }
 
     public partial class Collider : Component
@@ -126,16 +118,9 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
     }
 
-    public partial struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-    }
+    public partial struct Ray { }
 
-    public partial struct RaycastHit
-    {
-        public Vector3 point;
-    }
+    public partial struct RaycastHit { }
 
     public enum WrapMode
     {
@@ -247,7 +232,6 @@ namespace UnityEngine
     public static partial class Physics
     {
         public static void IgnoreLayerCollision(int layer1, int layer2) { }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
     }
 
     public partial struct LayerMask

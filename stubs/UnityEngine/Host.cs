@@ -52,18 +52,8 @@ namespace UnityEngine
             }
         }
 
-        // Steps frames for the given simulated seconds.
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / FrameStep);
-            for (int i = 0; i < frames; i++) Step();
-        }
-
         // The key is down during the next frame.
         public static void PressKey(KeyCode key) { Input.Press(key); }
-
-        // A touch at a screen position during the next frame.
-        public static void Touch(Vector2 position) { Input.Touch(position, TouchPhase.Began); }
 
         // The scene's top-level objects, in creation order.
         public static List<GameObject> Roots()

@@ -148,14 +148,13 @@ namespace UnityEngine
             if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) return true;
-            Assembly a = f.DeclaringType.Assembly;
-            return a != typeof(Cloner).Assembly ? IsStandIn(a) : f.DeclaringType != typeof(Runtime);
+            return IsStandIn(f.DeclaringType.Assembly);
         }
 
-        static bool IsStandIn(Assembly a)
+        internal static bool IsStandIn(Assembly a)
         {
             string n = a.GetName().Name;
-            return n == "NGUI" || n == "Plugins";
+            return n == "UnityEngine" || n == "NGUI" || n == "Plugins";
         }
 
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)

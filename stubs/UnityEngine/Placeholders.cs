@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -35,12 +36,6 @@ namespace UnityEngine
             return named != null && named.IsSubclassOf(type) && CanAdd(named) ? named : type;
         }
 
-        static bool IsStandIn(Type t)
-        {
-            string n = t.Assembly.GetName().Name;
-            return n == "UnityEngine" || n == "NGUI" || n == "Plugins";
-        }
-
         internal static void Fill(Component c)
         {
             if (!(c is MonoBehaviour)) return;
@@ -70,7 +65,7 @@ namespace UnityEngine
         static void FillField(Component owner, FieldInfo f)
         {
             Type t = f.FieldType;
-            bool standIn = IsStandIn(f.DeclaringType);
+            bool standIn = Cloner.IsStandIn(f.DeclaringType.Assembly);
             if (t.IsArray)
             {
                 Type e = t.GetElementType();
@@ -105,7 +100,7 @@ namespace UnityEngine
                 return;
             }
             if (!Fillable(t, standIn)) return;
-            if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && (!IsStandIn(t) || IsTween(t)) && SetAtRunTime(f)) return;
+            if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && (!Cloner.IsStandIn(t.Assembly) || IsTween(t)) && SetAtRunTime(f)) return;
             Object cur = f.GetValue(owner) as Object;
             if (!ReferenceEquals(cur, null)) return;
             f.SetValue(owner, Make(owner, t, f.Name, ParentRead(f)));
@@ -117,35 +112,26 @@ namespace UnityEngine
 
         static bool ParentRead(FieldInfo f)
         {
-            Assembly asm = f.DeclaringType.Assembly;
-            HashSet<FieldInfo> read;
-            if (!s_ParentRead.TryGetValue(asm, out read))
+            return Found(s_ParentRead, f.DeclaringType.Assembly, (m, read) =>
             {
-                read = new HashSet<FieldInfo>();
-                foreach (Type type in asm.GetTypes())
-                    foreach (MethodInfo m in type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
+                FieldInfo field = null;
+                int step = 0;
+                WalkIL(m, (code, il, at) =>
+                {
+                    string called = null;
+                    if (code == OpCodes.Call || code == OpCodes.Callvirt)
                     {
-                        FieldInfo field = null;
-                        int step = 0;
-                        WalkIL(m, (code, il, at) =>
-                        {
-                            string called = null;
-                            if (code == System.Reflection.Emit.OpCodes.Call || code == System.Reflection.Emit.OpCodes.Callvirt)
-                            {
-                                try { called = m.Module.ResolveMethod(BitConverter.ToInt32(il, at)).Name; } catch (Exception) { }
-                            }
-                            if (step == 1 && called == "get_transform") { step = 2; return; }
-                            if (step == 2 && called == "get_parent") read.Add(field);
-                            step = 0;
-                            if (code == System.Reflection.Emit.OpCodes.Ldfld)
-                            {
-                                try { field = m.Module.ResolveField(BitConverter.ToInt32(il, at)); step = 1; } catch (Exception) { }
-                            }
-                        });
+                        try { called = m.Module.ResolveMethod(BitConverter.ToInt32(il, at)).Name; } catch (Exception) { }
                     }
-                s_ParentRead[asm] = read;
-            }
-            return read.Contains(f);
+                    if (step == 1 && called == "get_transform") { step = 2; return; }
+                    if (step == 2 && called == "get_parent") read.Add(field);
+                    step = 0;
+                    if (code == OpCodes.Ldfld)
+                    {
+                        try { field = m.Module.ResolveField(BitConverter.ToInt32(il, at)); step = 1; } catch (Exception) { }
+                    }
+                });
+            }).Contains(f);
         }
 
         // A tween slot that the game's code fills (adds the tween and its finish call itself) is not wired either.
@@ -195,7 +181,7 @@ namespace UnityEngine
 
         static void WalkLoops(Type type, Type walked)
         {
-            foreach (MethodInfo m in walked.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
+            foreach (MethodInfo m in walked.GetMethods(Declared))
             {
                 List<FieldInfo> own = new List<FieldInfo>();
                 FieldInfo last = null;
@@ -204,18 +190,18 @@ namespace UnityEngine
                     if (last != null)
                     {
                         // a loop's bound goes with the own arrays its body read: a for loop tests its bound after the body
-                        if (code == System.Reflection.Emit.OpCodes.Ldlen)
+                        if (code == OpCodes.Ldlen)
                         {
                             List<FieldInfo> list;
                             if (!s_InStep.TryGetValue(last, out list)) s_InStep[last] = list = new List<FieldInfo>();
                             list.AddRange(own);
                             own.Clear();
                         }
-                        int c = code.Value >= 0x16 && code.Value <= 0x1E ? code.Value - 0x16 : code == System.Reflection.Emit.OpCodes.Ldc_I4_S ? (sbyte)il[at] : -1, old;
+                        int c = code.Value >= 0x16 && code.Value <= 0x1E ? code.Value - 0x16 : code == OpCodes.Ldc_I4_S ? (sbyte)il[at] : -1, old;
                         if (c >= 0 && (!s_ConstIndex.TryGetValue(last, out old) || c > old)) s_ConstIndex[last] = c;
                         last = null;
                     }
-                    if (code != System.Reflection.Emit.OpCodes.Ldfld) return;
+                    if (code != OpCodes.Ldfld) return;
                     FieldInfo g;
                     try { g = m.Module.ResolveField(BitConverter.ToInt32(il, at)); } catch (Exception) { return; }
                     if (g.DeclaringType != type || !g.FieldType.IsArray) return;
@@ -230,43 +216,45 @@ namespace UnityEngine
         // A script's slot for another script that the game's own code fills (a window it loads and keeps) is
         // not wired in the prefab: found by a store into the field anywhere in the game's code, constructors aside.
         static readonly Dictionary<Assembly, HashSet<FieldInfo>> s_Stored = new Dictionary<Assembly, HashSet<FieldInfo>>();
-        static Dictionary<short, System.Reflection.Emit.OpCode> s_OpCodes;
+        static Dictionary<short, OpCode> s_OpCodes;
 
         static bool SetAtRunTime(FieldInfo f)
         {
-            Assembly asm = f.DeclaringType.Assembly;
-            HashSet<FieldInfo> stored;
-            if (!s_Stored.TryGetValue(asm, out stored))
+            return Found(s_Stored, f.DeclaringType.Assembly, (m, stored) => WalkIL(m, (code, il, at) =>
             {
-                stored = new HashSet<FieldInfo>();
-                foreach (Type type in asm.GetTypes())
-                    foreach (MethodInfo m in type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
-                        CollectStores(m, stored);
-                s_Stored[asm] = stored;
-            }
-            return stored.Contains(f);
-        }
-
-        static void CollectStores(MethodInfo m, HashSet<FieldInfo> stored)
-        {
-            WalkIL(m, (code, il, at) =>
-            {
-                if (code == System.Reflection.Emit.OpCodes.Stfld)
+                if (code == OpCodes.Stfld)
                 {
                     try { stored.Add(m.Module.ResolveField(BitConverter.ToInt32(il, at))); } catch (Exception) { }
                 }
-            });
+            })).Contains(f);
+        }
+
+        const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        // The fields a walk of every method of an assembly picks out, found once for each assembly.
+        static HashSet<FieldInfo> Found(Dictionary<Assembly, HashSet<FieldInfo>> cache, Assembly asm, Action<MethodInfo, HashSet<FieldInfo>> walk)
+        {
+            HashSet<FieldInfo> found;
+            if (!cache.TryGetValue(asm, out found))
+            {
+                found = new HashSet<FieldInfo>();
+                foreach (Type type in asm.GetTypes())
+                    foreach (MethodInfo m in type.GetMethods(Declared))
+                        walk(m, found);
+                cache[asm] = found;
+            }
+            return found;
         }
 
         // Calls back each instruction of a method's body with the position of its operand.
-        static void WalkIL(MethodInfo m, Action<System.Reflection.Emit.OpCode, byte[], int> each)
+        static void WalkIL(MethodInfo m, Action<OpCode, byte[], int> each)
         {
             if (s_OpCodes == null)
             {
-                s_OpCodes = new Dictionary<short, System.Reflection.Emit.OpCode>();
-                foreach (FieldInfo op in typeof(System.Reflection.Emit.OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+                s_OpCodes = new Dictionary<short, OpCode>();
+                foreach (FieldInfo op in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
-                    var code = (System.Reflection.Emit.OpCode)op.GetValue(null);
+                    var code = (OpCode)op.GetValue(null);
                     s_OpCodes[code.Value] = code;
                 }
             }
@@ -277,20 +265,20 @@ namespace UnityEngine
             while (i < il.Length)
             {
                 short v = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
-                System.Reflection.Emit.OpCode code;
+                OpCode code;
                 if (!s_OpCodes.TryGetValue(v, out code)) return;
                 i += code.Size;
                 each(code, il, i);
                 switch (code.OperandType)
                 {
-                    case System.Reflection.Emit.OperandType.InlineNone: break;
-                    case System.Reflection.Emit.OperandType.ShortInlineBrTarget:
-                    case System.Reflection.Emit.OperandType.ShortInlineI:
-                    case System.Reflection.Emit.OperandType.ShortInlineVar: i += 1; break;
-                    case System.Reflection.Emit.OperandType.InlineVar: i += 2; break;
-                    case System.Reflection.Emit.OperandType.InlineI8:
-                    case System.Reflection.Emit.OperandType.InlineR: i += 8; break;
-                    case System.Reflection.Emit.OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+                    case OperandType.InlineNone: break;
+                    case OperandType.ShortInlineBrTarget:
+                    case OperandType.ShortInlineI:
+                    case OperandType.ShortInlineVar: i += 1; break;
+                    case OperandType.InlineVar: i += 2; break;
+                    case OperandType.InlineI8:
+                    case OperandType.InlineR: i += 8; break;
+                    case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
                     default: i += 4; break;
                 }
             }

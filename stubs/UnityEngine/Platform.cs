@@ -105,11 +105,6 @@ namespace UnityEngine
             s_Held.Add(key);
         }
 
-        internal static void Touch(Vector2 position, TouchPhase phase)
-        {
-            s_Touches.Add(new Touch { position = position, phase = phase });
-        }
-
         // Keys pressed and touches made by the host last one frame.
         internal static void EndFrame()
         {
@@ -205,7 +200,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)
         {
             object v;

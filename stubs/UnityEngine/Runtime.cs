@@ -26,8 +26,11 @@ namespace UnityEngine
         {
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null) return;
-            mb.m_Registered = true;
-            s_Behaviours.Add(mb);
+            if (!mb.m_Registered)
+            {
+                mb.m_Registered = true;
+                s_Behaviours.Add(mb);
+            }
             Refresh(mb);
         }
 
@@ -63,18 +66,7 @@ namespace UnityEngine
         {
             if (go.m_Destroyed) return;
             foreach (Component c in go.m_Components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null)
-                {
-                    if (!mb.m_Registered)
-                    {
-                        mb.m_Registered = true;
-                        s_Behaviours.Add(mb);
-                    }
-                    Refresh(mb);
-                }
-            }
+                Added(c);
             foreach (Transform t in go.transform.m_Children.ToArray())
                 Activate(t.gameObject);
         }
@@ -192,7 +184,7 @@ namespace UnityEngine
                     again = true;
                     object r = Messages.Call(mb, "Start");
                     IEnumerator e = r as IEnumerator;
-                    if (e != null && mb.m_Live) Coroutines.Start(mb, e, "Start");
+                    if (e != null && mb.m_Live) Coroutines.Start(mb, e);
                 }
             }
         }
@@ -272,7 +264,7 @@ namespace UnityEngine
                 if (m == null) continue;
                 received = true;
                 IEnumerator e = Run(mb, m, arg) as IEnumerator;
-                if (e != null) Coroutines.Start(mb, e, name);
+                if (e != null) Coroutines.Start(mb, e);
             }
             return received;
         }

@@ -68,21 +68,6 @@ namespace UnityEngine
             foreach (Transform c in m_Children.ToArray()) c.parent = null;
         }
 
-        // Find a child by name, or a descendant by a path of names separated by '/'.
-        public Transform Find(string name)
-        {
-            Transform cur = this;
-            foreach (string part in name.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform c in cur.m_Children)
-                    if (!c.m_Destroyed && c.gameObject.name == part) { next = c; break; }
-                if (next == null) return null;
-                cur = next;
-            }
-            return cur;
-        }
-
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
@@ -103,7 +88,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return m_LocalRotation.eulerAngles; }
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
@@ -177,36 +161,20 @@ namespace UnityEngine
             return null;
         }
 
-        internal Component InParent(Type type)
+        internal T[] AllInChildren<T>(bool includeInactive) where T : Component
         {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        internal Component[] AllInChildren(Type type, bool includeInactive)
-        {
-            var list = new List<Component>();
-            Collect(type, includeInactive, list);
+            var list = new List<T>();
+            Collect(includeInactive, list);
             return list.ToArray();
         }
 
-        internal T[] AllInChildren<T>(bool includeInactive) where T : Component
-        {
-            return Array.ConvertAll(AllInChildren(typeof(T), includeInactive), c => (T)c);
-        }
-
-        void Collect(Type type, bool includeInactive, List<Component> list)
+        void Collect<T>(bool includeInactive, List<T> list) where T : Component
         {
             if (!includeInactive && !gameObject.activeSelf) return;
             foreach (Component c in gameObject.m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
+                if (!c.m_Destroyed && c is T) list.Add((T)c);
             foreach (Transform t in m_Children)
-                t.Collect(type, includeInactive, list);
+                t.Collect(includeInactive, list);
         }
     }
 }

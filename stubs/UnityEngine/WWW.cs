@@ -63,7 +63,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Texture == null) m_Texture = new Texture2D(2, 2) { name = Path.GetFileName(m_Url) };
+                if (m_Texture == null) m_Texture = new Texture2D { name = Path.GetFileName(m_Url) };
                 return m_Texture;
             }
         }
@@ -88,8 +88,6 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return LoadFromCacheOrDownload(url, version, 0u); }
 
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
         {
@@ -194,17 +192,11 @@ namespace UnityEngine
             return null;
         }
 
-        static bool IsText(string entry)
-        {
-            string ext = Path.GetExtension(entry).ToLowerInvariant();
-            return ext == ".txt" || ext == ".xml" || ext == ".bytes" || ext == ".json" || ext == ".csv";
-        }
-
         // Each asset is made once and handed out again, as a bundle does.
         Object Asset(string entry, Type type)
         {
             string name = Path.GetFileNameWithoutExtension(entry);
-            bool text = IsText(entry) && (type == typeof(TextAsset) || type == typeof(Object));
+            bool text = Array.IndexOf(Assets.TextExtensions, Path.GetExtension(entry).ToLowerInvariant()) >= 0 && (type == typeof(TextAsset) || type == typeof(Object));
             if (!text && type == typeof(TextAsset)) return null;
             string key = (text ? "TextAsset" : type.FullName) + ":" + entry;
             Object asset;
@@ -215,8 +207,6 @@ namespace UnityEngine
             }
             return asset;
         }
-
-        public Object Load(string name) { return Load(name, typeof(Object)); }
 
         public Object Load(string name, Type type)
         {

@@ -10,7 +10,7 @@ namespace Tests
         [Fact]
         public void ListsPushesAgreesAndAddsFriends()
         {
-            string screen = JobRun.Run(MailTests.LoginWith("friends.json"), JobRun.ToMainScreen +
+            string screen = JobRun.Run(TutorialDoneLogin.With("friends.json"), JobRun.ToMainScreen +
                 "tap m_MainMenu#5\nwait 1\ntap MenuBtn01#1\nwait 2\nshow\ntap m_ShowTipBtn#1\nwait 1\ntap m_PushButton\nwait 1\nshow\ntap m_OK\n" +
                 "tap MenuBtn01#3\nwait 2\nshow\ntap m_RightBtn#1\nwait 1\nshow\ntap m_OK\n" +
                 "tap MenuBtn01#2\nwait 2\nshow\ntap m_RightBtn#1\nwait 1\ntap m_OK\n" +

@@ -10,7 +10,7 @@ namespace Tests
         [Fact]
         public void ListsAsksCreatesAndEntersAGuild()
         {
-            string screen = JobRun.Run(MailTests.LoginWith("guild.json"), JobRun.ToMainScreen +
+            string screen = JobRun.Run(TutorialDoneLogin.With("guild.json"), JobRun.ToMainScreen +
                 "tap m_MainMenu#5\nwait 1\ntap MenuBtn01#5\nwait 2\nshow\ntap m_ApplyBtn#1\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
                 "tap m_CreateGuildBtn\ntype m_Input Moon;Hall\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
                 "tap m_CreateGuildBtn\ntype m_Input MoonHall\ntap m_OK\nwait 3\nshow\ntap m_OK\n" +

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,15 +46,21 @@ namespace Tests
             }
         }
 
-        // The scenario of README's example (login as Ayla), with the replies of a job added to its "replies".
+        // The scenario of README's example (login as Ayla), with the replies of a job ("C2M_X": [...], ...) added to its
+        // "replies"; replies to a request the login already answers are sent after the login's own.
         public static string Login(string replies = "")
         {
-            string json = Scenario("login.json");
-            if (replies.Length == 0)
-                return json;
-            int at = json.IndexOf("\"replies\"", StringComparison.Ordinal);
-            at = json.IndexOf('{', at) + 1;
-            return json.Substring(0, at) + replies + "," + json.Substring(at);
+            JObject scenario = JObject.Parse(Scenario("login.json"));
+            foreach (JProperty reply in JObject.Parse("{" + replies + "}").Properties())
+            {
+                JArray login = scenario["replies"][reply.Name] as JArray;
+                if (login == null)
+                    scenario["replies"][reply.Name] = reply.Value;
+                else
+                    foreach (JToken item in (JArray)reply.Value)
+                        login.Add(item);
+            }
+            return scenario.ToString();
         }
 
         public static string Scenario(string name)

@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -7,28 +6,10 @@ namespace Tests
     // J7 mail: MainWnd's mail button → the list (pages, unread filter) → read a mail, take its gifts, delete it → write one.
     public class MailTests
     {
-        // the login scenario with the tutorial done (every new-hand flag set) and the replies of tests/Jobs/scenarios/NAME;
-        // replies to a request the login already answers are sent after the login's own
-        internal static string LoginWith(string name)
-        {
-            JObject scenario = JObject.Parse(JobRun.Login());
-            scenario["replies"]["C2M_MapLogin"][0]["fields"]["SelfData"]["lFlag"] = -1L;
-            foreach (JProperty reply in JObject.Parse(JobRun.Scenario("../../tests/Jobs/scenarios/" + name)).Properties())
-            {
-                JArray login = scenario["replies"][reply.Name] as JArray;
-                if (login == null)
-                    scenario["replies"][reply.Name] = reply.Value;
-                else
-                    foreach (JToken item in (JArray)reply.Value)
-                        login.Add(item);
-            }
-            return scenario.ToString();
-        }
-
         [Fact]
         public void ListsReadsTakesGiftsDeletesAndWritesMail()
         {
-            string screen = JobRun.Run(LoginWith("mail.json"), JobRun.ToMainScreen +
+            string screen = JobRun.Run(TutorialDoneLogin.With("mail.json"), JobRun.ToMainScreen +
                 "tap m_MainMenu#1\nwait 1\ntap m_MailBtn\nwait 1\nshow\n" +
                 "drag m_DragConent#1 -80 0\nwait 2\nshow\ntap m_UnReadBtn\nwait 1\nshow\n" +
                 "tap MailObj#1\nwait 1\nshow\ntap m_Respond\nwait 1\nshow\ntap m_Delete\nwait 1\n" +

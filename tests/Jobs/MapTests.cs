@@ -10,7 +10,7 @@ namespace Tests
         // Ayla past the tutorial, with the first stages cleared (Green Forest opens after 100102) and tests/Jobs/scenarios/stage.json.
         internal static string Stages()
         {
-            JObject scenario = JObject.Parse(MailTests.LoginWith("stage.json"));
+            JObject scenario = JObject.Parse(TutorialDoneLogin.With("stage.json"));
             scenario["replies"]["C2M_LoadMainWndData"][0]["fields"]["MapDatas"] = JArray.Parse(
                 "[ { \"uMapID\": 100101, \"cRate\": 3 }, { \"uMapID\": 100102, \"cRate\": 3 }, { \"uMapID\": 100201, \"cRate\": 3 }, { \"uMapID\": 100202, \"cRate\": 2 } ]");
             return scenario.ToString();

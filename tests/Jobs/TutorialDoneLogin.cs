@@ -19,5 +19,12 @@ namespace Tests
                     "{ \"protocol\": \"M2C_GetShopProduct\", \"fields\": { \"ProductType\": 7, \"specialProducts\": [ " + specials + " ] } }"));
             return scenario.ToString();
         }
+
+        // The same with every flag of lFlag set and the replies of tests/Jobs/scenarios/NAME.
+        public static string With(string name)
+        {
+            string replies = JobRun.Scenario("../../tests/Jobs/scenarios/" + name).Trim();
+            return Scenario(replies.Substring(1, replies.Length - 2), "{ \"lFlag\": -1 }");
+        }
     }
 }

@@ -134,47 +134,32 @@ public class SoundManager : MonoBehaviour
 	private void PlayBgmBack(object obj)
 	{
 		ClipRequest req = obj as ClipRequest;
-		if (req == null || req.pKey != m_pCurrentBgm || m_BgmSource == null)
-			return;
-
-		AudioClip clip = WWWResLoader.GetAssetAudioClip(req.pKey, req.pName);
-		if (clip == null)
-			return;
-
-		m_BgmSource.Stop();
-		m_BgmSource.clip = clip;
-		m_BgmSource.volume = m_fBgmVolume;
-		m_BgmSource.Play();
+		if (req != null && req.pKey == m_pCurrentBgm)
+			PlayClip(m_BgmSource, req);
 	}
 
 	private void PlaySoundBack(object obj)
 	{
-		ClipRequest req = obj as ClipRequest;
-		if (req == null || m_SoundSource == null)
-			return;
-
-		AudioClip clip = WWWResLoader.GetAssetAudioClip(req.pKey, req.pName);
-		if (clip == null)
-			return;
-
-		m_SoundSource.clip = clip;
-		m_SoundSource.volume = m_fSoundVolume;
-		m_SoundSource.Play();
+		PlayClip(m_SoundSource, obj as ClipRequest);
 	}
 
 	private void PlayVoiceBack(object obj)
 	{
-		ClipRequest req = obj as ClipRequest;
-		if (req == null || VoicePlayer.SoundSource == null)
+		PlayClip(VoicePlayer.SoundSource, obj as ClipRequest);
+	}
+
+	// 音源的音量已由 BgmVolume/SoundVolume/VoiceVolume 設好
+	private void PlayClip(AudioSource source, ClipRequest req)
+	{
+		if (req == null || source == null)
 			return;
 
 		AudioClip clip = WWWResLoader.GetAssetAudioClip(req.pKey, req.pName);
 		if (clip == null)
 			return;
 
-		VoicePlayer.SoundSource.Stop();
-		VoicePlayer.SoundSource.clip = clip;
-		VoicePlayer.SoundSource.volume = m_fVoiceVolume;
-		VoicePlayer.SoundSource.Play();
+		source.Stop();
+		source.clip = clip;
+		source.Play();
 	}
 }

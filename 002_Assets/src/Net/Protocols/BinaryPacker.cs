@@ -11,10 +11,6 @@ namespace TELRELIN.Network
     {
         private MemoryStream m_Stream = new MemoryStream();
 
-        public BinaryPacker()
-        {
-        }
-
         public byte[] GetBuffer()
         {
             return m_Stream.ToArray();

@@ -24,10 +24,6 @@ namespace TELRELIN.Network
         /// </summary>
         public int UnpackedIndex;
 
-        public ProtocolBase()
-        {
-        }
-
         /// <summary>
         /// 数据打包, 编号在前
         /// </summary>
@@ -111,11 +107,6 @@ namespace TELRELIN.Network
         }
 
         public static string ArrayToString(long[] array)
-        {
-            return ArrayToString(array, v => v.ToString("x"));
-        }
-
-        public static string ArrayToString(ulong[] array)
         {
             return ArrayToString(array, v => v.ToString("x"));
         }
@@ -270,11 +261,6 @@ namespace TELRELIN.Network
         public static bool ParseArray(ref string p, out long[] array)
         {
             return ParseArray(ref p, out array, (ref string s, ref long v) => ParseLong(ref s, ref v));
-        }
-
-        public static bool ParseArray(ref string p, out ulong[] array)
-        {
-            return ParseArray(ref p, out array, (ref string s, ref ulong v) => ParseULong(ref s, ref v));
         }
 
         public static bool ParseArray(ref string p, out string[] array)

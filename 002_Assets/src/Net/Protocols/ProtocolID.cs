@@ -5,7 +5,6 @@ namespace TELRELIN.Network
     /// </summary>
     public enum ProtocolID
     {
-        None = 0,
         A2C_BSGameLogin = 295579310,
         A2C_EntryWorld = -1977335672,
         A2C_InputContinueCode = 1282025476,

@@ -5,8 +5,5 @@ namespace TELRELIN.Network
     /// </summary>
     public class ProtocolToClient : ProtocolBase
     {
-        public ProtocolToClient()
-        {
-        }
     }
 }

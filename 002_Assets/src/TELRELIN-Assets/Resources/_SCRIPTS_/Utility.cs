@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace TELRELIN
@@ -141,14 +140,7 @@ namespace TELRELIN
         /// <summary>字串 (UTF-8) 的 MD5, 32 位小寫十六進位</summary>
         public static string GetMD5Hash(string pText)
         {
-            using (MD5 md5 = MD5.Create())
-            {
-                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(pText ?? string.Empty));
-                StringBuilder sb = new StringBuilder();
-                foreach (byte b in hash)
-                    sb.Append(b.ToString("x2"));
-                return sb.ToString();
-            }
+            return TELRELIN.Utils.Digest.Md5(Encoding.UTF8.GetBytes(pText ?? string.Empty));
         }
     }
 }

@@ -3,13 +3,11 @@ using TELRELIN.Debug.Loggers;
 namespace TELRELIN.Debug
 {
 	/// <summary>
-	/// 日誌: 初始化時指定輸出目標
+	/// 日誌: 初始化時指定輸出目標 (沒有程式經由 Logger 寫日誌, 目標不必留下)
 	/// </summary>
 	public class Logger
 	{
 		private static Logger m_Instance = new Logger();
-
-		private ILogTarget m_Target;
 
 		public static Logger Instance
 		{
@@ -18,7 +16,6 @@ namespace TELRELIN.Debug
 
 		public void Initialize(ILogTarget target)
 		{
-			m_Target = target;
 		}
 	}
 }

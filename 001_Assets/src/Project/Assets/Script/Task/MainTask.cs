@@ -112,496 +112,408 @@ namespace Oblefen.Tasks
 
         public override object HandleMessage(TELRELIN.Tasks.Base.Message msg)
         {
-            switch (msg.ID)
+            if (msg.ID != Message_Protocol)
             {
-                case Message_Protocol:
-                    {
-                        ProtocolBase protocol = (ProtocolBase)msg.Param;
-
-                        switch (protocol.ID)
-                        {
-                            case ProtocolID.M2C_GetDailyGift:
-                                M2C_GetDailyGift(protocol);
-                                break;
-                            case ProtocolID.M2C_InAppBilling:
-                                M2C_InAppBilling(protocol);
-                                break;
-                            case ProtocolID.M2C_GetPvPBattleData:
-                                M2C_GetPvPBattleData(protocol);
-                                break;
-                            case ProtocolID.M2C_SetPvPTeam:
-                                M2C_SetPvPTeam(protocol);
-                                break;
-                            case ProtocolID.M2C_BuyPvPBattleCount:
-                                M2C_BuyPvPBattleCount(protocol);
-                                break;
-                            case ProtocolID.M2C_StartPvPBattle:
-                                M2C_StartPvPBattle(protocol);
-                                break;
-                            case ProtocolID.M2C_GetPvPReview:
-                                M2C_GetPvPReview(protocol);
-                                break;
-                            case ProtocolID.M2C_SelectPvPReview:
-                                M2C_SelectPvPReview(protocol);
-                                break;
-                            case ProtocolID.M2C_PvEData:
-                                M2C_PvEData(protocol);
-                                break;
-                            case ProtocolID.M2C_PvEReset:
-                                M2C_PvEReset(protocol);
-                                break;
-                            case ProtocolID.M2C_PvELoadGuildMember:
-                                M2C_PvELoadGuildMember(protocol);
-                                break;
-                            case ProtocolID.M2C_PvEEmploymentFriend:
-                                M2C_PvEEmploymentFriend(protocol);
-                                break;
-                            case ProtocolID.M2C_GetGuildCommission:
-                                M2C_GetGuildCommission(protocol);
-                                break;
-                            case ProtocolID.M2C_PvECreateBattle:
-                                M2C_PvECreateBattle(protocol);
-                                break;
-                            case ProtocolID.M2C_PvEGetChest:
-                                M2C_PvEGetChest(protocol);
-                                break;
-                            case ProtocolID.M2C_PvERebirth:
-                                M2C_PvERebirth(protocol);
-                                break;
-                            case ProtocolID.M2C_PvEChangeDef:
-                                M2C_PvEChangeDef(protocol);
-                                break;
-                            case ProtocolID.M2C_GetPvPAndPvEData:
-                                M2C_GetPvPAndPvEData(protocol);
-                                break;
-                            case ProtocolID.M2C_GetVitem:
-                                M2C_GetVitem(protocol);
-                                break;
-                            case ProtocolID.M2C_EnterInviteRewardCode:
-                                M2C_EnterInviteRewardCode(protocol);
-                                break;
-                            case ProtocolID.M2C_ProduceContinueCode:
-                                M2C_ProduceContinueCode(protocol);
-                                break;
-                            case ProtocolID.M2C_BattleError:
-                                M2C_BattleErrorFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_GetEventVitem:
-                                M2C_GetEventVitem(protocol);
-                                break;
-                            case ProtocolID.M2C_AccountLock:
-                                M2C_AccountLock(protocol);
-                                break;
-                            case ProtocolID.M2C_LockHeroResult:
-                                M2C_LockHeroResultFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_GetDrawCardLog:
-                                M2C_GetDrawCardLogFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_GetFirstChargeBonus:
-                                M2C_GetFirstChargeBonus(protocol);
-                                break;
-                            case ProtocolID.M2C_GetAccChargeGift:
-                                M2C_GetAccChargeGiftFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_GetShoppingChargeGift:
-                                M2C_GetShoppingChargeGiftFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_ModifyFlag:
-                                M2C_ModifyFlag(protocol);
-                                break;
-                            case ProtocolID.M2C_MARQUEE_DATA:
-                                {
-                                    M2C_MARQUEE_DATA rev = new M2C_MARQUEE_DATA();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_MARQUEE_DATAFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_SNSwitch:
-                                {
-                                    M2C_SNSwitch rev = new M2C_SNSwitch();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_SNSwitchFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_FBShare:
-                                {
-                                    M2C_FBShare rev = new M2C_FBShare();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_FBShareFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_UpdateHero:
-                                {
-                                    M2C_UpdateHero rev = new M2C_UpdateHero();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_UpdateHeroFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_FinishKnockAchievement:
-                                {
-                                    M2C_FinishKnockAchievement rev = new M2C_FinishKnockAchievement();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_FinishKnockAchievementFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_EquipItem:
-                                {
-                                    M2C_EquipItem rev = new M2C_EquipItem();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_EquipItemFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_SmithEquip:
-                                {
-                                    M2C_SmithEquip rev = new M2C_SmithEquip();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_SmithEquipFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_FireHero:
-                                {
-                                    M2C_FireHero rev = new M2C_FireHero();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_FireHeroFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetFriendDatas:
-                                {
-                                    M2C_GetFriendDatas rev = new M2C_GetFriendDatas();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetFriendDatasFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetTechData:
-                                {
-                                    M2C_GetTechData rev = new M2C_GetTechData();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetTechDataFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_LoadAnnounces:
-                                {
-                                    M2C_LoadAnnounces rev = new M2C_LoadAnnounces();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_LoadAnnouncesFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_Raids:
-                                {
-                                    M2C_Raids rev = new M2C_Raids();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_RaidsFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetCHVIPBounsData:
-                                {
-                                    M2C_GetCHVIPBounsData rev = new M2C_GetCHVIPBounsData();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetCHVIPBounsDataFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_CheckDropRate:
-                                {
-                                    M2C_CheckDropRate rev = new M2C_CheckDropRate();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_CheckDropRateFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetShopFlag:
-                                {
-                                    M2C_GetShopFlag rev = new M2C_GetShopFlag();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetShopFlagFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetDrawCardList:
-                                {
-                                    M2C_GetDrawCardList rev = new M2C_GetDrawCardList();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetDrawCardListFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_BuyPvPArticle:
-                                {
-                                    M2C_BuyPvPArticle rev = new M2C_BuyPvPArticle();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_BuyPvPArticleFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_PushFriend:
-                                M2C_PushFriendFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_AddNewFriend:
-                                M2C_AddNewFriendFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_GetRandomFriend:
-                                M2C_GetRandomFriend(protocol);
-                                break;
-                            case ProtocolID.M2C_GetInviteBattleFriend:
-                                M2C_GetInviteBattleFriend(protocol);
-                                break;
-                            case ProtocolID.M2C_FinishAchievement:
-                                M2C_FinishAchievementFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_FinishQuest:
-                                M2C_FinishQuestFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_UpdateQuest:
-                                M2C_UpdateQuestFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_RemoveAdvanture:
-                                M2C_RemoveAdvantureFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_FinishAdvanture:
-                                M2C_FinishAdvantureFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_TechResearch:
-                                M2C_TechResearch(protocol);
-                                break;
-                            case ProtocolID.M2C_TechReset:
-                                M2C_TechReset(protocol);
-                                break;
-                            case ProtocolID.M2C_BuyPvEArticle:
-                                {
-                                    M2C_BuyPvEArticle rev = new M2C_BuyPvEArticle();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_BuyPvEArticleFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_SaveBirthDayTicks:
-                                {
-                                    M2C_SaveBirthDayTicks rev = new M2C_SaveBirthDayTicks();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_SaveBirthDayTicksFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetVariousInfo:
-                                {
-                                    M2C_GetVariousInfo rev = new M2C_GetVariousInfo();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetVariousInfoFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_GetShopProduct:
-                                {
-                                    M2C_GetShopProduct rev = new M2C_GetShopProduct();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_GetShopProductFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_Explode:
-                                {
-                                    M2C_Explode rev = new M2C_Explode();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_ExplodeFunc(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_MapLogin:
-                                {
-                                    M2C_MapLogin rev = new M2C_MapLogin();
-                                    rev.Unpack(protocol.Data);
-                                    M2C_MapLogin(rev);
-                                }
-                                break;
-                            case ProtocolID.M2C_DoUsurpTheThrone:
-                                M2C_DoUsurpTheThrone(protocol);
-                                break;
-                            case ProtocolID.M2C_SetReserveLeader:
-                                M2C_SetReserveLeader(protocol);
-                                break;
-                            case ProtocolID.M2C_RecallReserveLeader:
-                                M2C_RecallReserveLeader(protocol);
-                                break;
-                            case ProtocolID.M2C_ResetLeader:
-                                M2C_ResetLeader(protocol);
-                                break;
-                            case ProtocolID.M2C_SendGuildMsg:
-                                M2C_SendGuildMsg(protocol);
-                                break;
-                            case ProtocolID.M2C_GetOldGuildMsg:
-                                M2C_GetOldGuildMsg(protocol);
-                                break;
-                            case ProtocolID.M2C_SendMail:
-                                M2C_SendMail(protocol);
-                                break;
-                            case ProtocolID.M2C_LoadMailList:
-                                M2C_LoadMailList(protocol);
-                                break;
-                            case ProtocolID.M2C_GetMailGift:
-                                M2C_GetMailGift(protocol);
-                                break;
-                            case ProtocolID.M2C_LoadMailData:
-                                M2C_LoadMailData(protocol);
-                                break;
-                            case ProtocolID.M2C_ChangeMessage:
-                                M2C_ChangeMessage(protocol);
-                                break;
-                            case ProtocolID.M2C_PlayMoneyTree:
-                                M2C_PlayMoneyTree(protocol);
-                                break;
-                            case ProtocolID.M2C_EnablePlayMoneyTree:
-                                M2C_EnablePlayMoneyTree(protocol);
-                                break;
-                            case ProtocolID.M2C_GuildTechResearch:
-                                M2C_GuildTechResearch(protocol);
-                                break;
-                            case ProtocolID.M2C_GetGuildTechDBData:
-                                M2C_GetGuildTechDBData(protocol);
-                                break;
-                            case ProtocolID.M2C_DeleteMail:
-                                M2C_DeleteMail(protocol);
-                                break;
-                            case ProtocolID.M2C_GetCountByBtnMenuWnd:
-                                M2C_GetCountByBtnMenuWnd(protocol);
-                                break;
-                            case ProtocolID.M2C_ReloadItemData:
-                                M2C_ReloadItemData(protocol);
-                                break;
-                            case ProtocolID.M2C_GetRanking:
-                                M2C_GetRanking(protocol);
-                                break;
-                            case ProtocolID.M2C_RandomName:
-                                M2C_RandomName(protocol);
-                                break;
-                            case ProtocolID.M2C_UpdataLevelUp:
-                                M2C_UpdataLevelUp(protocol);
-                                break;
-                            case ProtocolID.M2C_EatHero:
-                                M2C_EatHero(protocol);
-                                break;
-                            case ProtocolID.M2C_RankUp:
-                                M2C_RankUp(protocol);
-                                break;
-                            case ProtocolID.M2C_SaveParty:
-                                M2C_SaveParty(protocol);
-                                break;
-                            case ProtocolID.M2C_CreateBattle:
-                                M2C_CreateBattle(protocol);
-                                break;
-                            case ProtocolID.M2C_BattleRebirth:
-                                M2C_BattleRebirth(protocol);
-                                break;
-                            case ProtocolID.M2C_DrawCard:
-                                M2C_DrawCardFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_UpdateLogHeros:
-                                M2C_UpdateLogHeros(protocol);
-                                break;
-                            case ProtocolID.M2C_DeleteHero:
-                                M2C_DeleteHero(protocol);
-                                break;
-                            case ProtocolID.M2C_SelfData:
-                                M2C_SelfData(protocol);
-                                break;
-                            case ProtocolID.M2C_PointsData:
-                                M2C_PointsData(protocol);
-                                break;
-                            case ProtocolID.M2C_AccResData:
-                                M2C_AccResData(protocol);
-                                break;
-                            case ProtocolID.M2C_LoadMainWndData:
-                                M2C_LoadMainWndData(protocol);
-                                break;
-                            case ProtocolID.M2C_CreateRole:
-                                M2C_CreateRole(protocol);
-                                break;
-                            case ProtocolID.M2C_Rename:
-                                M2C_Rename(protocol);
-                                break;
-                            case ProtocolID.M2C_CreateGuild:
-                                M2C_CreateGuild(protocol);
-                                break;
-                            case ProtocolID.M2C_RenameGuild:
-                                _M2C_RenameGuild(protocol);
-                                break;
-                            case ProtocolID.M2C_GetGuildList:
-                                M2C_GetGuildList(protocol);
-                                break;
-                            case ProtocolID.M2C_GuildAsk:
-                                M2C_GuildAsk(protocol);
-                                break;
-                            case ProtocolID.M2C_EnterGuild:
-                                M2C_EnterGuild(protocol);
-                                break;
-                            case ProtocolID.M2C_GetMemberList:
-                                M2C_GetMemberList(protocol);
-                                break;
-                            case ProtocolID.M2C_ReplyGuildRecruit:
-                                M2C_ReplyGuildRecruit(protocol);
-                                break;
-                            case ProtocolID.M2C_ChangeMemberType:
-                                M2C_ChangeMemberType(protocol);
-                                break;
-                            case ProtocolID.M2C_DropGuild:
-                                M2C_DropGuild(protocol);
-                                break;
-                            case ProtocolID.M2C_LoadSPArea:
-                                M2C_LoadSPArea(protocol);
-                                break;
-                            case ProtocolID.M2C_LoadServerSet:
-                                M2C_LoadServerSet(protocol);
-                                break;
-                            case ProtocolID.M2C_VerifyBattle:
-                                M2C_VerifyBattle(protocol);
-                                break;
-                            case ProtocolID.M2C_PvEVerifyBattle:
-                                M2C_PvEVerifyBattle(protocol);
-                                break;
-                            case ProtocolID.M2C_StartAdvanture:
-                                M2C_StartAdvantureFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_FinishEventBook:
-                                M2C_FinishEventBookFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_NoAgreeFriend:
-                                M2C_NoAgreeFriendFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_AgreeFriend:
-                                M2C_AgreeFriendFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_CancelInviteFriend:
-                                M2C_CancelInviteFriendFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_DeleteFriend:
-                                M2C_DeleteFriendFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_GetLinkBox:
-                                M2C_GetLinkBox(protocol);
-                                break;
-                            case ProtocolID.M2C_AdvantureAddSpeed:
-                                M2C_AdvantureAddSpeed(protocol);
-                                break;
-                            case ProtocolID.M2C_ChangeMainHero:
-                                M2C_ChangeMainHeroFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_BSGameBilling:
-                                M2C_BSGameBilling(protocol);
-                                break;
-                            case ProtocolID.M2C_BSGameCheckConnect:
-                                M2C_BSGameCheckConnect(protocol);
-                                break;
-                            case ProtocolID.M2C_JPBillingCheckConnect:
-                                M2C_JPBillingCheckConnect(protocol);
-                                break;
-                            case ProtocolID.M2C_UseItem:
-                                M2C_UseItemFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_BuyShopItem:
-                                M2C_BuyShopItem(protocol);
-                                break;
-                            case ProtocolID.M2C_SellItem:
-                                M2C_SellItemFunc(protocol);
-                                break;
-                            case ProtocolID.M2C_FriendTicket:
-                                M2C_FriendTicketFunc(protocol);
-                                break;
-                        }
-                    }
-                    break;
+                return null;
             }
 
+            ProtocolBase protocol = (ProtocolBase)msg.Param;
+            switch (protocol.ID)
+            {
+                case ProtocolID.M2C_GetDailyGift:
+                    M2C_GetDailyGift(protocol);
+                    break;
+                case ProtocolID.M2C_InAppBilling:
+                    M2C_InAppBilling(protocol);
+                    break;
+                case ProtocolID.M2C_GetPvPBattleData:
+                    M2C_GetPvPBattleData(protocol);
+                    break;
+                case ProtocolID.M2C_SetPvPTeam:
+                    M2C_SetPvPTeam(protocol);
+                    break;
+                case ProtocolID.M2C_BuyPvPBattleCount:
+                    M2C_BuyPvPBattleCount(protocol);
+                    break;
+                case ProtocolID.M2C_StartPvPBattle:
+                    M2C_StartPvPBattle(protocol);
+                    break;
+                case ProtocolID.M2C_GetPvPReview:
+                    M2C_GetPvPReview(protocol);
+                    break;
+                case ProtocolID.M2C_SelectPvPReview:
+                    M2C_SelectPvPReview(protocol);
+                    break;
+                case ProtocolID.M2C_PvEData:
+                    M2C_PvEData(protocol);
+                    break;
+                case ProtocolID.M2C_PvEReset:
+                    M2C_PvEReset(protocol);
+                    break;
+                case ProtocolID.M2C_PvELoadGuildMember:
+                    M2C_PvELoadGuildMember(protocol);
+                    break;
+                case ProtocolID.M2C_PvEEmploymentFriend:
+                    M2C_PvEEmploymentFriend(protocol);
+                    break;
+                case ProtocolID.M2C_GetGuildCommission:
+                    M2C_GetGuildCommission(protocol);
+                    break;
+                case ProtocolID.M2C_PvECreateBattle:
+                    M2C_PvECreateBattle(protocol);
+                    break;
+                case ProtocolID.M2C_PvEGetChest:
+                    M2C_PvEGetChest(protocol);
+                    break;
+                case ProtocolID.M2C_PvERebirth:
+                    M2C_PvERebirth(protocol);
+                    break;
+                case ProtocolID.M2C_PvEChangeDef:
+                    M2C_PvEChangeDef(protocol);
+                    break;
+                case ProtocolID.M2C_GetPvPAndPvEData:
+                    M2C_GetPvPAndPvEData(protocol);
+                    break;
+                case ProtocolID.M2C_GetVitem:
+                    M2C_GetVitem(protocol);
+                    break;
+                case ProtocolID.M2C_EnterInviteRewardCode:
+                    M2C_EnterInviteRewardCode(protocol);
+                    break;
+                case ProtocolID.M2C_ProduceContinueCode:
+                    M2C_ProduceContinueCode(protocol);
+                    break;
+                case ProtocolID.M2C_BattleError:
+                    M2C_BattleErrorFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetEventVitem:
+                    M2C_GetEventVitem(protocol);
+                    break;
+                case ProtocolID.M2C_AccountLock:
+                    M2C_AccountLock(protocol);
+                    break;
+                case ProtocolID.M2C_LockHeroResult:
+                    M2C_LockHeroResultFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetDrawCardLog:
+                    M2C_GetDrawCardLogFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetFirstChargeBonus:
+                    M2C_GetFirstChargeBonus(protocol);
+                    break;
+                case ProtocolID.M2C_GetAccChargeGift:
+                    M2C_GetAccChargeGiftFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetShoppingChargeGift:
+                    M2C_GetShoppingChargeGiftFunc(protocol);
+                    break;
+                case ProtocolID.M2C_ModifyFlag:
+                    M2C_ModifyFlag(protocol);
+                    break;
+                case ProtocolID.M2C_MARQUEE_DATA:
+                    M2C_MARQUEE_DATAFunc(Unpack<M2C_MARQUEE_DATA>(protocol));
+                    break;
+                case ProtocolID.M2C_SNSwitch:
+                    M2C_SNSwitchFunc(Unpack<M2C_SNSwitch>(protocol));
+                    break;
+                case ProtocolID.M2C_FBShare:
+                    M2C_FBShareFunc(Unpack<M2C_FBShare>(protocol));
+                    break;
+                case ProtocolID.M2C_UpdateHero:
+                    M2C_UpdateHeroFunc(Unpack<M2C_UpdateHero>(protocol));
+                    break;
+                case ProtocolID.M2C_FinishKnockAchievement:
+                    M2C_FinishKnockAchievementFunc(Unpack<M2C_FinishKnockAchievement>(protocol));
+                    break;
+                case ProtocolID.M2C_EquipItem:
+                    M2C_EquipItemFunc(Unpack<M2C_EquipItem>(protocol));
+                    break;
+                case ProtocolID.M2C_SmithEquip:
+                    M2C_SmithEquipFunc(Unpack<M2C_SmithEquip>(protocol));
+                    break;
+                case ProtocolID.M2C_FireHero:
+                    M2C_FireHeroFunc(Unpack<M2C_FireHero>(protocol));
+                    break;
+                case ProtocolID.M2C_GetFriendDatas:
+                    M2C_GetFriendDatasFunc(Unpack<M2C_GetFriendDatas>(protocol));
+                    break;
+                case ProtocolID.M2C_GetTechData:
+                    M2C_GetTechDataFunc(Unpack<M2C_GetTechData>(protocol));
+                    break;
+                case ProtocolID.M2C_LoadAnnounces:
+                    M2C_LoadAnnouncesFunc(Unpack<M2C_LoadAnnounces>(protocol));
+                    break;
+                case ProtocolID.M2C_Raids:
+                    M2C_RaidsFunc(Unpack<M2C_Raids>(protocol));
+                    break;
+                case ProtocolID.M2C_GetCHVIPBounsData:
+                    M2C_GetCHVIPBounsDataFunc(Unpack<M2C_GetCHVIPBounsData>(protocol));
+                    break;
+                case ProtocolID.M2C_CheckDropRate:
+                    M2C_CheckDropRateFunc(Unpack<M2C_CheckDropRate>(protocol));
+                    break;
+                case ProtocolID.M2C_GetShopFlag:
+                    M2C_GetShopFlagFunc(Unpack<M2C_GetShopFlag>(protocol));
+                    break;
+                case ProtocolID.M2C_GetDrawCardList:
+                    M2C_GetDrawCardListFunc(Unpack<M2C_GetDrawCardList>(protocol));
+                    break;
+                case ProtocolID.M2C_BuyPvPArticle:
+                    M2C_BuyPvPArticleFunc(Unpack<M2C_BuyPvPArticle>(protocol));
+                    break;
+                case ProtocolID.M2C_PushFriend:
+                    M2C_PushFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_AddNewFriend:
+                    M2C_AddNewFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetRandomFriend:
+                    M2C_GetRandomFriend(protocol);
+                    break;
+                case ProtocolID.M2C_GetInviteBattleFriend:
+                    M2C_GetInviteBattleFriend(protocol);
+                    break;
+                case ProtocolID.M2C_FinishAchievement:
+                    M2C_FinishAchievementFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FinishQuest:
+                    M2C_FinishQuestFunc(protocol);
+                    break;
+                case ProtocolID.M2C_UpdateQuest:
+                    M2C_UpdateQuestFunc(protocol);
+                    break;
+                case ProtocolID.M2C_RemoveAdvanture:
+                    M2C_RemoveAdvantureFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FinishAdvanture:
+                    M2C_FinishAdvantureFunc(protocol);
+                    break;
+                case ProtocolID.M2C_TechResearch:
+                    M2C_TechResearch(protocol);
+                    break;
+                case ProtocolID.M2C_TechReset:
+                    M2C_TechReset(protocol);
+                    break;
+                case ProtocolID.M2C_BuyPvEArticle:
+                    M2C_BuyPvEArticleFunc(Unpack<M2C_BuyPvEArticle>(protocol));
+                    break;
+                case ProtocolID.M2C_SaveBirthDayTicks:
+                    M2C_SaveBirthDayTicksFunc(Unpack<M2C_SaveBirthDayTicks>(protocol));
+                    break;
+                case ProtocolID.M2C_GetVariousInfo:
+                    M2C_GetVariousInfoFunc(Unpack<M2C_GetVariousInfo>(protocol));
+                    break;
+                case ProtocolID.M2C_GetShopProduct:
+                    M2C_GetShopProductFunc(Unpack<M2C_GetShopProduct>(protocol));
+                    break;
+                case ProtocolID.M2C_Explode:
+                    M2C_ExplodeFunc(Unpack<M2C_Explode>(protocol));
+                    break;
+                case ProtocolID.M2C_MapLogin:
+                    M2C_MapLogin(Unpack<M2C_MapLogin>(protocol));
+                    break;
+                case ProtocolID.M2C_DoUsurpTheThrone:
+                    M2C_DoUsurpTheThrone(protocol);
+                    break;
+                case ProtocolID.M2C_SetReserveLeader:
+                    M2C_SetReserveLeader(protocol);
+                    break;
+                case ProtocolID.M2C_RecallReserveLeader:
+                    M2C_RecallReserveLeader(protocol);
+                    break;
+                case ProtocolID.M2C_ResetLeader:
+                    M2C_ResetLeader(protocol);
+                    break;
+                case ProtocolID.M2C_SendGuildMsg:
+                    M2C_SendGuildMsg(protocol);
+                    break;
+                case ProtocolID.M2C_GetOldGuildMsg:
+                    M2C_GetOldGuildMsg(protocol);
+                    break;
+                case ProtocolID.M2C_SendMail:
+                    M2C_SendMail(protocol);
+                    break;
+                case ProtocolID.M2C_LoadMailList:
+                    M2C_LoadMailList(protocol);
+                    break;
+                case ProtocolID.M2C_GetMailGift:
+                    M2C_GetMailGift(protocol);
+                    break;
+                case ProtocolID.M2C_LoadMailData:
+                    M2C_LoadMailData(protocol);
+                    break;
+                case ProtocolID.M2C_ChangeMessage:
+                    M2C_ChangeMessage(protocol);
+                    break;
+                case ProtocolID.M2C_PlayMoneyTree:
+                    M2C_PlayMoneyTree(protocol);
+                    break;
+                case ProtocolID.M2C_EnablePlayMoneyTree:
+                    M2C_EnablePlayMoneyTree(protocol);
+                    break;
+                case ProtocolID.M2C_GuildTechResearch:
+                    M2C_GuildTechResearch(protocol);
+                    break;
+                case ProtocolID.M2C_GetGuildTechDBData:
+                    M2C_GetGuildTechDBData(protocol);
+                    break;
+                case ProtocolID.M2C_DeleteMail:
+                    M2C_DeleteMail(protocol);
+                    break;
+                case ProtocolID.M2C_GetCountByBtnMenuWnd:
+                    M2C_GetCountByBtnMenuWnd(protocol);
+                    break;
+                case ProtocolID.M2C_ReloadItemData:
+                    M2C_ReloadItemData(protocol);
+                    break;
+                case ProtocolID.M2C_GetRanking:
+                    M2C_GetRanking(protocol);
+                    break;
+                case ProtocolID.M2C_RandomName:
+                    M2C_RandomName(protocol);
+                    break;
+                case ProtocolID.M2C_UpdataLevelUp:
+                    M2C_UpdataLevelUp(protocol);
+                    break;
+                case ProtocolID.M2C_EatHero:
+                    M2C_EatHero(protocol);
+                    break;
+                case ProtocolID.M2C_RankUp:
+                    M2C_RankUp(protocol);
+                    break;
+                case ProtocolID.M2C_SaveParty:
+                    M2C_SaveParty(protocol);
+                    break;
+                case ProtocolID.M2C_CreateBattle:
+                    M2C_CreateBattle(protocol);
+                    break;
+                case ProtocolID.M2C_BattleRebirth:
+                    M2C_BattleRebirth(protocol);
+                    break;
+                case ProtocolID.M2C_DrawCard:
+                    M2C_DrawCardFunc(protocol);
+                    break;
+                case ProtocolID.M2C_UpdateLogHeros:
+                    M2C_UpdateLogHeros(protocol);
+                    break;
+                case ProtocolID.M2C_DeleteHero:
+                    M2C_DeleteHero(protocol);
+                    break;
+                case ProtocolID.M2C_SelfData:
+                    M2C_SelfData(protocol);
+                    break;
+                case ProtocolID.M2C_PointsData:
+                    M2C_PointsData(protocol);
+                    break;
+                case ProtocolID.M2C_AccResData:
+                    M2C_AccResData(protocol);
+                    break;
+                case ProtocolID.M2C_LoadMainWndData:
+                    M2C_LoadMainWndData(protocol);
+                    break;
+                case ProtocolID.M2C_CreateRole:
+                    M2C_CreateRole(protocol);
+                    break;
+                case ProtocolID.M2C_Rename:
+                    M2C_Rename(protocol);
+                    break;
+                case ProtocolID.M2C_CreateGuild:
+                    M2C_CreateGuild(protocol);
+                    break;
+                case ProtocolID.M2C_RenameGuild:
+                    _M2C_RenameGuild(protocol);
+                    break;
+                case ProtocolID.M2C_GetGuildList:
+                    M2C_GetGuildList(protocol);
+                    break;
+                case ProtocolID.M2C_GuildAsk:
+                    M2C_GuildAsk(protocol);
+                    break;
+                case ProtocolID.M2C_EnterGuild:
+                    M2C_EnterGuild(protocol);
+                    break;
+                case ProtocolID.M2C_GetMemberList:
+                    M2C_GetMemberList(protocol);
+                    break;
+                case ProtocolID.M2C_ReplyGuildRecruit:
+                    M2C_ReplyGuildRecruit(protocol);
+                    break;
+                case ProtocolID.M2C_ChangeMemberType:
+                    M2C_ChangeMemberType(protocol);
+                    break;
+                case ProtocolID.M2C_DropGuild:
+                    M2C_DropGuild(protocol);
+                    break;
+                case ProtocolID.M2C_LoadSPArea:
+                    M2C_LoadSPArea(protocol);
+                    break;
+                case ProtocolID.M2C_LoadServerSet:
+                    M2C_LoadServerSet(protocol);
+                    break;
+                case ProtocolID.M2C_VerifyBattle:
+                    M2C_VerifyBattle(protocol);
+                    break;
+                case ProtocolID.M2C_PvEVerifyBattle:
+                    M2C_PvEVerifyBattle(protocol);
+                    break;
+                case ProtocolID.M2C_StartAdvanture:
+                    M2C_StartAdvantureFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FinishEventBook:
+                    M2C_FinishEventBookFunc(protocol);
+                    break;
+                case ProtocolID.M2C_NoAgreeFriend:
+                    M2C_NoAgreeFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_AgreeFriend:
+                    M2C_AgreeFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_CancelInviteFriend:
+                    M2C_CancelInviteFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_DeleteFriend:
+                    M2C_DeleteFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetLinkBox:
+                    M2C_GetLinkBox(protocol);
+                    break;
+                case ProtocolID.M2C_AdvantureAddSpeed:
+                    M2C_AdvantureAddSpeed(protocol);
+                    break;
+                case ProtocolID.M2C_ChangeMainHero:
+                    M2C_ChangeMainHeroFunc(protocol);
+                    break;
+                case ProtocolID.M2C_BSGameBilling:
+                    M2C_BSGameBilling(protocol);
+                    break;
+                case ProtocolID.M2C_BSGameCheckConnect:
+                    M2C_BSGameCheckConnect(protocol);
+                    break;
+                case ProtocolID.M2C_JPBillingCheckConnect:
+                    M2C_JPBillingCheckConnect(protocol);
+                    break;
+                case ProtocolID.M2C_UseItem:
+                    M2C_UseItemFunc(protocol);
+                    break;
+                case ProtocolID.M2C_BuyShopItem:
+                    M2C_BuyShopItem(protocol);
+                    break;
+                case ProtocolID.M2C_SellItem:
+                    M2C_SellItemFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FriendTicket:
+                    M2C_FriendTicketFunc(protocol);
+                    break;
+            }
             return null;
+        }
+
+        // the protocol handed over with its ID and data, read as the handler's own type
+        private static T Unpack<T>(ProtocolBase protocol) where T : ProtocolBase, new()
+        {
+            T rev = new T();
+            rev.Unpack(protocol.Data);
+            return rev;
         }
 
         public void M2C_DrawCardFunc(ProtocolBase protocol)

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Battle;
 
 // BattleTeam: one side of the battle field, holding its BattleUnits by team position
 public class BattleTeam : MonoBehaviour
 {
-    public BattleWnd m_BattleWnd = null;
     public bool bLeft = false;
     // the wave move of the whole team
     public TweenPosition m_TweenPos = null;
@@ -24,7 +22,6 @@ public class BattleTeam : MonoBehaviour
 
     public void Init(BattleWnd t_BattleWnd, bool t_bLeft)
     {
-        m_BattleWnd = t_BattleWnd;
         bLeft = t_bLeft;
 
         m_TweenPos = gameObject.AddComponent<TweenPosition>();

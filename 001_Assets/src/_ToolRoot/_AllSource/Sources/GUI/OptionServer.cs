@@ -1,11 +1,9 @@
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.GameData;
-using TELRELIN;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.NetworkTasks;
-using TELRELIN;
 using Oblefen.Tasks;
 
 public class OptionServer : MonoBehaviour

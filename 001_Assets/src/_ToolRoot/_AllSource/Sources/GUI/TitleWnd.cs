@@ -41,7 +41,6 @@ public class TitleWnd : MonoBehaviour
     // 合服角色頁
     public UIGrid m_MergePlayerGrid;
 
-    private List<GameObject> m_MergePlayerObjs = new List<GameObject>();
     private Dictionary<GameObject, long> m_MergePlayerIDs = new Dictionary<GameObject, long>();
     private bool m_bWaitStart = false;
 
@@ -83,11 +82,10 @@ public class TitleWnd : MonoBehaviour
         NetworkTask.DestroyConnectingObject();
         ShowPage(2);
 
-        foreach (GameObject obj in m_MergePlayerObjs)
+        foreach (GameObject obj in m_MergePlayerIDs.Keys)
         {
             GameObject.Destroy(obj);
         }
-        m_MergePlayerObjs.Clear();
         m_MergePlayerIDs.Clear();
 
         for (int i = 0; i < cMergePlayers.Length; i++)
@@ -101,7 +99,6 @@ public class TitleWnd : MonoBehaviour
             obj.AddComponent<BoxCollider>();
             UIEventListener.Get(obj).onClick = OnSelectMergePlayer;
 
-            m_MergePlayerObjs.Add(obj);
             m_MergePlayerIDs.Add(obj, cMergePlayers[i]);
         }
         m_MergePlayerGrid.Reposition();

@@ -22,7 +22,6 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         /// </summary>
         public OPEN_WHAT GetAndSetOpenWhat
         {
-            get { return (OPEN_WHAT)cOpenWhat; }
             set { cOpenWhat = (byte)value; }
         }
 

@@ -47,14 +47,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 		{
 			base.PackMembers(ref packer);	
 			packer.Pack_int64(login_id);//角色ID
-			packer.Pack_int32(pJson == null ? 0 : pJson.Length);//购买数据列表
-			if (pJson != null)
-				foreach (string _s in pJson)
-					packer.Pack_string(_s);
-			packer.Pack_int32(pSignature == null ? 0 : pSignature.Length);//签名列表
-			if (pSignature != null)
-				foreach (string _s in pSignature)
-					packer.Pack_string(_s);
+			packer.PackArray(pJson);//购买数据列表
+			packer.PackArray(pSignature);//签名列表
 		}
 
 		/// <summary>
@@ -75,12 +69,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 		{
 			base.UnpackMembers(ref Unpacker);
 			login_id = Unpacker.Get_int64();//角色ID
-			pJson = new string[Unpacker.Get_int32()];//购买数据列表
-			for (int _i = 0; _i < pJson.Length; ++_i)
-				pJson[_i] = Unpacker.Get_string();
-			pSignature = new string[Unpacker.Get_int32()];//签名列表
-			for (int _i = 0; _i < pSignature.Length; ++_i)
-				pSignature[_i] = Unpacker.Get_string();
+			pJson = Unpacker.GetArray_string();//购买数据列表
+			pSignature = Unpacker.GetArray_string();//签名列表
 		}
 
 		/// <summary>

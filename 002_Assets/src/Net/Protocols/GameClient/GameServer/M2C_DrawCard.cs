@@ -48,7 +48,6 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public RESULT GetAndSetResult
         {
             get { return (RESULT)cResult; }
-            set { cResult = (byte)value; }
         }
 
         public M2C_DrawCard()

@@ -24,7 +24,6 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public C2M_GetRandomFriend.OPEN_WHAT GetAndSetOpenWhat
         {
             get { return (C2M_GetRandomFriend.OPEN_WHAT)cOpenWhat; }
-            set { cOpenWhat = (byte)value; }
         }
 
         public M2C_GetRandomFriend()

@@ -52,9 +52,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 		{
 			base.PackMembers(ref packer);	
 			packer.Pack_boolean(bSuccess);//是否成功
-			packer.Pack_int32(pToken.Length);//待确认的购买令牌
-			foreach (string _s in pToken)
-				packer.Pack_string(_s);
+			packer.PackArray(pToken);//待确认的购买令牌
 			packer.PackProtocolBase(pointsData, false);//点数
 			packer.Pack_int32(nAccPoints);//累计充值点数
 		}
@@ -77,9 +75,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 		{
 			base.UnpackMembers(ref Unpacker);
 			bSuccess = Unpacker.Get_boolean();//是否成功
-			pToken = new string[Unpacker.Get_int32()];//待确认的购买令牌
-			for (int _i = 0; _i < pToken.Length; ++_i)
-				pToken[_i] = Unpacker.Get_string();
+			pToken = Unpacker.GetArray_string();//待确认的购买令牌
 			pointsData = Unpacker.GetProtocolBase<M2C_PointsData>(false);//点数
 			nAccPoints = Unpacker.Get_int32();//累计充值点数
 		}

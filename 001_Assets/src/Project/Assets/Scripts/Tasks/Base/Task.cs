@@ -33,10 +33,6 @@ namespace TELRELIN.Tasks.Base
         {
         }
 
-        public virtual void FixedUpdate()
-        {
-        }
-
         public virtual void OnRelease()
         {
         }

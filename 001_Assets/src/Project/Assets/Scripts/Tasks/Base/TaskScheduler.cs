@@ -59,15 +59,9 @@ namespace TELRELIN.Tasks.Base
             }
         }
 
+        // no task acts in the fixed step
         public void FixedUpdate()
         {
-            foreach (Task task in m_Tasks.ToArray())
-            {
-                if (m_Tasks.Contains(task))
-                {
-                    task.FixedUpdate();
-                }
-            }
         }
 
         #endregion Frame.

@@ -4,7 +4,5 @@
 public enum QUESTION_TYPE : uint
 {
     QUESTION_TYPE_1 = 0,
-    QUESTION_TYPE_2 = 1,
-    QUESTION_TYPE_3 = 2,
     QUESTION_TYPE_4 = 3,
 }
