@@ -12,11 +12,14 @@ using System.Xml.Linq;
 using UnityEngine;
 
 /*
- * dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT]
+ * dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT] [--channel NAME] [--data DIR]
  *
- * The country defaults to $GAME_COUNTRY, else to GameMainObject's own default (FY). The patch server takes a free
+ * The country defaults to $GAME_COUNTRY, else to GameMainObject's own default (FY); the channel (GameMainObject.Channels,
+ * read in CH, CHT and CHL) to $GAME_CHANNEL, else to NULL. The patch server takes a free
  * port; the game server listens on the port connection.xml names. Every run starts from a fresh folder for
- * PlayerPrefs and the download cache.
+ * PlayerPrefs and the download cache, unless --data names a folder to keep them in (a device's storage: the next
+ * start with the same folder finds what the last one saved and downloaded; the patch server then takes its default
+ * port, 8080, as the cache knows a pack by its address).
  *
  * Script, one command a line (# starts a comment):
  *   tap NAME[#N]          tap the N-th (from 1) active object named NAME, as UICamera sends a touch
@@ -29,18 +32,20 @@ using UnityEngine;
  */
 public static class Example
 {
-	const string Usage = "usage: dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT]";
+	const string Usage = "usage: dotnet run --project example -- --scenario FILE --script FILE [--country FY|TW|TWT|CH|CHT|CHL|JP|JPT] [--channel NAME] [--data DIR]";
 
 	// Frames run after a tap, a typed text or a key, so that the game and the servers answer it.
 	const int SettleFrames = 10;
 
 	static GameMainObject.Country s_Country;
+	static GameMainObject.Channels s_Channel;
 	static int s_Failures;
 
 	public static int Main(string[] args)
 	{
-		string scenario = null, script = null;
+		string scenario = null, script = null, data = null;
 		string country = Environment.GetEnvironmentVariable("GAME_COUNTRY");
+		string channel = Environment.GetEnvironmentVariable("GAME_CHANNEL");
 		for (int i = 0; i < args.Length; i++)
 		{
 			string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -49,6 +54,8 @@ public static class Example
 				case "--scenario": scenario = value; break;
 				case "--script": script = value; break;
 				case "--country": country = value; break;
+				case "--channel": channel = value; break;
+				case "--data": data = value; break;
 				default: Console.Error.WriteLine(Usage); return 2;
 			}
 		}
@@ -62,19 +69,27 @@ public static class Example
 			Console.Error.WriteLine("unknown country " + country + "; " + Usage);
 			return 2;
 		}
+		if (!string.IsNullOrEmpty(channel) && !Enum.TryParse(channel, true, out s_Channel))
+		{
+			Console.Error.WriteLine("unknown channel " + channel + "; " + Usage);
+			return 2;
+		}
 		string[] lines = File.ReadAllLines(script, Encoding.UTF8);
 
 		string root = FindRoot();
 		string patchRoot = Path.Combine(root, "002_Assets", "Data");
-		int patchPort = FreePort();
-		string data = Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"));
+		// the download cache is kept by address: starts that keep their data keep the patch server's default port
+		int patchPort = data != null ? Servers.DefaultPatchPort : FreePort();
+		bool keepData = data != null;
+		if (!keepData)
+			data = Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 
 		// PatchSettings: WWWResLoader.SetWWWURL points at the patch server through these (only the last part of a path counts there)
 		Environment.SetEnvironmentVariable("GAME_PATCH_URL", "http://127.0.0.1:" + patchPort + "/ests/res/Android/");
 		Environment.SetEnvironmentVariable("GAME_FRONTSTART_URL", "http://127.0.0.1:" + patchPort + "/connection/");
 		Servers.Start(patchPort, patchRoot, GamePort(patchRoot), scenario);
-		Console.WriteLine("[host] country " + s_Country + ", patch server on 127.0.0.1:" + patchPort + ", data " + data);
+		Console.WriteLine("[host] country " + s_Country + ", channel " + s_Channel + ", patch server on 127.0.0.1:" + patchPort + ", data " + data);
 		try
 		{
 			Host.PersistentDataPath = data;
@@ -101,7 +116,8 @@ public static class Example
 		finally
 		{
 			Servers.Stop();
-			try { Directory.Delete(data, true); } catch (IOException) { }
+			if (!keepData)
+				try { Directory.Delete(data, true); } catch (IOException) { }
 		}
 		return s_Failures == 0 ? 0 : 1;
 	}
@@ -123,6 +139,7 @@ public static class Example
 		main.SetActive(false);
 		GameMainObject game = main.AddComponent<GameMainObject>();
 		game.m_Country = s_Country;
+		game.m_Channels = s_Channel;
 		game.m_MainPanel = panel;
 		game.m_MainGUICamera = camera;
 		main.AddComponent<DataLoadManager>();

@@ -225,8 +225,8 @@ public class WWWResLoader : MonoBehaviour {
 
 		case GameMainObject.Country.TWT:
 
-            WWW_URL = "http://203.0.113.2/ests/res/Android2/";
-			WWW_FRONTSTART_URL = "http://203.0.113.1/connection/iOS/";
+            WWW_URL = PatchSettings.PatchUrl("http://203.0.113.2/ests/res/Android2/");
+			WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://203.0.113.1/connection/iOS/");
 
 			m_Connection = new WWW(WWW_FRONTSTART_URL + "getconnection.php?version=" + 27u);
             m_Agreement = new WWW(WWW_FRONTSTART_URL + "agreement.txt");
@@ -236,24 +236,24 @@ public class WWWResLoader : MonoBehaviour {
 
                 if(GData.GetChannels() == GameMainObject.Channels.ZALRIVAN || GData.GetChannels() == GameMainObject.Channels.CYTAZO)
                 {
-                    WWW_URL = "http://d.patch-ch.example/ests/m/patch/android_main/";
-                    m_Connection = new WWW("http://203.0.113.3/ChAndroid/connection.xml");
-                    m_Agreement = new WWW("http://203.0.113.3/ChAndroid/agreement.txt");
+                    WWW_URL = PatchSettings.PatchUrl("http://d.patch-ch.example/ests/m/patch/android_main/");
+                    m_Connection = new WWW(PatchSettings.FrontStartUrl("http://203.0.113.3/ChAndroid/") + "connection.xml");
+                    m_Agreement = new WWW(PatchSettings.FrontStartUrl("http://203.0.113.3/ChAndroid/") + "agreement.txt");
                 }
                 else
                 {
-                    WWW_URL = "http://d.patch-ch.example/ests/m/patch/android_uo/";
-                    m_Connection = new WWW("http://203.0.113.3/getuoconnection.php?channel=" + GData.GetChannels() + "&version="
+                    WWW_URL = PatchSettings.PatchUrl("http://d.patch-ch.example/ests/m/patch/android_uo/");
+                    m_Connection = new WWW(PatchSettings.FrontStartUrl("http://203.0.113.3/") + "getuoconnection.php?channel=" + GData.GetChannels() + "&version="
                         + 27u);
-                    m_Agreement = new WWW("http://203.0.113.3/ChAndroid/agreement.txt");
+                    m_Agreement = new WWW(PatchSettings.FrontStartUrl("http://203.0.113.3/ChAndroid/") + "agreement.txt");
                 }
                 
 			break;
 
         case GameMainObject.Country.CHT:
 
-            WWW_URL = "http://203.0.113.4/patch/android/";
-            WWW_FRONTSTART_URL = "http://203.0.113.4/ChAndroid/";
+            WWW_URL = PatchSettings.PatchUrl("http://203.0.113.4/patch/android/");
+            WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://203.0.113.4/ChAndroid/");
 
             m_Connection = new WWW(WWW_FRONTSTART_URL + "connection.xml");
             m_Agreement = new WWW(WWW_FRONTSTART_URL + "agreement.txt");
@@ -261,8 +261,8 @@ public class WWWResLoader : MonoBehaviour {
 
         case GameMainObject.Country.CHL:
 
-            WWW_URL = "http://203.0.113.5/patch/android/";
-            WWW_FRONTSTART_URL = "http://203.0.113.3/CHLChAndroid/";
+            WWW_URL = PatchSettings.PatchUrl("http://203.0.113.5/patch/android/");
+            WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://203.0.113.3/CHLChAndroid/");
 
             m_Connection = new WWW(WWW_FRONTSTART_URL + "connection.xml");
             m_Agreement = new WWW(WWW_FRONTSTART_URL + "agreement.txt");
@@ -281,8 +281,8 @@ public class WWWResLoader : MonoBehaviour {
 
         case GameMainObject.Country.JPT:
 
-            WWW_URL = "http://dev-origin.jp-game.example/Android/1.0.0/";
-            WWW_FRONTSTART_URL = "http://dev-cs.jp-game.example/";
+            WWW_URL = PatchSettings.PatchUrl("http://dev-origin.jp-game.example/Android/1.0.0/");
+            WWW_FRONTSTART_URL = PatchSettings.FrontStartUrl("http://dev-cs.jp-game.example/");
 
             m_Connection = new WWW(WWW_FRONTSTART_URL + "getconnection.php?channel=NULL&version="
                 + 27u);

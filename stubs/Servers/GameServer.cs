@@ -26,7 +26,8 @@ using TELRELIN.Network;
  * "onConnect" is pushed on every connection. A list of protocols is sent every time; a list of lists is taken
  * in turn (for "onConnect": one list per connection), the last list repeating. "fields" sets the public fields
  * of the game's protocol class by name: numbers, strings, enums (name or number), nested records as objects,
- * arrays as arrays; what is not given keeps the class's default. An item {"close": true} closes the connection
+ * arrays as arrays; what is not given keeps the class's default. {"protocol": -726916257} (a number) sends that
+ * protocol number with an empty body, for what the game handles by number alone. An item {"close": true} closes the connection
  * after the items before it. The account server and the map server are the same port when the scenario
  * covers both. One thread serves every connection; each request and reply is logged on one line.
  */
@@ -245,13 +246,20 @@ public class GameServer
 
             string name = (string)item["protocol"];
             Type type;
-            if (name == null || !Protocols().TryGetValue(name, out type))
+            ProtocolBase reply;
+            if (item["protocol"] != null && item["protocol"].Type == JTokenType.Integer)
+            {
+                // a protocol the game handles by its number alone: that number and an empty body
+                reply = new ProtocolBase();
+                reply.ID = (ProtocolID)(int)item["protocol"];
+            }
+            else if (name == null || !Protocols().TryGetValue(name, out type))
             {
                 Log("#" + c.number + " scenario error: no protocol class " + name);
                 continue;
             }
-
-            ProtocolBase reply = (ProtocolBase)Activator.CreateInstance(type);
+            else
+                reply = (ProtocolBase)Activator.CreateInstance(type);
             try
             {
                 JObject fields = item["fields"] as JObject;

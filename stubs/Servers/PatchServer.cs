@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml.Linq;
 
 /*
  * Serves from root (002_Assets/Data):
@@ -16,6 +17,8 @@ using System.Threading;
  * Packs are zips made at start (an asset bundle of the engine stand-in):
  *   setting, setting_tw, setting_ch, setting_jp   every root/xml/*.xml at the top ("hero.xml" -> TextAsset "hero")
  *   version, version_tw, version_ch, version_jp   root/version/version.xml as "<pack>/version.xml"
+ *   every other asset of version.xml (not_patch="0", e.g. ResDATA/BGM/05_lvup_take01, pack ResDATA.BGM.05_lvup_take01)
+ *                                                 one blank placeholder named after the asset's last part
  * Only the last part of the path counts, so any folder the client's patch address names is served.
  */
 public class PatchServer
@@ -55,6 +58,14 @@ public class PatchServer
         {
             server.m_Packs[name] = Pack(version, name + "/");
         }
+        foreach (XElement row in XDocument.Load(version[0]).Root.Elements("row"))
+        {
+            string asset = (string)row.Attribute("asset");
+            if ((string)row.Attribute("not_patch") != "1")
+            {
+                server.m_Packs[asset.Replace('/', '.')] = Blank(asset.Substring(asset.LastIndexOf('/') + 1));
+            }
+        }
 
         server.m_Listener = new HttpListener();
         server.m_Listener.Prefixes.Add("http://" + host + ":" + port + "/");
@@ -93,6 +104,17 @@ public class PatchServer
                     s.Write(data, 0, data.Length);
                 }
             }
+        }
+        return ms.ToArray();
+    }
+
+    // art and sound are not shipped: a pack holding one empty file, which the engine stand-in loads as a blank asset
+    static byte[] Blank(string name)
+    {
+        MemoryStream ms = new MemoryStream();
+        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+        {
+            zip.CreateEntry(name).LastWriteTime = PackTime;
         }
         return ms.ToArray();
     }

@@ -12,7 +12,8 @@ namespace Tests
     // the servers stand-in answers from the scenario, the script taps its way to a job; returns what was printed.
     public static class JobRun
     {
-        public static string Run(string scenarioJson, string script, string country = "FY")
+        // options: more of the start command's options (--channel NAME, --data DIR)
+        public static string Run(string scenarioJson, string script, string country = "FY", params string[] options)
         {
             string dir = Path.Combine(Path.GetTempPath(), "jobtest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -23,6 +24,8 @@ namespace Tests
             // its own process, as README's start command: every run begins with the game's statics fresh
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
             foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Example.dll"), "--scenario", scenario, "--script", input, "--country", country })
+                start.ArgumentList.Add(arg);
+            foreach (string arg in options)
                 start.ArgumentList.Add(arg);
             string output;
             // the game server takes connection.xml's port: one run at a time on this machine

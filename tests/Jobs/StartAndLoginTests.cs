@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -40,6 +42,40 @@ namespace Tests
             Assert.Contains("\"bReconnect\":true", screen);
             Assert.Contains("#4 <- C2M_GetLinkBox", screen);
             Assert.Contains("MainScreen/m_FPoint  \"352\"", screen);
+        }
+
+        [Fact]
+        public void AChannelLogsInThroughTheChannelServerAndTheReconnectPushLogsInAgain()
+        {
+            // CH from the patch server on this machine; the channel refuses once, then lets the account login through,
+            // which the account server first answers with the "Reconnect?" push (a protocol known by its number alone)
+            JObject scenario = JObject.Parse(JobRun.Login());
+            scenario["replies"]["C2A_BSGameLogin"] = JArray.Parse("[ [ { \"protocol\": \"A2C_BSGameLogin\", \"fields\": { \"msg\": \"7\" } } ]," +
+                " [ { \"protocol\": \"A2C_BSGameLogin\", \"fields\": { \"msg\": \"0\" } } ] ]");
+            scenario["replies"]["C2A_Login"] = new JArray(JArray.Parse("[ { \"protocol\": -726916257 } ]"), scenario["replies"]["C2A_Login"]);
+            string screen = JobRun.Run(scenario.ToString(), "wait 8\nshow\ntap m_BtnStart\nwait 1\nshow\ntap m_OK\ntap m_BtnStart\nwait 1\nshow\n" +
+                "tap m_OK\nwait 3\nshow\n", "CH", "--channel", "BILIBILI");
+            Assert.Contains("BG/m_LogoSprite  sprite=logo_ch", screen);
+            Assert.Contains("<- C2A_BSGameLogin {\"game_id\":0,\"merchant_id\":0,\"version\":\"1\"", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Login account failed code: 7\"", screen);
+            Assert.Contains("<- C2A_Login {\"uVersion\":1029", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Reconnect?\"", screen);
+            Assert.Contains("MainScreen/m_PlayerName  \"Ayla\"", screen);
+        }
+
+        [Fact]
+        public void TheFirstStartDownloadsThePreloadPackAndTheNextFindsItCached()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "jobtest-data-" + Guid.NewGuid().ToString("N"));
+            string first = JobRun.Run(JobRun.Login(), "wait 0.5\nshow\nwait 8\nshow\n", "FY", "--data", data);
+            string second = JobRun.Run(JobRun.Login(), "wait 0.5\nshow\nwait 8\nshow\n", "FY", "--data", data);
+            Directory.Delete(data, true);
+            Assert.Contains("Not download file = ResDATA/BGM/05_lvup_take01", first);
+            Assert.Contains("PreLoadingWnd/m_Numlabel  \"Loading 1/1\"", first);
+            Assert.Contains("TitleWnd/m_BtnStart", first);
+            Assert.DoesNotContain("ResDATA/BGM/05_lvup_take01", second);
+            Assert.DoesNotContain("PreLoadingWnd/m_Numlabel", second);
+            Assert.Contains("TitleWnd/m_BtnStart", second);
         }
     }
 }
