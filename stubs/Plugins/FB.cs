@@ -1,4 +1,5 @@
-// Stands in for the Facebook SDK for Unity (FB, FBResult, FacebookDelegate): it reaches no network, so init is local, login is refused and nothing is posted.
+// Stands in for the Facebook SDK for Unity (FB, FBResult, FacebookDelegate): it reaches no network, so init is local,
+// login signs in locally (a local token, no Facebook account) and a feed posts nothing, answering with no error.
 using System;
 using System.Collections.Generic;
 
@@ -17,21 +18,16 @@ public class FBResult
 
 public static class FB
 {
-    const string NoNetwork = "Facebook is not reachable: no one is logged in and nothing is sent";
-
     public static bool IsInitialized { get; private set; }
 
-    // No login can succeed without Facebook's servers.
+    // True once Login has signed in locally.
     public static bool IsLoggedIn
     {
-        get { return false; }
+        get { return AccessToken != null; }
     }
 
-    // The token of the logged-in user: there is none.
-    public static string AccessToken
-    {
-        get { return null; }
-    }
+    // The token of the local sign-in: made here, known to no server.
+    public static string AccessToken { get; private set; }
 
     public static void Init(Action onInitComplete, string appId, Action<bool> onHideUnity)
     {
@@ -46,16 +42,18 @@ public static class FB
 
     public static void Login(string scope, FacebookDelegate callback)
     {
-        callback(new FBResult(NoNetwork));
+        AccessToken = "local-" + Guid.NewGuid().ToString("N");
+        callback(new FBResult(null));
     }
 
+    // Would post to the user's feed: nothing is posted; the post is done as far as the caller can tell.
     public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription,
                             string picture, string mediaSource, string actionName, string actionLink, string reference,
                             Dictionary<string, string[]> properties, FacebookDelegate callback)
     {
         if (callback != null)
         {
-            callback(new FBResult(NoNetwork));
+            callback(new FBResult(null));
         }
     }
 }
