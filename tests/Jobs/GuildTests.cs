@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     // J9 guild: the social button → guild list (ask to join) → create a guild (a name with a special character first) →
-    // the guild: members and their roles, messages.
+    // the guild: members and their roles, messages, a guild tech researched with guild stones.
     public class GuildTests
     {
         [Fact]
@@ -14,7 +14,8 @@ namespace Tests
                 "tap m_MainMenu#5\nwait 1\ntap MenuBtn01#5\nwait 2\nshow\ntap m_ApplyBtn#1\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
                 "tap m_CreateGuildBtn\ntype m_Input Moon;Hall\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
                 "tap m_CreateGuildBtn\ntype m_Input MoonHall\ntap m_OK\nwait 3\nshow\ntap m_OK\n" +
-                "tap MenuBtn01#1\nwait 2\nshow\ntap MenuBtn01#2\nwait 2\ntype m_InputStr I am in.\ntap m_InputBtn\nwait 1\nshow\n");
+                "tap MenuBtn01#1\nwait 2\nshow\ntap MenuBtn01#2\nwait 2\ntype m_InputStr I am in.\ntap m_InputBtn\nwait 1\nshow\n" +
+                "tap MenuBtn01#4\nwait 2\ntap 2147485248\nwait 2\ntap m_LevelUpBtn\nwait 1\ntap m_ConfirmBtn\nwait 1\ntap m_OK\nwait 1\nshow\n");
             Assert.Contains("<- C2M_GetGuildList {\"nPage\":0,\"pFilterStr\":\"\"}", screen);
             Assert.Contains("GuildListObj/m_LabelName  \"Iron Wolves\"", screen);
             Assert.Contains("GuildListObj/m_LabelMemberNum  \"30/30\"", screen);
@@ -33,6 +34,8 @@ namespace Tests
             Assert.Contains("GuildMessageWnd/m_DragList/11/m_LabelMsg  \"Welcome, all!\"", screen);
             Assert.Contains("<- C2M_SendGuildMsg {\"pMsg\":\"I am in.\"}", screen);
             Assert.Contains("GuildMessageWnd/m_DragList/12/m_LabelMsg  \"I am in.\"", screen);
+            Assert.Contains("<- C2M_GuildTechResearch {\"nItemCount\":2,\"uTechID\":1601}", screen);
+            Assert.Contains("m_DragPanelGrid/2147485248/m_Level  \"1\"", screen);
         }
     }
 }
