@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J11 equipment: a hero's menu → EquipWnd → EquipUpgradeWnd: pick smith stones (ItemSelectWnd), pay; once without enough gold.
+    // J11 equipment: a hero's menu → EquipWnd → EquipUpgradeWnd: pick smith stones (ItemSelectWnd), pay; once refused (result 6).
     public class EquipmentTests
     {
         [Fact]
@@ -24,7 +24,7 @@ namespace Tests
             Assert.Contains("EquipUpgradeWnd/m_UpgradeEquipSpend  \"Gold5000\"", screen);
             Assert.Contains("EquipUpgradeWnd/m_SuccessOdds  \"60%\"", screen);
             Assert.Contains("<- C2M_SmithEquip {\"lHeroUID\":1,\"lUpgradeItemUIDs\":[903,905],\"nCostMoney\":5000,\"cEquipType\":1}", screen);
-            Assert.Contains("AlertWnd/m_Text  \"Not enough gold.\"", screen);
+            Assert.Contains("AlertWnd/m_Text  \"This cannot be done now.\"", screen);
             Assert.Contains("AlertWnd/m_Text  \"Equipment upgraded.\\nATK + 1\"", screen);
             Assert.Contains("EquipUpgradeWnd/m_HeroEquipStatusArea/Equip_GrGrowed0", screen);
         }

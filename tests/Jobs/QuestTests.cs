@@ -31,7 +31,7 @@ namespace Tests
             Assert.Single(Regex.Matches(screen, "<- C2M_FinishQuest"));
             Assert.Contains("<- C2M_FinishQuest {\"uQuestIDs\":[1]}", screen);
             string after = screen.Substring(screen.LastIndexOf("---- screen at"));
-            Assert.Contains("AlertWnd/m_Text  \"Quest complete! 50 EXP, 500 gold\"", after);
+            Assert.Contains("AlertWnd/m_Text  \"Reward received! 50 EXP, 500 gold\"", after);
             Assert.Contains("MainScreen/m_Money  \"52500\"", after);
             Assert.DoesNotContain("CanComplete1", after);
         }
