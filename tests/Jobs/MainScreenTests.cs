@@ -49,7 +49,7 @@ namespace Tests
             Assert.Contains("MainWnd/m_MailCounterLabel  \"3\"", screen);
             Assert.Contains("MainScreen/m_AP  \"5[-]/20\"", screen);
             Assert.Contains("RecoverApWnd/m_Ap10Num  \"X2\"", screen);
-            Assert.Contains("AlertYesNo/m_Text  \"Buy AP Drink?\"", screen);
+            Assert.Contains("AlertYesNo/m_Text  \"Use AP Drink?\"", screen);
             Assert.Contains("<- C2M_BuyShopItem {\"cCurrency\":7,\"uCount\":1,\"uShopID\":101", screen);
             Assert.Contains("RecoverApWnd/m_Ap10Num  \"X1\"", screen);
             Assert.Contains("MainScreen/m_AP  \"15[-]/20\"", screen);
