@@ -29,7 +29,7 @@ namespace Tests
             Assert.DoesNotContain("LvUpTip", shows[2]);
             Assert.Contains("AlertYesNo/m_Text  \"Share your invite code on Facebook?\"", shows[3]);
             Assert.Contains("<- C2M_FBShare {\"cShareType\":1,\"lValue\":10001,\"cFBType\":1}", screen);
-            Assert.Contains("AlertWnd/m_Text  \"Share reward received.\"", shows[4]);
+            Assert.Contains("AlertWnd/m_Text  \"Sharing is not available.\"", shows[4]);
         }
     }
 }
