@@ -10,6 +10,8 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         // A blank stand-in for a prefab (or a part of one): asking it for a component adds that component.
         internal bool m_Placeholder;
+        // A part of a placeholder that the game's code adds its tweens to itself: asking it for a tween adds none.
+        internal bool m_TweensAdded;
         // The root of an asset (a loaded prefab), which lives outside the scene.
         internal bool m_Asset;
         Transform m_Transform;
@@ -86,7 +88,7 @@ namespace UnityEngine
         {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            if (m_Placeholder && !m_Destroyed && Placeholders.CanAdd(type)) return AddComponent(Placeholders.ScriptOf(name, type));
+            if (m_Placeholder && !m_Destroyed && Placeholders.CanAdd(type) && !(m_TweensAdded && Placeholders.IsTween(type))) return AddComponent(Placeholders.ScriptOf(name, type));
             return null;
         }
 

@@ -110,6 +110,7 @@ namespace UnityEngine
             dst.m_ActiveSelf = src.m_ActiveSelf;
             dst.layer = src.layer;
             dst.m_Placeholder = src.m_Placeholder;
+            dst.m_TweensAdded = src.m_TweensAdded;
             Transform st = src.transform, dt = dst.transform;
             map[st] = dt;
             dt.m_LocalPosition = st.m_LocalPosition;

@@ -49,6 +49,8 @@ namespace UnityEngine
                     if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
                     FillField(c, f);
                 }
+                string part;
+                if (s_Parts.TryGetValue(c.GetType().Name, out part)) AddParts(c, part);
             }
             finally
             {
@@ -82,8 +84,9 @@ namespace UnityEngine
                     a = Array.CreateInstance(e, LengthFor(owner, f));
                     f.SetValue(owner, a);
                 }
+                bool numbered = s_Numbered.Contains(f.DeclaringType.Name + "." + f.Name);
                 for (int i = 0; i < a.Length; i++)
-                    if (a.GetValue(i) == null) a.SetValue(Make(owner, e, f.Name), i);
+                    if (a.GetValue(i) == null) a.SetValue(Make(owner, e, f, numbered ? (i + 1).ToString() : f.Name), i);
                 return;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
@@ -96,14 +99,16 @@ namespace UnityEngine
                     f.SetValue(owner, l = (IList)Activator.CreateInstance(t));
                 int slots;
                 if (l.Count == 0 && s_SlotCounts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out slots))
-                    for (int i = 0; i < slots; i++) l.Add(Make(owner, e, f.Name));
+                    for (int i = 0; i < slots; i++) l.Add(Make(owner, e, f, f.Name));
                 return;
             }
             if (!Fillable(t, standIn)) return;
             if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && (!Cloner.IsStandIn(t.Assembly) || IsTween(t)) && SetAtRunTime(f)) return;
             Object cur = f.GetValue(owner) as Object;
             if (!ReferenceEquals(cur, null)) return;
-            f.SetValue(owner, Make(owner, t, f.Name, ParentRead(f)));
+            int none;
+            if (s_SlotCounts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out none) && none == 0) return;
+            f.SetValue(owner, Make(owner, t, f, f.Name, ParentRead(f)));
         }
 
         // A slot whose object's parent the code reads (shows, hides or asks it) sits under a holder of its own in
@@ -135,11 +140,42 @@ namespace UnityEngine
         }
 
         // A tween slot that the game's code fills (adds the tween and its finish call itself) is not wired either.
-        static bool IsTween(Type t)
+        internal static bool IsTween(Type t)
         {
             for (; t != null; t = t.BaseType)
                 if (t.Name == "UITweener") return true;
             return false;
+        }
+
+        // A slot whose object the game's code adds (or begins) a tween on holds none in the prefab: asking it for a
+        // tween finds one only once the code has added it. Found where the field's object is what the call is made on.
+        static readonly Dictionary<Assembly, HashSet<FieldInfo>> s_TweenAdded = new Dictionary<Assembly, HashSet<FieldInfo>>();
+
+        static bool TweenAdded(FieldInfo f)
+        {
+            return Found(s_TweenAdded, f.DeclaringType.Assembly, (m, added) =>
+            {
+                FieldInfo last = null;
+                WalkIL(m, (code, il, at) =>
+                {
+                    if (code == OpCodes.Ldfld)
+                    {
+                        try { last = m.Module.ResolveField(BitConverter.ToInt32(il, at)); } catch (Exception) { last = null; }
+                        return;
+                    }
+                    // an index or the object's gameObject may come between the field and the call; a statement's end may not
+                    if (code == OpCodes.Call || code == OpCodes.Callvirt)
+                    {
+                        MethodBase called = null;
+                        try { called = m.Module.ResolveMethod(BitConverter.ToInt32(il, at)); } catch (Exception) { }
+                        if (called != null && called.Name == "get_gameObject") return;
+                        if (last != null && called != null && (called.Name == "AddComponent" && called.IsGenericMethod && IsTween(called.GetGenericArguments()[0])
+                            || called.Name == "Begin" && IsTween(called.DeclaringType))) added.Add(last);
+                        last = null;
+                    }
+                    else if (code.Name.StartsWith("st") || code.Name.StartsWith("pop") || code.Name.StartsWith("br") || code == OpCodes.Ret) last = null;
+                });
+            }).Contains(f);
         }
 
         // A prefab's array that the script's loops walk in step with its own fixed arrays (set when it is made) is as
@@ -150,14 +186,43 @@ namespace UnityEngine
         static readonly HashSet<Type> s_Walked = new HashSet<Type>();
 
         // Arrays whose number of slots the code counts on but nothing above finds (it loops over them next to a data
-        // table's fixed arrays, or wires each slot by its index): as many as the prefab has. "Script.field" -> slots.
+        // table's fixed arrays, or wires each slot by its index): as many as the prefab has. "Script.field" -> slots;
+        // 0 for a single slot that the prefab left empty (the code only asks whether it is set).
         static readonly Dictionary<string, int> s_SlotCounts = new Dictionary<string, int>
         {
             { "EditTeamWnd.m_EditTemObjs", 6 }, { "SelectMainHeroWnd.m_AllMainHero", 3 },
             { "HeroRankUpWnd.m_NeedItemBtn", 5 }, { "HeroRankUpWnd.m_NeedItemIcon", 5 }, { "HeroRankUpWnd.m_NeedItemIconBg", 5 },
             { "HeroRankUpWnd.m_LabelNeedNum", 5 }, { "HeroRankUpWnd.m_LabelOwnNum", 5 }, { "HeroRankUpWnd.m_AnimText", 4 },
             { "ExplodeWnd.m_OddsGetItemIcon", 8 }, { "ExplodeWnd.m_OddsGetItemBG", 8 },
+            { "InviteFriendBattleWnd.m_RecoverApWnd", 0 },
         };
+
+        // Arrays whose slots the prefab names by number, from 1: the code reads a slot's index from its name.
+        static readonly HashSet<string> s_Numbered = new HashSet<string>
+        {
+            "HeroRankUpWnd.m_NeedItemBtn", "ExplodeWnd.m_CertainlyGetItemBtn", "ExplodeWnd.m_OddsGetItemBtn",
+        };
+
+        // Scripts that a prefab holds on parts of its own that no field names, one part for each value of the part
+        // script's key (named after it): "Script" -> "PartScript.keyField".
+        static readonly Dictionary<string, string> s_Parts = new Dictionary<string, string>
+        {
+            { "SystemSettingWnd", "OnOffBtn.m_Key" },
+        };
+
+        static void AddParts(Component owner, string part)
+        {
+            string[] p = part.Split('.');
+            Type script = owner.GetType().Assembly.GetType(p[0]);
+            FieldInfo key = script.GetField(p[1]);
+            foreach (object value in Enum.GetValues(key.FieldType))
+            {
+                GameObject go = new GameObject(value.ToString());
+                go.m_Placeholder = true;
+                go.transform.AttachTo(owner.transform);
+                key.SetValue(go.AddComponent(script), value);
+            }
+        }
 
         static int LengthFor(Component owner, FieldInfo f)
         {
@@ -284,13 +349,14 @@ namespace UnityEngine
             }
         }
 
-        static Object Make(Component owner, Type t, string name, bool held = false)
+        static Object Make(Component owner, Type t, FieldInfo f, string name, bool held = false)
         {
             for (int i = s_Filling.Count - 1; i >= 0; i--)
                 if (t.IsInstanceOfType(s_Filling[i])) return s_Filling[i];
             if (t != typeof(GameObject) && t != typeof(Transform) && !CanAdd(t)) return null;
             GameObject child = new GameObject(name);
             child.m_Placeholder = true;
+            child.m_TweensAdded = TweenAdded(f);
             Transform parent = owner.transform;
             if (held)
             {

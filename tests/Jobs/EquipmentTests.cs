@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -27,6 +28,21 @@ namespace Tests
             Assert.Contains("AlertWnd/m_Text  \"Not enough gold.\"", screen);
             Assert.Contains("AlertWnd/m_Text  \"Equipment upgraded.\\nATK + 1\"", screen);
             Assert.Contains("EquipUpgradeWnd/m_HeroEquipStatusArea/Equip_GrGrowed0", screen);
+        }
+
+        // The sharp-weapon forge (ExplodeWnd, switched on by the server) of a hero who can be fired: a tip on a sure
+        // item and on an odds item (the prefab names each slot by its number from 1).
+        [Fact]
+        public void TipsTheForgesItems()
+        {
+            JObject scenario = JObject.Parse(HeroTests.Player(35, HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1") + ", " + HeroTests.Hero(2, 2002, 10, 4500), "", ""));
+            scenario["replies"]["C2M_MapLogin"][0]["fields"]["lSystemSwitch"] = 1090519040;
+            string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen +
+                "tap m_MainMenu#3\nwait 1\ntap m_HeroBallBtn#2\nwait 1\ntap m_Btns#6\nwait 2\n" +
+                "tap 1\nwait 1\nshow\ntap m_BackgroundClick\nwait 1\ntap 1#2\nwait 1\nshow\n");
+            Assert.Contains("ExplodeWnd/ItemTipWnd/m_ItemName  \"Green Smith Stone\"", screen);
+            Assert.Contains("ExplodeWnd/ItemTipWnd/m_ItemName  \"Red Smith Stone\"", screen);
+            Assert.DoesNotContain("Exception", screen);
         }
     }
 }

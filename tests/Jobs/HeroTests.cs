@@ -34,12 +34,14 @@ namespace Tests
                 "\"C2M_RankUp\": [ { \"protocol\": \"M2C_RankUp\", \"fields\": { \"accResData\": " + Res + ", \"HeroDBdata\": " + Hero(2, 2003, 1, 0) + " } } ]";
             string screen = JobRun.Run(Player(12, heroes, "", replies), JobRun.ToMainScreen +
                 "tap m_MainMenu#3\nwait 1\nshow\ntap m_HeroBallBtn#2\nwait 1\ntap m_Btns#1\nwait 1\ntap m_OK\nwait 5\nshow\n" +
-                "key Escape\nwait 1\ntap m_Btns#2\nwait 2\ntap m_MoneyRankUpBtn\ntap m_OK\nwait 8\nshow\n");
+                "key Escape\nwait 1\ntap m_Btns#2\nwait 2\ntap 1\nwait 1\nshow\ntap m_BackgroundClick\nwait 1\ntap m_MoneyRankUpBtn\ntap m_OK\nwait 8\nshow\n");
             Assert.Contains("HeroSelectWnd/m_LabelHeroNum  \"2/30\"", screen);
             Assert.Contains("m_HeroLv  \"Lv.3\"", screen);
             Assert.Contains("<- C2M_LevelUpHero {\"lUniqID\":2,\"type\":1}", screen);
             Assert.Contains("HeroLevelUpWnd/m_Level_L  \"4\"", screen);
             Assert.Contains("HeroLevelUpWnd/m_MaxLevelExpTip  \"4000\"", screen);
+            // the first needed item's slot (named 1 in the prefab): its tip
+            Assert.Contains("HeroRankUpWnd/ItemTipWnd/m_ItemName  \"Rank-up Stone\"", screen);
             Assert.Contains("<- C2M_RankUp {\"lRankUpHeroUID\":2}", screen);
             Assert.Contains("HeroRankUpWnd/m_RankUpHeroRank  sprite=rank4", screen);
             Assert.Contains("HeroRankUpWnd/m_LabelNeedNum  \"X4\"", screen);

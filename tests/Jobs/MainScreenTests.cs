@@ -44,6 +44,8 @@ namespace Tests
                 "tap m_ReturnBtn\nwait 1\ntap m_Rename\nwait 1\ntype m_Input Aylin\ntap m_OK\nwait 1\nshow\n");
 
             Assert.Contains("MainScreen/m_MarqueeWnd/m_LabelMarquee  \"Server maintenance at 3:00\"", screen);
+            // after the last marquee the bar fades out and closes
+            Assert.DoesNotContain("m_MarqueeWnd", screen.Substring(screen.LastIndexOf("---- screen at")));
             // the back key closes the announcements that open at login: MainWnd asks for its counters
             Assert.Contains("<- C2M_GetCountByBtnMenuWnd", screen);
             Assert.Contains("MainWnd/m_MailCounterLabel  \"3\"", screen);

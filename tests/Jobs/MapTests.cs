@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Tests
 {
-    // J14 map and stages: the map button → main quest → an area → its stages → the friends to invite → the team →
-    // going to battle (C2M_CreateBattle opens the battle window with the server's teams).
+    // J14 map and stages: the map button → main quest → an area → its stages → the friends to invite (Return goes back
+    // to the stages) → the team → going to battle (C2M_CreateBattle opens the battle window with the server's teams).
     public class MapTests
     {
         // Ayla past the tutorial, with the first stages cleared (Green Forest opens after 100102) and tests/Jobs/scenarios/stage.json.
@@ -21,7 +21,8 @@ namespace Tests
         [Fact]
         public void ListsAreasAndStagesInvitesAFriendAndGoesToBattle()
         {
-            string screen = JobRun.Run(Stages(), ToStage + "show\ntap m_InviteBtn\nwait 1\nshow\ntap m_GoBattleBtn\nwait 5\nshow\n");
+            string screen = JobRun.Run(Stages(), ToStage + "show\ntap m_ReturnBtn\nwait 2\nshow\ntap 104\nwait 2\n" +
+                "tap m_InviteBtn\nwait 1\nshow\ntap m_GoBattleBtn\nwait 5\nshow\n");
             Assert.Contains("MapWnd/m_MapAreaGrid/98998/m_Text  \"Green Forest\"", screen);
             Assert.Contains("MapWnd/m_AreaNameParent/m_AreaName  \"Green Forest\"", screen);
             Assert.Contains("MapWnd/m_MapGrid/104/m_MapName  \"Forest Path\"", screen);
@@ -30,6 +31,11 @@ namespace Tests
             Assert.Contains("<- C2M_GetInviteBattleFriend", screen);
             Assert.Contains("InviteFriendBattleWnd/m_Grid/4294967285/m_FriendName  \"Bram\"", screen);
             Assert.Contains("InviteFriendBattleWnd/m_AreaName  \"Forest Path\"", screen);
+            // Return leaves the friends for the stage list
+            string back = screen.Substring(screen.IndexOf("> tap m_ReturnBtn"));
+            back = back.Substring(0, back.IndexOf("> tap 104"));
+            Assert.Contains("MapWnd/m_MapGrid/104/m_MapName  \"Forest Path\"", back);
+            Assert.DoesNotContain("MainScreen/InviteFriendBattleWnd/", back);
             Assert.Contains("PartyObj/m_Grid/1/m_HeroLv  \"Lv.10\"", screen);
             Assert.Contains("<- C2M_CreateBattle {\"uMapID\":100201,\"FriendInviteID\":20001,\"cPartyNum\":0,\"stamp\":77}", screen);
             Assert.Contains("BattleWnd/m_BattleUnitUIObj/BattleUnitUI/m_NameText  \"Elsa\"", screen);

@@ -35,5 +35,25 @@ namespace Tests
             Assert.Contains("MainScreen/m_Money  \"52500\"", after);
             Assert.DoesNotContain("CanComplete1", after);
         }
+
+        // The daily quests: a tip opened and closed hides again, so "Collect all" hands in the done ones (not the tip).
+        [Fact]
+        public void CollectsAllDoneDailyQuests()
+        {
+            string replies =
+                "\"C2M_UpdateQuest\": [ { \"protocol\": \"M2C_UpdateQuest\", \"fields\": { \"UpdateQuestData\": [" +
+                "{ \"uQuestID\": 5, \"cStep\": 1, \"uFinCnt1\": 3" + Accepted + ", { \"uQuestID\": 6, \"cStep\": 0" + Accepted + " ] } } ]," +
+                "\"C2M_FinishQuest\": [ { \"protocol\": \"M2C_FinishQuest\", \"fields\": {" +
+                " \"accResData\": { \"nLevel\": 12, \"lExp\": 14000, \"nMoney\": 55000, \"nLink\": 340 }, \"UpdateQuestData\": [" +
+                "{ \"uQuestID\": 5, \"cStep\": 2" + Accepted + ", { \"uQuestID\": 6, \"cStep\": 0" + Accepted + " ]," +
+                " \"pRewardString\": \"3000 gold\" } } ]";
+            string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies), JobRun.ToMainScreen +
+                "tap m_BackBtn\nwait 1\ntap 02\nwait 2\ntap MenuBtn01#1\nwait 2\n" +
+                "tap m_ClickQuestBtn#2\nwait 1\ntap m_CloseQuestTipBtn\nwait 1\ntap m_AllGetBtn\nwait 1\nshow\n");
+            Assert.Contains("<- C2M_FinishQuest {\"uQuestIDs\":[5]}", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Quest complete! 3000 gold\"", screen);
+            Assert.Contains("QuestWnd/m_AllGetBtnLabel  \"Collect all\"", screen);
+            Assert.DoesNotContain("Exception", screen);
+        }
     }
 }

@@ -29,7 +29,9 @@ namespace Tests
                 "type m_Input Off to battle!\nwait 1\n" +
                 "tap m_Rename\nwait 1\ntype m_Input#2 \ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
                 "tap m_Rename\nwait 1\ntype m_Input#2 Aylin\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "key Escape\nwait 1\ntap 05\nwait 2\ntap MenuBtn01#5\nwait 2\ntap m_OK\nwait 1\nshow\n", "JP");
+                "key Escape\nwait 1\ntap 05\nwait 2\ntap MenuBtn01#5\nwait 2\ntap m_OK\nwait 1\nshow\n" +
+                // Sound: the sound effects off, closed (saved) and opened again
+                "tap m_OK\nwait 1\ntap MenuBtn01#2\nwait 2\ntap m_OffArea#2\nkey Escape\nwait 2\ntap MenuBtn01#2\nwait 2\nshow\n", "JP");
 
             Assert.Contains("ChangeMainHeroWnd/m_PlayerName  \"Ayla\"", screen);
             Assert.Contains("ChangeMainHeroWnd/m_Input/label  \"Hello!\"", screen);
@@ -45,6 +47,9 @@ namespace Tests
             Assert.Contains("MainScreen/m_PlayerName  \"Aylin\"", screen);
             Assert.Contains("<- C2M_ProduceContinueCode", screen);
             Assert.Contains("AlertYesNo/m_Text  \"Continue code: ABCD-1234-EFGH-5678", screen);
+            string sound = screen.Substring(screen.LastIndexOf("---- screen at"));
+            Assert.Contains("SystemSettingWnd/BGMValue/m_Btn  sprite=ON_JP", sound);
+            Assert.Contains("SystemSettingWnd/SEValue/m_Btn  sprite=OFF_JP", sound);
         }
     }
 }

@@ -98,6 +98,7 @@ public class QuestWnd : MonoBehaviour
         if (!m_bInit)
         {
             m_QuestTipTween = m_QuestTip.GetComponent<TweenPosition>();
+            m_QuestTipTween.eventReceiver = gameObject; // the prefab sent the tween's end (SetQuestTipFalse) to this window
             m_MyInviteID.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(5232).pString + SVR_DEFINE.LoginID2InviteID(GData.PlayerParams.m_SelfData.login_id);
             m_bInit = true;
         }
