@@ -51,7 +51,7 @@ namespace Tests
                 "tap m_BackBtn\nwait 1\ntap 02\nwait 2\ntap MenuBtn01#1\nwait 2\n" +
                 "tap m_ClickQuestBtn#2\nwait 1\ntap m_CloseQuestTipBtn\nwait 1\ntap m_AllGetBtn\nwait 1\nshow\n");
             Assert.Contains("<- C2M_FinishQuest {\"uQuestIDs\":[5]}", screen);
-            Assert.Contains("AlertWnd/m_Text  \"Quest complete! 3000 gold\"", screen);
+            Assert.Contains("AlertWnd/m_Text  \"Reward received! 3000 gold\"", screen);
             Assert.Contains("QuestWnd/m_AllGetBtnLabel  \"Collect all\"", screen);
             Assert.DoesNotContain("Exception", screen);
         }
