@@ -2,12 +2,14 @@
 // runs the engine stand-in's frame loop and feeds it the commands of an input script.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -26,9 +28,11 @@ using UnityEngine;
  *   type NAME[#N] TEXT    type TEXT into the input field NAME and submit it
  *   drag NAME[#N] DX DY   swipe on the N-th active object named NAME: pressed, moved by (DX, DY) pixels, let go
  *   key KEYCODE           press a key (Escape: the back key) during the next frame
- *   wait SECONDS          run the frame loop for SECONDS of simulated time
+ *   wait SECONDS          run the frame loop for SECONDS, in real time
  *   show                  print every active object holding a label, sprite, checkbox or input, with its state
- * After tap, type and key the game settles for a few frames.
+ * After tap, type and key the game settles for a few frames. The frame loop keeps to real time (a frame lasts at
+ * least its simulated step), so the wall clock the game reads (DateTime.Now, as PlayerParams.CanClickBtn does)
+ * moves as the simulated one does: a script's waits are a user's waits.
  */
 public static class Example
 {
@@ -36,6 +40,10 @@ public static class Example
 
 	// Frames run after a tap, a typed text or a key, so that the game and the servers answer it.
 	const int SettleFrames = 10;
+
+	// The real time the next frame is due at: the frame loop keeps to real time.
+	static readonly Stopwatch s_RealTime = Stopwatch.StartNew();
+	static TimeSpan s_NextFrame;
 
 	static GameMainObject.Country s_Country;
 	static GameMainObject.Channels s_Channel;
@@ -211,9 +219,16 @@ public static class Example
 		}
 	}
 
-	// One frame, once the servers have answered what was sent to them: the same script gives the same run.
+	// One frame, once its real time has come and the servers have answered what was sent to them: the same script
+	// gives the same run. Real time between frames is at least the simulated step (a slow frame is not made up for).
 	static void Frame()
 	{
+		TimeSpan now = s_RealTime.Elapsed;
+		if (s_NextFrame > now)
+			Thread.Sleep(s_NextFrame - now);
+		else
+			s_NextFrame = now;
+		s_NextFrame += TimeSpan.FromSeconds(Host.FrameStep);
 		if (Servers.Game != null)
 			Servers.Game.WaitIdle();
 		Host.Step();

@@ -10,8 +10,10 @@ namespace TELRELIN
         }
 
         // Would open the store's payment for sku: no payment can be made, so the purchase is cancelled and no answer comes.
+        // The log says that the store was asked.
         public static void AskToBuy(string sku, string objName, string method)
         {
+            UnityEngine.Debug.Log("[billing] AskToBuy " + sku + ": no payment can be made");
         }
 
         // Would consume the purchases the server has credited: none is ever made.

@@ -19,11 +19,11 @@ namespace Tests
         public void StartsSpeedsUpAndCollectsAnAdventure()
         {
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(Replies, specials: "{ \"uShopProductID\": 6002, \"uShopProductPrice\": 30 }"), JobRun.ToMainScreen +
-                "tap m_MainMenu\nwait 1\ntap 04\nwait 1\ntap m_Map\ntap SelectMapObj#1\ntap m_ClickOpenSelectHeroWnd\nwait 1\ntap m_HeroBallBtn#2\nwait 1\n" +
-                "tap m_GoOrGetBtn\nwait 1\nshow\n" +
+                "tap m_MainMenu\nwait 0.5\ntap 04\nwait 0.5\ntap m_Map\ntap SelectMapObj#1\ntap m_ClickOpenSelectHeroWnd\nwait 0.5\ntap m_HeroBallBtn#2\nwait 0.5\n" +
+                "tap m_GoOrGetBtn\nwait 0.5\nshow\n" +
                 // the only slot is taken: "all go" has nothing to start
                 "tap m_AllGoBtn\n" +
-                "tap m_AddSpeedBtn\ntap m_OK\nwait 1\nshow\ntap m_GoOrGetBtn\nwait 1\nshow\n");
+                "tap m_AddSpeedBtn\ntap m_OK\nwait 0.5\nshow\ntap m_GoOrGetBtn\nwait 0.5\nshow\n");
             Assert.Contains("<- C2M_StartAdvanture {\"lHeroUniqIDs\":[2],\"nGroupIDs\":[1],\"cIndexs\":[0]}", screen);
             Assert.Single(Regex.Matches(screen, "<- C2M_StartAdvanture"));
             Assert.Contains("AdvantureWnd/m_AdvantureObjGrid/00/m_Title  \"Scout the Forest(1H)\"", screen);

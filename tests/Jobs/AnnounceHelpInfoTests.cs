@@ -18,9 +18,9 @@ namespace Tests
                 "  { \"nOrder\": 2, \"pUrl\": \"http://127.0.0.1/info/2\", \"nPicID\": 12 }, { \"nOrder\": 1, \"pUrl\": \"http://127.0.0.1/info/1\", \"nPicID\": 11 } ] } } ]";
             // 32: CUSTOM_SMILETIPS, the switch that adds the game info to the settings list
             string scenario = TutorialDoneLogin.Scenario(replies, systemSwitch: 32);
-            string screen = JobRun.Run(scenario, "wait 8\ntap m_BtnStart\ntap m_OKCollider\ntap m_OK\nwait 3\nshow\n" +
-                "key Escape\nwait 1\ntap 05\nwait 2\nshow\ntap MenuBtn01#1\nwait 2\nshow\n" +
-                "key Escape\nwait 2\ntap MenuBtn01#3\nwait 2\nshow\nkey Escape\nwait 2\ntap MenuBtn01#4\nwait 2\nshow\n", "JP");
+            string screen = JobRun.Run(scenario, "wait 5\ntap m_BtnStart\ntap m_OKCollider\ntap m_OK\nwait 1\nshow\n" +
+                "key Escape\nwait 1\ntap 05\nwait 1\nshow\ntap MenuBtn01#1\nwait 1\nshow\n" +
+                "key Escape\nwait 1\ntap MenuBtn01#3\nwait 1\nshow\nkey Escape\nwait 1\ntap MenuBtn01#4\nwait 1\nshow\n", "JP");
 
             // the list at login is empty: the window opens with no announcement in it
             string atLogin = screen.Substring(0, screen.IndexOf("[host] > key Escape"));

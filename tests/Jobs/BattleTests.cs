@@ -10,7 +10,7 @@ namespace Tests
         public void FightsBothWavesVerifiesAndReports()
         {
             string screen = JobRun.Run(MapTests.Stages(), MapTests.ToStage +
-                "tap m_InviteBtn\nwait 1\ntap m_GoBattleBtn\nwait 10\ntap m_StartBtn\nwait 25\nshow\ntap BattleReportWnd\nwait 3\nshow\n");
+                "tap m_InviteBtn\nwait 0.5\ntap m_GoBattleBtn\nwait 3\ntap m_StartBtn\nwait 15\nshow\ntap BattleReportWnd\nwait 0.5\nshow\n");
             Assert.Contains("<- C2M_VerifyBattle {\"bWin\":true,", screen);
             Assert.Contains("BattleWnd/m_TopInfoWave  \"Wave 2/2\"", screen);
             Assert.Contains("BattleReportWnd/m_SpriteText01  sprite=text_win01", screen);

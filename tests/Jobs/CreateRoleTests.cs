@@ -18,7 +18,7 @@ namespace Tests
         {
             string newAccount = JobRun.Login(Created).Replace("\"pName\": \"Ayla\"", "\"pName\": \"\"");
             string screen = JobRun.Run(newAccount, JobRun.ToMainScreen + "tap m_NextBtn\ntap m_NextBtn\ntap m_NextHeroBtn\nwait 1\nshow\n"
-                + "tap m_SelectBtn\nwait 2\ntype m_Input Mira\ntap m_DecideBtn\nshow\ntap m_OK\nwait 2\nshow\n");
+                + "tap m_SelectBtn\nwait 1\ntype m_Input Mira\ntap m_DecideBtn\nshow\ntap m_OK\nwait 1\nshow\n");
             Assert.Contains("m_SelectMainHeroWnd/m_HeroName  \"Bela\"", screen);
             Assert.Contains("AlertYesNo/m_Text  \"Create a role named Mira?\"", screen);
             Assert.Contains("<- C2M_CreateRole {\"pName\":\"Mira\",\"cSex\":2}", screen);

@@ -22,9 +22,9 @@ namespace Tests
                 "[ { \"protocol\": \"M2C_DrawCard\", \"fields\": { \"dbHeroData\": [ " + ten + " ] } } ] ]";
             string specials = "{ \"uShopProductID\": 9001, \"uShopProductPrice\": 50 }, { \"uShopProductID\": 9002, \"uShopProductPrice\": 450 }";
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies, "{}", specials), JobRun.ToMainScreen +
-                "tap m_MainMenu#4\nwait 1\ntap m_DrawCardBtn\nwait 2\ntap m_DrawListBtn\nwait 1\nshow\nkey Escape\nwait 1\n" +
-                "tap m_DrawBtn\nwait 1\ntap m_OK\nwait 6\nshow\ntap m_SkipBtn\nwait 3\ntap HeroDetailWnd\nwait 1\n" +
-                "tap m_DrawX10Btn\nwait 1\ntap m_OK\nwait 8\ntap m_SkipBtn\nwait 3\nshow\n");
+                "tap m_MainMenu#4\nwait 0.5\ntap m_DrawCardBtn\nwait 0.5\ntap m_DrawListBtn\nwait 0.5\nshow\nkey Escape\nwait 0.5\n" +
+                "tap m_DrawBtn\nwait 0.5\ntap m_OK\nwait 3\nshow\ntap m_SkipBtn\nwait 0.5\ntap HeroDetailWnd\nwait 0.5\n" +
+                "tap m_DrawX10Btn\nwait 0.5\ntap m_OK\nwait 3\ntap m_SkipBtn\nwait 0.5\nshow\n");
             Assert.Contains("DrawCardWnd/m_PointDrawPrice  \"50\"", screen);
             Assert.Contains("m_DrawCardLogGrid/HeroBall/m_Face  sprite=110003", screen);
             Assert.Contains("DrawHeroMenuWnd/m_DrawCardOddsGrid/4294967293/m_Odds  \"75%\"", screen);

@@ -13,9 +13,9 @@ namespace Tests
                 "[ { \"protocol\": \"M2C_SmithEquip\", \"fields\": { \"cResult\": 5, \"cEquipType\": 1, \"accResData\": " + HeroTests.Res +
                 ", \"uUpgradeStatus\": [ 0, 1, 0, 0 ], \"uBouns\": 1, \"aHeroDBData\": " + HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1, \"uWReinATK\": 1") + " } } ] ]";
             string screen = JobRun.Run(HeroTests.Player(35, HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1"), items, replies), JobRun.ToMainScreen +
-                "tap m_MainMenu#3\nwait 1\ntap m_HeroBallBtn#1\nwait 1\ntap m_Btns#2\nwait 2\nshow\ntap m_EquipBtns#1\nwait 2\n" +
-                "tap m_TheEightL\nwait 3\ntap m_Section#2\nwait 1\nshow\ntap m_Bg#2\ntap m_Bg#3\ntap m_BtnConfirm\nwait 1\nshow\n" +
-                "tap m_MoneyBtn\ntap m_OK\nwait 1\nshow\ntap m_OK\ntap m_MoneyBtn\ntap m_OK\nwait 4\nshow\n");
+                "tap m_MainMenu#3\nwait 0.5\ntap m_HeroBallBtn#1\nwait 0.5\ntap m_Btns#2\nwait 0.5\nshow\ntap m_EquipBtns#1\nwait 0.5\n" +
+                "tap m_TheEightL\nwait 0.5\ntap m_Section#2\nwait 0.5\nshow\ntap m_Bg#2\ntap m_Bg#3\ntap m_BtnConfirm\nwait 0.5\nshow\n" +
+                "tap m_MoneyBtn\ntap m_OK\nwait 0.5\nshow\ntap m_OK\ntap m_MoneyBtn\ntap m_OK\nwait 0.5\nshow\n");
             Assert.Contains("EquipWndObj1/m_EquipName  \"Iron Sword\"", screen);
             Assert.Contains("EquipWndObj2/m_EquipName  \"Leather Armor\"", screen);
             // the stones only: the rank-up stone is no upgrade material

@@ -19,9 +19,9 @@ namespace Tests
                 quests + "1, \"uFinCnt1\": 1" + Accepted + " ] } } ] ]";
             // the invite page is there when the server switches it on (_16_INVITE_FRIEND)
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies, systemSwitch: 1L << 16), JobRun.ToMainScreen +
-                "tap m_BackBtn\nwait 1\ntap 06\nwait 2\nshow\ndrag m_DrawCardAllContents -240 0\nwait 1\n" +
-                "tap m_PutInviteCodeBtn\nwait 1\ntype m_Input 99999\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "tap m_PutInviteCodeBtn\nwait 1\ntype m_Input 12345\ntap m_OK\nwait 1\nshow\n");
+                "tap m_BackBtn\nwait 0.5\ntap 06\nwait 0.5\nshow\ndrag m_DrawCardAllContents -240 0\nwait 0.5\n" +
+                "tap m_PutInviteCodeBtn\nwait 0.5\ntype m_Input 99999\ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap m_PutInviteCodeBtn\nwait 0.5\ntype m_Input 12345\ntap m_OK\nwait 0.5\nshow\n");
             Assert.Contains("ActivityWnd/m_MissonText  \"Clear a stage\"", screen);
             Assert.Contains("ActivityWnd/m_MissonCount  \"Done\"", screen);
             Assert.Contains("EventWnd/m_EventTitles  \"Invite code\"", screen);

@@ -11,10 +11,10 @@ namespace Tests
         public void ListsPushesAgreesAndAddsFriends()
         {
             string screen = JobRun.Run(TutorialDoneLogin.With("friends.json"), JobRun.ToMainScreen +
-                "tap m_MainMenu#5\nwait 1\ntap MenuBtn01#1\nwait 2\nshow\ntap m_ShowTipBtn#1\nwait 1\ntap m_PushButton\nwait 1\nshow\ntap m_OK\n" +
-                "tap MenuBtn01#3\nwait 2\nshow\ntap m_RightBtn#1\nwait 1\nshow\ntap m_OK\n" +
-                "tap MenuBtn01#2\nwait 2\nshow\ntap m_RightBtn#1\nwait 1\ntap m_OK\n" +
-                "tap m_OpenInputWndBtn\ntype m_Input abc\ntap m_FindFriendBtn\nwait 1\nshow\n");
+                "tap m_MainMenu#5\nwait 0.5\ntap MenuBtn01#1\nwait 0.5\nshow\ntap m_ShowTipBtn#1\nwait 0.5\ntap m_PushButton\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap MenuBtn01#3\nwait 0.5\nshow\ntap m_RightBtn#1\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap MenuBtn01#2\nwait 0.5\nshow\ntap m_RightBtn#1\nwait 0.5\ntap m_OK\n" +
+                "tap m_OpenInputWndBtn\ntype m_Input abc\ntap m_FindFriendBtn\nwait 0.5\nshow\n");
             Assert.Contains("m_FriendName  \"Bren\"", screen);
             Assert.Contains("m_LastLoginTime  \"2 hours ago\"", screen);
             Assert.Contains("m_FriendName  \"Cora\"", screen);

@@ -11,10 +11,10 @@ namespace Tests
         public void ListsAsksCreatesAndEntersAGuild()
         {
             string screen = JobRun.Run(TutorialDoneLogin.With("guild.json"), JobRun.ToMainScreen +
-                "tap m_MainMenu#5\nwait 1\ntap MenuBtn01#5\nwait 2\nshow\ntap m_ApplyBtn#1\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "tap m_CreateGuildBtn\ntype m_Input Moon;Hall\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "tap m_CreateGuildBtn\ntype m_Input MoonHall\ntap m_OK\nwait 3\nshow\ntap m_OK\n" +
-                "tap MenuBtn01#1\nwait 2\nshow\ntap MenuBtn01#2\nwait 2\ntype m_InputStr I am in.\ntap m_InputBtn\nwait 1\nshow\n");
+                "tap m_MainMenu#5\nwait 0.5\ntap MenuBtn01#5\nwait 0.5\nshow\ntap m_ApplyBtn#1\ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap m_CreateGuildBtn\ntype m_Input Moon;Hall\ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap m_CreateGuildBtn\ntype m_Input MoonHall\ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap MenuBtn01#1\nwait 0.5\nshow\ntap MenuBtn01#2\nwait 0.5\ntype m_InputStr I am in.\ntap m_InputBtn\nwait 0.5\nshow\n");
             Assert.Contains("<- C2M_GetGuildList {\"nPage\":0,\"pFilterStr\":\"\"}", screen);
             Assert.Contains("GuildListObj/m_LabelName  \"Iron Wolves\"", screen);
             Assert.Contains("GuildListObj/m_LabelMemberNum  \"30/30\"", screen);

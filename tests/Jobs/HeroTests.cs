@@ -33,8 +33,8 @@ namespace Tests
                 "\"C2M_ReloadItemData\": [ { \"protocol\": \"M2C_ReloadItemData\", \"fields\": { \"ItemData\": [ { \"lUniqID\": 901, \"uNum\": 3, \"uXID\": 1003 } ] } } ]," +
                 "\"C2M_RankUp\": [ { \"protocol\": \"M2C_RankUp\", \"fields\": { \"accResData\": " + Res + ", \"HeroDBdata\": " + Hero(2, 2003, 1, 0) + " } } ]";
             string screen = JobRun.Run(Player(12, heroes, "", replies), JobRun.ToMainScreen +
-                "tap m_MainMenu#3\nwait 1\nshow\ntap m_HeroBallBtn#2\nwait 1\ntap m_Btns#1\nwait 1\ntap m_OK\nwait 5\nshow\n" +
-                "key Escape\nwait 1\ntap m_Btns#2\nwait 2\ntap m_MoneyRankUpBtn\ntap m_OK\nwait 8\nshow\n");
+                "tap m_MainMenu#3\nwait 0.5\nshow\ntap m_HeroBallBtn#2\nwait 0.5\ntap m_Btns#1\nwait 0.5\ntap m_OK\nwait 5\nshow\n" +
+                "key Escape\nwait 0.5\ntap m_Btns#2\nwait 0.5\ntap m_MoneyRankUpBtn\ntap m_OK\nwait 3\nshow\n");
             Assert.Contains("HeroSelectWnd/m_LabelHeroNum  \"2/30\"", screen);
             Assert.Contains("m_HeroLv  \"Lv.3\"", screen);
             Assert.Contains("<- C2M_LevelUpHero {\"lUniqID\":2,\"type\":1}", screen);

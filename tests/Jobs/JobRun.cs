@@ -71,8 +71,8 @@ namespace Tests
             return File.ReadAllText(Path.Combine(Root(), "example", "scenarios", name));
         }
 
-        // Start-up and login, up to the main screen.
-        public const string ToMainScreen = "wait 8\ntap m_BtnStart\nwait 3\n";
+        // Start-up and login, up to the main screen (the FY title shows within 2.5 s; TW, JP and CH take up to 4.5 s).
+        public const string ToMainScreen = "wait 3\ntap m_BtnStart\nwait 1\n";
 
         static string Root()
         {

@@ -10,12 +10,12 @@ namespace Tests
         public void ListsReadsTakesGiftsDeletesAndWritesMail()
         {
             string screen = JobRun.Run(TutorialDoneLogin.With("mail.json"), JobRun.ToMainScreen +
-                "tap m_MainMenu#1\nwait 1\ntap m_MailBtn\nwait 1\nshow\n" +
-                "drag m_DragConent#1 -80 0\nwait 2\nshow\ntap m_UnReadBtn\nwait 1\nshow\n" +
-                "tap MailObj#1\nwait 1\nshow\ntap m_Respond\nwait 1\nshow\ntap m_Delete\nwait 1\n" +
+                "tap m_MainMenu#1\nwait 0.5\ntap m_MailBtn\nwait 0.5\nshow\n" +
+                "drag m_DragConent#1 -80 0\nwait 0.5\nshow\ntap m_UnReadBtn\nwait 0.5\nshow\n" +
+                "tap MailObj#1\nwait 0.5\nshow\ntap m_Respond\nwait 0.5\nshow\ntap m_Delete\nwait 0.5\n" +
                 // a mail without a title is not sent
-                "tap m_WriteMailBtn\nwait 1\ntype m_Receiver Bren\ntype m_Content Thanks!\ntap m_Send\nwait 1\nshow\ntap m_OK\n" +
-                "type m_Title Re: Hi there\ntap m_Send\ntap m_SendConfirm\nwait 1\nshow\n");
+                "tap m_WriteMailBtn\nwait 0.5\ntype m_Receiver Bren\ntype m_Content Thanks!\ntap m_Send\nwait 0.5\nshow\ntap m_OK\n" +
+                "type m_Title Re: Hi there\ntap m_Send\ntap m_SendConfirm\nwait 0.5\nshow\n");
             Assert.Contains("MailObj/m_MailTitle  \"Welcome gift\"", screen);
             Assert.Contains("MailObj/m_SenderName  \"Bren\"", screen);
             Assert.Contains("MailWnd/m_MailPage  \"2/2\"", screen);

@@ -37,11 +37,11 @@ namespace Tests
             scenario["replies"]["C2M_LoadAnnounces"] = JArray.Parse("[ { \"protocol\": \"M2C_LoadAnnounces\" } ]");
 
             string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen +
-                "key Escape\nwait 1\nshow\n" +
-                "tap m_BuyAPBtn\nwait 1\ntap m_BuyBtns\nwait 1\nshow\ntap m_OK\nwait 1\nshow\n" +
-                "key Escape\nwait 1\ntap 02\nwait 2\nshow\n" +
-                "tap MenuBtn01#2\nwait 2\ntap m_ClickQuestBtn\nwait 1\ntap m_GetRewardBtn\nwait 1\ntap m_OK\nwait 2\nshow\n" +
-                "tap m_ReturnBtn\nwait 1\ntap m_Rename\nwait 1\ntype m_Input Aylin\ntap m_OK\nwait 1\nshow\n");
+                "key Escape\nwait 0.5\nshow\n" +
+                "tap m_BuyAPBtn\nwait 0.5\ntap m_BuyBtns\nwait 0.5\nshow\ntap m_OK\nwait 0.5\nshow\n" +
+                "key Escape\nwait 0.5\ntap 02\nwait 0.5\nshow\n" +
+                "tap MenuBtn01#2\nwait 0.5\ntap m_ClickQuestBtn\nwait 0.5\ntap m_GetRewardBtn\nwait 0.5\ntap m_OK\nwait 0.5\nshow\n" +
+                "tap m_ReturnBtn\nwait 0.5\ntap m_Rename\nwait 0.5\ntype m_Input Aylin\ntap m_OK\nwait 0.5\nshow\n");
 
             Assert.Contains("MainScreen/m_MarqueeWnd/m_LabelMarquee  \"Server maintenance at 3:00\"", screen);
             // the back key closes the announcements that open at login: MainWnd asks for its counters

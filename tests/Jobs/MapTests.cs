@@ -16,12 +16,12 @@ namespace Tests
             return scenario.ToString();
         }
 
-        internal const string ToStage = JobRun.ToMainScreen + "tap m_MainMenu#2\nwait 2\ntap m_MapTypeBtn\nwait 2\nshow\ntap 98998\nwait 2\nshow\ntap 104\nwait 2\n";
+        internal const string ToStage = JobRun.ToMainScreen + "tap m_MainMenu#2\nwait 1\ntap m_MapTypeBtn\nwait 1\nshow\ntap 98998\nwait 1\nshow\ntap 104\nwait 1\n";
 
         [Fact]
         public void ListsAreasAndStagesInvitesAFriendAndGoesToBattle()
         {
-            string screen = JobRun.Run(Stages(), ToStage + "show\ntap m_InviteBtn\nwait 1\nshow\ntap m_GoBattleBtn\nwait 5\nshow\n");
+            string screen = JobRun.Run(Stages(), ToStage + "show\ntap m_InviteBtn\nwait 1\nshow\ntap m_GoBattleBtn\nwait 2\nshow\n");
             Assert.Contains("MapWnd/m_MapAreaGrid/98998/m_Text  \"Green Forest\"", screen);
             Assert.Contains("MapWnd/m_AreaNameParent/m_AreaName  \"Green Forest\"", screen);
             Assert.Contains("MapWnd/m_MapGrid/104/m_MapName  \"Forest Path\"", screen);

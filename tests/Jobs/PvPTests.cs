@@ -28,9 +28,9 @@ namespace Tests
         public void BuysABattleThenFightsAnOpponent()
         {
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(Replies, specials: "{ \"uShopProductID\": 9003, \"uShopProductPrice\": 20 }"),
-                JobRun.ToMainScreen + "tap m_MainMenu#2\nwait 1\ntap m_MapTypePVPBtn\nwait 2\n" +
+                JobRun.ToMainScreen + "tap m_MainMenu#2\nwait 1\ntap m_MapTypePVPBtn\nwait 1\n" +
                 "tap m_BattleStart#1\nwait 1\nshow\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "tap m_BattleStart#1\nwait 1\ntap m_EditTemObjs#1\nwait 1\ntap m_HeroBallBtn#1\nwait 1\nshow\ntap m_PvPBattleStartBtn\nwait 5\nshow\n");
+                "tap m_BattleStart#1\nwait 1\ntap m_EditTemObjs#1\nwait 1\ntap m_HeroBallBtn#1\nwait 1\nshow\ntap m_PvPBattleStartBtn\nwait 2\nshow\n");
             Assert.Contains("<- C2M_GetPvPBattleData", screen);
             Assert.Contains("m_PvPWnd/m_MyPvPRankLabel  \"Rank 50\"", screen);
             Assert.Contains("m_PvPWnd/m_DefendersNameLabel  \"Cora\"", screen);

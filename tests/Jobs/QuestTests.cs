@@ -20,10 +20,10 @@ namespace Tests
                 "{ \"uQuestID\": 1, \"cStep\": 2" + Accepted + ", { \"uQuestID\": 2, \"cStep\": 0" + Accepted + " ]," +
                 " \"pRewardString\": \"50 EXP, 500 gold\" } } ]";
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies), JobRun.ToMainScreen +
-                "tap m_BackBtn\nwait 1\ntap 02\nwait 2\ntap MenuBtn01#2\nwait 2\nshow\n" +
+                "tap m_BackBtn\nwait 0.5\ntap 02\nwait 0.5\ntap MenuBtn01#2\nwait 0.5\nshow\n" +
                 // the quest not done yet: its reward button takes no tap
-                "tap m_ClickQuestBtn#2\nwait 1\ntap m_GetRewardBtn\ntap m_CloseQuestTipBtn\nwait 1\n" +
-                "tap m_ClickQuestBtn#1\nwait 1\nshow\ntap m_GetRewardBtn\nwait 1\nshow\n");
+                "tap m_ClickQuestBtn#2\nwait 0.5\ntap m_GetRewardBtn\ntap m_CloseQuestTipBtn\nwait 0.5\n" +
+                "tap m_ClickQuestBtn#1\nwait 0.5\nshow\ntap m_GetRewardBtn\nwait 0.5\nshow\n");
             Assert.Contains("QuestWndList/m_DragPanelGrid/MenuBtn01/m_Text  \"Main quests\"", screen);
             Assert.Contains("m_Grid/00-CanComplete1/m_Title  \"First Steps\"", screen);
             Assert.Contains("m_Grid/01-ACCEPT2/m_Title  \"Into the Forest\"", screen);

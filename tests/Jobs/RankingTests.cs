@@ -19,8 +19,8 @@ namespace Tests
         public void ShowsTheArenaAndPlayerRankingsAndAnEmptyGuildRanking()
         {
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(Replies), JobRun.ToMainScreen +
-                "tap m_MainMenu#2\nwait 1\ntap m_MapTypePVPBtn\nwait 1\ntap m_RankingBoardBtn\nwait 1\nshow\n" +
-                "tap m_TypeChangeBtn\ntap m_SortByRank\nwait 1\nshow\ntap m_TypeChangeBtn\ntap m_SortByGuild\nwait 1\nshow\n");
+                "tap m_MainMenu#2\nwait 0.5\ntap m_MapTypePVPBtn\nwait 0.5\ntap m_RankingBoardBtn\nwait 0.5\nshow\n" +
+                "tap m_TypeChangeBtn\ntap m_SortByRank\nwait 0.5\nshow\ntap m_TypeChangeBtn\ntap m_SortByGuild\nwait 0.5\nshow\n");
             string[] shows = screen.Split("screen at");
             Assert.Contains("<- C2M_GetRanking {\"eType\":2}", screen);
             Assert.Contains("RankingBoardWnd/m_TypeChangeLabel  \"Arena ranking\"", shows[1]);

@@ -24,12 +24,12 @@ namespace Tests
             self["pMessage"] = "Off to battle!";
             scenario["replies"]["C2M_ChangeMessage"] = new JArray(new JObject { { "protocol", "M2C_ChangeMessage" }, { "fields", new JObject { { "SelfData", self } } } });
 
-            string screen = JobRun.Run(scenario.ToString(), "wait 8\ntap m_BtnStart\ntap m_OKCollider\ntap m_OK\nwait 3\nkey Escape\nwait 1\n" +
-                "tap m_LeaderFaceBtn\nwait 2\nshow\ntap m_OpenSelectHeroWndBtn\nwait 2\ntap m_HeroBallBtn\nwait 2\n" +
-                "type m_Input Off to battle!\nwait 1\n" +
-                "tap m_Rename\nwait 1\ntype m_Input#2 \ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "tap m_Rename\nwait 1\ntype m_Input#2 Aylin\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "key Escape\nwait 1\ntap 05\nwait 2\ntap MenuBtn01#5\nwait 2\ntap m_OK\nwait 1\nshow\n", "JP");
+            string screen = JobRun.Run(scenario.ToString(), "wait 5\ntap m_BtnStart\ntap m_OKCollider\ntap m_OK\nwait 0.5\nkey Escape\nwait 0.5\n" +
+                "tap m_LeaderFaceBtn\nwait 0.5\nshow\ntap m_OpenSelectHeroWndBtn\nwait 0.5\ntap m_HeroBallBtn\nwait 0.5\n" +
+                "type m_Input Off to battle!\nwait 0.5\n" +
+                "tap m_Rename\nwait 0.5\ntype m_Input#2 \ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap m_Rename\nwait 0.5\ntype m_Input#2 Aylin\ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "key Escape\nwait 0.5\ntap 05\nwait 0.5\ntap MenuBtn01#5\nwait 0.5\ntap m_OK\nwait 0.5\nshow\n", "JP");
 
             Assert.Contains("ChangeMainHeroWnd/m_PlayerName  \"Ayla\"", screen);
             Assert.Contains("ChangeMainHeroWnd/m_Input/label  \"Hello!\"", screen);

@@ -15,9 +15,9 @@ namespace Tests
         public void LevelUpAsksToShareAndDecliningSendsFBShare()
         {
             string scenario = TutorialDoneLogin.Scenario(Replies).Replace("\"Party\"", "\"QuestDatas\": [ { \"uQuestID\": 1, \"cStep\": 1, \"lAccept\": 1 } ], \"Party\"");
-            string screen = JobRun.Run(scenario, JobRun.ToMainScreen +
-                "tap m_MainMenu\nwait 1\ntap 02\nwait 1\ntap MenuBtn01#2\nwait 1\ntap m_ClickQuestBtn\ntap m_GetRewardBtn\nwait 1\ntap m_OK\nwait 3\n" +
-                "tap m_ReturnBtn\nshow\ntap m_Cancel\nwait 1\nshow\n", "TW");
+            string screen = JobRun.Run(scenario, "wait 1.5\n" + JobRun.ToMainScreen +
+                "tap m_MainMenu\nwait 0.5\ntap 02\nwait 0.5\ntap MenuBtn01#2\nwait 0.5\ntap m_ClickQuestBtn\ntap m_GetRewardBtn\nwait 0.5\ntap m_OK\nwait 0.5\n" +
+                "tap m_ReturnBtn\nshow\ntap m_Cancel\nwait 0.5\nshow\n", "TW");
             string[] shows = screen.Split("screen at");
             Assert.Contains("LvUpTip/m_NowLv  \"Lv.15\"", shows[1]);
             Assert.Contains("AlertYesNo/m_Text  \"Share your level up on Facebook?\"", shows[1]);

@@ -15,8 +15,8 @@ namespace Tests
             string replies = "\"C2M_SaveParty\": [ { \"protocol\": \"M2C_SaveParty\", \"fields\": { \"cType\": 0, \"LogParty\": [ " +
                 "{ \"lAID\": 10001, \"cNum\": 0, \"lMain1\": 1, \"lMain2\": 5, \"lMain3\": 4, \"lSub1\": 3 }, { \"lAID\": 10001, \"cNum\": 1 }, { \"lAID\": 10001, \"cNum\": 2 } ] } } ]";
             string screen = JobRun.Run(HeroTests.Player(1, heroes, party, replies), JobRun.ToMainScreen +
-                "tap m_MainMenu#3\nwait 1\ntap m_EditTeamBtn\nwait 1\nshow\ntap m_EditTemObjs#5\nwait 1\ntap m_HeroBallBtn#6\nwait 1\nshow\n" +
-                "tap m_HeroBallBtn#3\nwait 1\nshow\ntap m_TitleRightBtn\nwait 1\nshow\n");
+                "tap m_MainMenu#3\nwait 0.5\ntap m_EditTeamBtn\nwait 0.5\nshow\ntap m_EditTemObjs#5\nwait 0.5\ntap m_HeroBallBtn#6\nwait 0.5\nshow\n" +
+                "tap m_HeroBallBtn#3\nwait 0.5\nshow\ntap m_TitleRightBtn\nwait 0.5\nshow\n");
             Assert.Contains("EditTeamWnd/m_EditTemObjs/m_HeroName  \"Orc Chief\"", screen);
             Assert.Contains("EditTeamWnd/m_TotalCost  \"14/21\"", screen);
             Assert.Contains("m_DragPanelGrid/4294967293/m_StateLabel  \"Cost over\"", screen);

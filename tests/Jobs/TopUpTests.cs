@@ -17,8 +17,8 @@ namespace Tests
             string scenario = TutorialDoneLogin.Scenario(Claim, "{ \"nCurrentVIPPoints\": 400 }", systemSwitch: 1L << 22 | 1L << 7).Replace("\"Party\"",
                 "\"QuestDatas\": [ { \"uQuestID\": 100021, \"cStep\": 1, \"lAccept\": 1 }, { \"uQuestID\": 100022, \"cStep\": 0, \"lAccept\": 1 } ], \"Party\"");
             string screen = JobRun.Run(scenario, JobRun.ToMainScreen +
-                "tap m_BuyPointBtn\nwait 1\ntap 4294967145\nshow\ntap m_OK\nwait 2\nshow\n" +
-                "tap m_BackBtn\nwait 1\ntap m_BackBtn\nwait 1\ntap 06\nwait 2\ndrag m_DrawCardAllContents 240 0\nwait 1\ntap m_Items#2\nwait 1\nshow\ntap m_OK\ntap m_Items#1\nwait 1\n");
+                "tap m_BuyPointBtn\nwait 0.5\ntap 4294967145\nshow\ntap m_OK\nwait 0.5\nshow\n" +
+                "tap m_BackBtn\nwait 0.5\ntap m_BackBtn\nwait 0.5\ntap 06\nwait 0.5\ndrag m_DrawCardAllContents 240 0\nwait 0.5\ntap m_Items#2\nwait 0.5\nshow\ntap m_OK\ntap m_Items#1\nwait 0.5\n");
             string[] shows = screen.Split("screen at");
             Assert.Contains("BuyPointWnd/m_DragPanelGrid/4294967265/m_LabelTitle  \"[00FF00]Gems:120\"", screen);
             Assert.Contains("BuyPointWnd/m_DragPanelGrid/4294967145/m_LabelTradeComment  \"300 gems + 20 free\"", screen);

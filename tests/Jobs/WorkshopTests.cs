@@ -16,8 +16,8 @@ namespace Tests
         public void ResearchesATechIsRefusedWithoutPointsAndResets()
         {
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(Replies, specials: "{ \"uShopProductID\": 9004, \"uShopProductPrice\": 50 }"),
-                JobRun.ToMainScreen + "tap m_MainMenu\nwait 1\ntap 03\nwait 1\ntap 000000101\ntap m_LevelUpBtn\nwait 1\nshow\n" +
-                "tap m_LevelUpBtn\nwait 1\nshow\ntap m_ResetTectPointsBtn\ntap m_OK\nwait 1\nshow\n");
+                JobRun.ToMainScreen + "tap m_MainMenu\nwait 0.5\ntap 03\nwait 0.5\ntap 000000101\ntap m_LevelUpBtn\nwait 0.5\nshow\n" +
+                "tap m_LevelUpBtn\nwait 0.5\nshow\ntap m_ResetTectPointsBtn\ntap m_OK\nwait 0.5\nshow\n");
             string[] shows = screen.Split("screen at");
             Assert.Contains("<- C2M_TechResearch {\"uTechID\":101}", screen);
             Assert.Contains("WorkShopWnd/m_LabelTechPoints  \"Tech points 11/12\"", shows[1]);
