@@ -24,14 +24,14 @@ namespace Tests
             self["pMessage"] = "Off to battle!";
             scenario["replies"]["C2M_ChangeMessage"] = new JArray(new JObject { { "protocol", "M2C_ChangeMessage" }, { "fields", new JObject { { "SelfData", self } } } });
 
-            string screen = JobRun.Run(scenario.ToString(), "wait 8\ntap m_BtnStart\ntap m_OKCollider\ntap m_OK\nwait 3\nkey Escape\nwait 1\n" +
-                "tap m_LeaderFaceBtn\nwait 2\nshow\ntap m_OpenSelectHeroWndBtn\nwait 2\ntap m_HeroBallBtn\nwait 2\n" +
-                "type m_Input Off to battle!\nwait 1\n" +
-                "tap m_Rename\nwait 1\ntype m_Input#2 \ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "tap m_Rename\nwait 1\ntype m_Input#2 Aylin\ntap m_OK\nwait 1\nshow\ntap m_OK\n" +
-                "key Escape\nwait 1\ntap 05\nwait 2\ntap MenuBtn01#5\nwait 2\ntap m_OK\nwait 1\nshow\n" +
+            string screen = JobRun.Run(scenario.ToString(), "wait 5\ntap m_BtnStart\ntap m_OKCollider\ntap m_OK\nwait 1\nkey Escape\nwait 0.5\n" +
+                "tap m_LeaderFaceBtn\nwait 1\nshow\ntap m_OpenSelectHeroWndBtn\nwait 1\ntap m_HeroBallBtn\nwait 1\n" +
+                "type m_Input Off to battle!\nwait 0.5\n" +
+                "tap m_Rename\nwait 0.5\ntype m_Input#2 \ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "tap m_Rename\nwait 0.5\ntype m_Input#2 Aylin\ntap m_OK\nwait 0.5\nshow\ntap m_OK\n" +
+                "key Escape\nwait 0.5\ntap 05\nwait 1\ntap MenuBtn01#5\nwait 1\ntap m_OK\nwait 0.5\nshow\n" +
                 // Sound: the sound effects off, closed (saved) and opened again
-                "tap m_OK\nwait 1\ntap MenuBtn01#2\nwait 2\ntap m_OffArea#2\nkey Escape\nwait 2\ntap MenuBtn01#2\nwait 2\nshow\n", "JP");
+                "tap m_OK\nwait 0.5\ntap MenuBtn01#2\nwait 1\ntap m_OffArea#2\nkey Escape\nwait 1\ntap MenuBtn01#2\nwait 1\nshow\n", "JP");
 
             Assert.Contains("ChangeMainHeroWnd/m_PlayerName  \"Ayla\"", screen);
             Assert.Contains("ChangeMainHeroWnd/m_Input/label  \"Hello!\"", screen);

@@ -36,7 +36,7 @@ namespace Tests
             string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen + "tap m_MainMenu#2\nwait 2\ntap m_MapTypeBtn\nwait 2\nshow\n" +
                 "tap m_ClickArea\nwait 2\ntap m_ClickArea\nwait 2\ntap m_ClickArea\nwait 1\ntap m_ClickArea\nwait 3\nshow\n" +
                 // the battle-only step hands on after one frame (OnlyForBattle waits only in its own groups): frame by frame
-                "wait 1.2\n" + string.Concat(Enumerable.Repeat("wait 0.0333\nshow\n", 3)) + "wait 2\nshow\n" +
+                "wait 0.8\n" + string.Concat(Enumerable.Repeat("wait 0.0333\nshow\n", 21)) + "wait 1.5\nshow\n" +
                 "tap m_NextBtn\ntap m_StartBtn\nwait 25\ntap BattleReportWnd\nwait 3\nshow\n");
             string[] shows = screen.Split("screen at");
             Assert.Contains("MapWnd/m_MapAreaGrid/98999/m_Text  \"Training Grounds\"", shows[1]);
@@ -44,9 +44,9 @@ namespace Tests
             Assert.Contains("<- C2M_CreateBattle {\"uMapID\":100101,", screen);
             Assert.Contains("NewHandWnd/m_PicPlayer/m_Pic  sprite=newhand_battle_start", shows[2]);
             Assert.Contains("NewHandWnd/m_OnlyForBattle/m_Comment  \"Your heroes fight on their own.\"", screen);
-            Assert.Contains("NewHandWnd/m_TalkPlayer/m_Comment  \"Tap Start to begin the battle.\"", shows[6]);
+            Assert.Contains("NewHandWnd/m_TalkPlayer/m_Comment  \"Tap Start to begin the battle.\"", shows[shows.Length - 2]);
             Assert.Contains("<- C2M_VerifyBattle {\"bWin\":true,", screen);
-            Assert.Contains("NewHandWnd/m_TalkPlayer/m_Comment  \"You won your first battle!\"", shows[7]);
+            Assert.Contains("NewHandWnd/m_TalkPlayer/m_Comment  \"You won your first battle!\"", shows[shows.Length - 1]);
         }
     }
 }
