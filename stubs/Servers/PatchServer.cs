@@ -48,7 +48,7 @@ public class PatchServer
 
         string[] tables = Directory.GetFiles(Path.Combine(root, "xml"), "*.xml");
         Array.Sort(tables, StringComparer.Ordinal);
-        byte[] settings = Pack(tables, string.Empty);
+        byte[] settings = Pack(tables, string.Empty, File.ReadAllBytes);
         foreach (string name in SettingPacks)
         {
             server.m_Packs[name] = settings;
@@ -56,14 +56,15 @@ public class PatchServer
         string[] version = { Path.Combine(root, "version", "version.xml") };
         foreach (string name in VersionPacks)
         {
-            server.m_Packs[name] = Pack(version, name + "/");
+            server.m_Packs[name] = Pack(version, name + "/", File.ReadAllBytes);
         }
         foreach (XElement row in XDocument.Load(version[0]).Root.Elements("row"))
         {
             string asset = (string)row.Attribute("asset");
             if ((string)row.Attribute("not_patch") != "1")
             {
-                server.m_Packs[asset.Replace('/', '.')] = Blank(asset.Substring(asset.LastIndexOf('/') + 1));
+                // art and sound are not shipped: one empty file, which the engine stand-in loads as a blank asset
+                server.m_Packs[asset.Replace('/', '.')] = Pack(new[] { asset }, string.Empty, file => new byte[0]);
             }
         }
 
@@ -89,7 +90,8 @@ public class PatchServer
         m_Listener = null;
     }
 
-    static byte[] Pack(string[] files, string folder)
+    // each file as folder + its name, its bytes from read
+    static byte[] Pack(string[] files, string folder, Func<string, byte[]> read)
     {
         MemoryStream ms = new MemoryStream();
         using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
@@ -100,21 +102,10 @@ public class PatchServer
                 entry.LastWriteTime = PackTime;
                 using (Stream s = entry.Open())
                 {
-                    byte[] data = File.ReadAllBytes(file);
+                    byte[] data = read(file);
                     s.Write(data, 0, data.Length);
                 }
             }
-        }
-        return ms.ToArray();
-    }
-
-    // art and sound are not shipped: a pack holding one empty file, which the engine stand-in loads as a blank asset
-    static byte[] Blank(string name)
-    {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-        {
-            zip.CreateEntry(name).LastWriteTime = PackTime;
         }
         return ms.ToArray();
     }

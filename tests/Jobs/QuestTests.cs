@@ -9,16 +9,21 @@ namespace Tests
     {
         const string Accepted = ", \"lAccept\": 635556000000000000 }";
 
+        // The quest list: quest done (done finCnt times) and quest open (not begun); handing in done gives exp, money and reward.
+        static string Replies(int done, int finCnt, int open, long exp, int money, string reward)
+        {
+            return "\"C2M_UpdateQuest\": [ { \"protocol\": \"M2C_UpdateQuest\", \"fields\": { \"UpdateQuestData\": [" +
+                "{ \"uQuestID\": " + done + ", \"cStep\": 1, \"uFinCnt1\": " + finCnt + Accepted + ", { \"uQuestID\": " + open + ", \"cStep\": 0" + Accepted + " ] } } ]," +
+                "\"C2M_FinishQuest\": [ { \"protocol\": \"M2C_FinishQuest\", \"fields\": {" +
+                " \"accResData\": { \"nLevel\": 12, \"lExp\": " + exp + ", \"nMoney\": " + money + ", \"nLink\": 340 }, \"UpdateQuestData\": [" +
+                "{ \"uQuestID\": " + done + ", \"cStep\": 2" + Accepted + ", { \"uQuestID\": " + open + ", \"cStep\": 0" + Accepted + " ]," +
+                " \"pRewardString\": \"" + reward + "\" } } ]";
+        }
+
         [Fact]
         public void ListsMainQuestsAndHandsInOnlyADoneOne()
         {
-            string replies =
-                "\"C2M_UpdateQuest\": [ { \"protocol\": \"M2C_UpdateQuest\", \"fields\": { \"UpdateQuestData\": [" +
-                "{ \"uQuestID\": 1, \"cStep\": 1, \"uFinCnt1\": 1" + Accepted + ", { \"uQuestID\": 2, \"cStep\": 0" + Accepted + " ] } } ]," +
-                "\"C2M_FinishQuest\": [ { \"protocol\": \"M2C_FinishQuest\", \"fields\": {" +
-                " \"accResData\": { \"nLevel\": 12, \"lExp\": 14050, \"nMoney\": 52500, \"nLink\": 340 }, \"UpdateQuestData\": [" +
-                "{ \"uQuestID\": 1, \"cStep\": 2" + Accepted + ", { \"uQuestID\": 2, \"cStep\": 0" + Accepted + " ]," +
-                " \"pRewardString\": \"50 EXP, 500 gold\" } } ]";
+            string replies = Replies(1, 1, 2, 14050, 52500, "50 EXP, 500 gold");
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies), JobRun.ToMainScreen +
                 "tap m_BackBtn\nwait 0.5\ntap 02\nwait 0.5\ntap MenuBtn01#2\nwait 0.5\nshow\n" +
                 // the quest not done yet: its reward button takes no tap
@@ -40,13 +45,7 @@ namespace Tests
         [Fact]
         public void CollectsAllDoneDailyQuests()
         {
-            string replies =
-                "\"C2M_UpdateQuest\": [ { \"protocol\": \"M2C_UpdateQuest\", \"fields\": { \"UpdateQuestData\": [" +
-                "{ \"uQuestID\": 5, \"cStep\": 1, \"uFinCnt1\": 3" + Accepted + ", { \"uQuestID\": 6, \"cStep\": 0" + Accepted + " ] } } ]," +
-                "\"C2M_FinishQuest\": [ { \"protocol\": \"M2C_FinishQuest\", \"fields\": {" +
-                " \"accResData\": { \"nLevel\": 12, \"lExp\": 14000, \"nMoney\": 55000, \"nLink\": 340 }, \"UpdateQuestData\": [" +
-                "{ \"uQuestID\": 5, \"cStep\": 2" + Accepted + ", { \"uQuestID\": 6, \"cStep\": 0" + Accepted + " ]," +
-                " \"pRewardString\": \"3000 gold\" } } ]";
+            string replies = Replies(5, 3, 6, 14000, 55000, "3000 gold");
             string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies), JobRun.ToMainScreen +
                 "tap m_BackBtn\nwait 1\ntap 02\nwait 2\ntap MenuBtn01#1\nwait 2\n" +
                 "tap m_ClickQuestBtn#2\nwait 1\ntap m_CloseQuestTipBtn\nwait 1\ntap m_AllGetBtn\nwait 1\nshow\n");
