@@ -28,9 +28,9 @@ public class ParticleScaler : MonoBehaviour
             {
                 if (pes[p].energy < pes[p].startEnergy)
                 {
-                    pes[p].position = m_LastPos + Vector3.Scale(pes[p].position - m_LastPos, new Vector3(m_LastScale.x, m_LastScale.y, m_LastScale.x));
+                    pes[p].position = m_LastPos + Vector3.Scale(pes[p].position - m_LastPos, new Vector3(m_LastScale.x, m_LastScale.y, m_LastScale.z));
                 }
-                pes[p].position = transform.position + Vector3.Scale(pes[p].position - transform.position, new Vector3(1 / transform.lossyScale.x, 1 / transform.lossyScale.y, 1 / transform.lossyScale.x));
+                pes[p].position = transform.position + Vector3.Scale(pes[p].position - transform.position, new Vector3(1 / transform.lossyScale.x, 1 / transform.lossyScale.y, 1 / transform.lossyScale.z));
             }
             pe.particles = pes;
             m_LastPos = transform.position;
