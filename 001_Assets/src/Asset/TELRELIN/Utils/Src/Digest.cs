@@ -40,7 +40,7 @@ namespace TELRELIN.Utils
         {
             if (System.IO.File.Exists(path))
             {
-                using (var file = new System.IO.FileStream(path, FileMode.Open))
+                using (var file = new System.IO.FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     return Md5(file);
             }
             return null;
