@@ -226,6 +226,7 @@ public class ExplodeWnd : GeneralWnd<ExplodeWnd>
         {
             m_CertainlyGetItemIcon[3].LoadAndSetIconEx(Item1.pIcon, "item_icon", "ResDATA/ICON/", true, false);
             m_CertainlyGetItemIcon[3].gameObject.SetActive(true);
+            m_CertainlyGetItemBtn[3].gameObject.SetActive(true);
         }
 
         if (Item2 == null)
@@ -237,6 +238,7 @@ public class ExplodeWnd : GeneralWnd<ExplodeWnd>
         {
             m_CertainlyGetItemIcon[4].LoadAndSetIconEx(Item2.pIcon, "item_icon", "ResDATA/ICON/", true, false);
             m_CertainlyGetItemIcon[4].gameObject.SetActive(true);
+            m_CertainlyGetItemBtn[4].gameObject.SetActive(true);
         }
     }
 
@@ -332,6 +334,10 @@ public class ExplodeWnd : GeneralWnd<ExplodeWnd>
 
     void ClickCertainlyGetItem(GameObject go)
     {
+        if (m_ExplodeHeroDBData == null || m_ExplodeData == null)
+        {
+            return;
+        }
         if (Convert.ToUInt32(go.name) == 4)
         {
             //武器 item_data之spVal对应武将数据中的武器模型编号
@@ -350,6 +356,10 @@ public class ExplodeWnd : GeneralWnd<ExplodeWnd>
 
     void ClickOddsGetItem(GameObject go)
     {
+        if (m_ExplodeData == null)
+        {
+            return;
+        }
         ClickItem(m_ExplodeData.uItem[Convert.ToUInt32(go.name) - 1]);
     }
 
