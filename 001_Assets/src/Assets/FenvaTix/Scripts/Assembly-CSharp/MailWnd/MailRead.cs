@@ -72,6 +72,8 @@ public class MailRead : MailShow
         {
             m_RespondLable.text = _STRINGDATA_.GetString((uint)StringTable.MAIL_REPLY);
             m_GiftList.SetActive(false);
+            m_Respond.SetActive(true);
+            m_CanGetGift = false;
             m_Sender.text = aMail.pSName;
         }
         else if (aMail.cType == (byte)_MAILDATA_.MAIL_TYPE.MAILTYPE_BLOGGER)
