@@ -119,6 +119,8 @@ public class MailWrite : MailShow
         m_Content.text = string.Empty;
         m_Content.label.text = TELRELIN.GameData._STRINGDATA_.GetString((uint)UISTRING._WND_MAIL_CONTENT_TEXT);
 
+        m_TarLoginID = 0;
+
         m_Warning.gameObject.SetActive(false);
     }
 
