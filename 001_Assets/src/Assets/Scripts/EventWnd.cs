@@ -644,7 +644,7 @@ public class FirstChargeBonusWnd : GeneralWnd<FirstChargeBonusWnd>
             return;
         }
 
-        if (ItemDataWnd.m_Self == null)
+        if (ItemTipWnd.m_Self == null)
         {
             ItemTipWnd.Create(this.transform, new Vector3(0, -this.transform.localPosition.y, -150));
             if (pData.cType != 2)

@@ -199,7 +199,7 @@ public class ShoppingChargeObj : MonoBehaviour
                             return;
                         }
 
-                        if (ItemDataWnd.m_Self == null)
+                        if (ItemTipWnd.m_Self == null)
                         {
                             ItemTipWnd.Create(
                                                 ShoppingChargeWnd.m_Self.transform,
