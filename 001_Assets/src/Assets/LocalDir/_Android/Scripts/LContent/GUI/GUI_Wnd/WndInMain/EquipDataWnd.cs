@@ -177,6 +177,29 @@ public class EquipDataWnd : GeneralWnd<EquipDataWnd>
         m_ItemDBData = null;
         m_ItemData = itemData;
         m_EquipData = _GAMEDATA_<uint,_EQUIPDATA_>.GetData( (uint)m_ItemData.nSPVal );
+
+        switch( m_EquipData.cType )
+        {
+        case EQUIP_TYPE.ET_WEAPON:
+            m_EquipType.text = _STRINGDATA_.GetString( 1241 );
+            break;
+        case EQUIP_TYPE.ET_RET:
+            m_EquipType.text = _STRINGDATA_.GetString( 1274 );
+            break;
+        }
+
+        switch( m_EquipData.cAttrib  )
+        {
+        case JOB_TYPE.JT_WARRIOR:
+            m_HeroEquipType.SetIconEx( "jobicon_R", "ui_common01", "ResDATA/ATLAS/", true );
+            break;
+        case JOB_TYPE.JT_MAGE:
+            m_HeroEquipType.SetIconEx( "jobicon_G", "ui_common01", "ResDATA/ATLAS/", true );
+            break;
+        case JOB_TYPE.JT_ROUGE:
+            m_HeroEquipType.SetIconEx( "jobicon_B", "ui_common01", "ResDATA/ATLAS/", true );
+            break;
+        }
         
         m_Icon.LoadAndSetIconEx( m_ItemData.pIcon, "item_icon", "ResDATA/ICON/", true );
         
