@@ -29,8 +29,8 @@ namespace Oblefen.Tasks
 				                                 recvparam.pPassword.Substring(12, 4))),
 					new System.DateTime(GData.PlayerParams.GetServerTimeTicks()).ToString("yyyy/MM/dd HH:mm:ss"), 
 						new System.DateTime(recvparam.lDeadLine).ToString("yyyy/MM/dd HH:mm:ss")), 
-					new AlertYesNo.OnCallBack(MainScreen.self.m_SettingList.CloseAlertWndForSendNote),
-					new AlertYesNo.OnCallBack(MainScreen.self.m_SettingList.CloseAndSendMail),
+					MainScreen.self.m_SettingList != null ? new AlertYesNo.OnCallBack(MainScreen.self.m_SettingList.CloseAlertWndForSendNote) : null,
+					MainScreen.self.m_SettingList != null ? new AlertYesNo.OnCallBack(MainScreen.self.m_SettingList.CloseAndSendMail) : null,
 					string.Empty, _STRINGDATA_.GetString(7420),false, false, false);
 
 			}
