@@ -178,7 +178,7 @@ public class EditTeamWnd : GeneralWnd<EditTeamWnd>
             if (heroDBData != null)
             {
                 _HERODATA_ tmpHeroData = _GAMEDATA_<uint, _HERODATA_>.GetData(heroDBData.uXID);
-                if (tmpHeroData != null && heroDBData.lUniqID != heroList[0].lUniqID)
+                if (tmpHeroData != null && (i == m_cPosNum || heroDBData.lUniqID != heroList[0].lUniqID))
                     costNum += tmpHeroData.uCost;
             }
         }
