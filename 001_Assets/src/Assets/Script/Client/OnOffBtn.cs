@@ -201,6 +201,6 @@ public class OnOffBtn : MonoBehaviour
 
     public static bool IsOnOrOff(SET_WHAT What)
     {
-        return (PlayerPrefs.GetInt(What.ToString(), 1) == 1);
+        return (PlayerPrefs.GetFloat(What.ToString(), 1f) != 0f);
     }
 }
