@@ -245,7 +245,7 @@ public class AdvantureObj : MonoBehaviour
                 }
                 else
                 {
-                    SetTitleNameAndMap(m_AdvantureData);
+                    SetTitleNameAndMap(m_AdvantureData ?? _ADVANTRUE_.AdvantureGroupList[m_nGroupID][0]);
                 }
                 SetCanNotGoBtn();
             }
