@@ -37,7 +37,7 @@ public class EventBookHero : MonoBehaviour
 
         MyObj.SetPic(uPicID);
 
-        if (!bShow)
+        if (!bShow || MyObj.m_GroupData == null)
         {
             MyObj.m_Ani.enabled = false;
             MyObj.m_Ani = null;
