@@ -494,7 +494,13 @@ public class EventWnd : GeneralWnd<EventWnd>
 
     public void NewHandWeeklyGift()
     {
-        m_nSelect = 3;
+        foreach (KeyValuePair<int, EVENT_TYPE> pair in m_dic)
+        {
+            if (pair.Value == EVENT_TYPE.WEEKLY_GIFT_WND)
+            {
+                m_nSelect = pair.Key;
+            }
+        }
         ChangeChildWnd(m_nSelect);
         ResetTitlePic(m_nSelect);
     }
