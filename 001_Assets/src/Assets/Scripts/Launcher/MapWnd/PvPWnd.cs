@@ -472,7 +472,7 @@ public class PvPWnd : GeneralWnd<PvPWnd>
                 {
                     continue;
                 }
-                m_ShowDefenderHeroFace[i].transform.localScale = new Vector3(0f, -mainHeroGroup.nOffsetY-68, -3);
+                m_ShowDefenderHeroFace[i].transform.localPosition = new Vector3(0f, -mainHeroGroup.nOffsetY-68, -3);
                 m_ShowDefenderHeroFace[i].LoadAndSetIconEx(mainHeroGroup.uSDPicID.ToString() + "w-00", mainHeroGroup.pPicPath, "ResDATA/MERC_PIC/" + mainHeroGroup.pPicPath + "/", false, true);
                 m_ShowDefenderLvLabel[i].text = m_NowDefenders[iTeamNum].cHeroDatas[i].nLevel.ToString();
                 m_ShowDefenderRankSprite[i].spriteName = _HERODATA_.GetPicName(mainHero.cRank, GData.GetCountry().ToString());
