@@ -128,6 +128,7 @@ public class HeroRankUpWnd : GeneralWnd<HeroRankUpWnd>
     {
         if (heroDBData == null)
         {
+            m_RankUpHeroDBData = null;
             m_RankUpHeroRank.atlas = null;
             m_RankUpHeroFace.atlas = null;
             m_RankUpHeroStand.atlas = null;
