@@ -408,7 +408,8 @@ public class PvEWnd : GeneralWnd<PvEWnd>
             ProtoHero tmp = new ProtoHero(tarDBhero);
 
             //如果存活
-            m_ShowDefenderHeroFace[party].transform.localScale = new Vector3(0, -tmpHeroGroupData.nOffsetY - 68, -3);
+            m_ShowDefenderHeroFace[party].gameObject.SetActive(true);
+            m_ShowDefenderHeroFace[party].transform.localPosition = new Vector3(0, -tmpHeroGroupData.nOffsetY - 68, -3);
 
             m_ShowDefenderHeroFace[party].LoadAndSetIconEx(tmpHeroGroupData.uSDPicID + "w-00", tmpHeroGroupData.pPicPath, "ResDATA/MERC_PIC/" + tmpHeroGroupData.pPicPath + "/", false, true);
             m_ShowDefenderLvLabel[party].text = tarDBhero.nLevel.ToString();
