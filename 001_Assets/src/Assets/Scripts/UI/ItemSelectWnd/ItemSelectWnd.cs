@@ -200,7 +200,7 @@ public class ItemSelectWnd : GeneralWnd<ItemSelectWnd>
 			m_Self.m_ItemSelectTitle.LoadAndSetIconEx( "item_menu_word_jp","uiWordForJP","ResDATA/ATLAS/", true, true );
 			break;
 		default:
-			return;
+			break;
 		}
 
 		if (m_Self.m_Grid.gameObject.transform.childCount <= 0) 
