@@ -299,7 +299,7 @@ public class VientianeBookWnd : GeneralWnd<VientianeBookWnd>
             if (m_Type == _VIENTIANEBOOK_.Type.SUB)
                 return;
         }
-        else
+        else if(m_Type != _VIENTIANEBOOK_.Type.HERO)
         {
             MainScreen.self.m_BackKeys.PlayBack(MainScreen.self.m_BackKeys.m_BackBtn.gameObject);
         }
@@ -460,7 +460,7 @@ public class VientianeBookWnd : GeneralWnd<VientianeBookWnd>
                 }
                 else
                 {
-                    LittleTitleObj litObj = LittleTitleObj.Create(m_LittleTitleGrid.transform, Vector3.zero, vien.uTalkIDs[i], vien.uPicIDs[i], vien.uConditions[i-1], 3, _GAMEDATA_<uint, _QUESTDATA_>.GetData(vien.uConditions[i]).pName, true);
+                    LittleTitleObj litObj = LittleTitleObj.Create(m_LittleTitleGrid.transform, Vector3.zero, vien.uTalkIDs[i], vien.uPicIDs[i], vien.uConditions[i > 0 ? i - 1 : i], 3, _GAMEDATA_<uint, _QUESTDATA_>.GetData(vien.uConditions[i]).pName, true);
                     m_LittleTitleObjList.Add(litObj);
                 }
             }
