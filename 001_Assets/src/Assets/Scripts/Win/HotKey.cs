@@ -113,14 +113,15 @@ public class HotKey : MonoBehaviour
     {
         m_BtnPic.SetIconEx(BtnPic, "main_ui", "ESTDATA/MAIN/", false);
         m_BtnName.text = _STRINGDATA_.GetString(uTitleID);
-        if (base.gameObject.GetComponent<UIButtonMessage>() == null)
+        UIButtonMessage msg = base.gameObject.GetComponent<UIButtonMessage>();
+        if (msg == null)
         {
-            UIButtonMessage msg = base.gameObject.AddComponent<UIButtonMessage>();
-            msg.target = Obj;
-            msg.functionName = pOpenFunc;
-            msg.trigger = UIButtonMessage.Trigger.OnClick;
-            msg.includeChildren = false;
+            msg = base.gameObject.AddComponent<UIButtonMessage>();
         }
+        msg.target = Obj;
+        msg.functionName = pOpenFunc;
+        msg.trigger = UIButtonMessage.Trigger.OnClick;
+        msg.includeChildren = false;
         m_New.SetActive(bState);
     }
 }
