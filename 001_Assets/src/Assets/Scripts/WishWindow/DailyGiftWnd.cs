@@ -119,7 +119,7 @@ public class DailyGiftWnd : MonoBehaviour
 		if(data == null)
 			return;
 		
-		if(GeneralWnd<ItemDataWnd>.m_Self == null)
+		if(GeneralWnd<ItemTipWnd>.m_Self == null)
 		{
 			ItemTipWnd.Create(transform, new Vector3(0.0f, 0.0f, -150f));
 

@@ -63,7 +63,7 @@ public class AdvantureObj : MonoBehaviour
     {
         _ITEMDATA_ temItemData = _GAMEDATA_<uint, _ITEMDATA_>.GetData(m_AdvantureData.uItemID);
         if (temItemData == null) return;
-        if (GeneralWnd<ItemDataWnd>.m_Self == null)
+        if (GeneralWnd<ItemTipWnd>.m_Self == null)
         {
             ItemTipWnd.Create(MainScreen.self.transform.gameObject.transform, new Vector3(0f, 0f, -150f));
             if (temItemData.cType != 2)

@@ -534,7 +534,7 @@ public class HeroRankUpWnd : GeneralWnd<HeroRankUpWnd>
         _ITEMDATA_ itemData = _GAMEDATA_<uint, _ITEMDATA_>.GetData(srcHeroData.XmlData.uRankUpItems[index]);
         if (itemData == null)
             return;
-        if (GeneralWnd<ItemDataWnd>.m_Self == null)
+        if (GeneralWnd<ItemTipWnd>.m_Self == null)
         {
             ItemTipWnd.Create(this.transform, new Vector3(0, 0, -150));
             if( itemData.cType != (byte)DB_ITEM_DATA.ITEMTYPE.EQUIPITEM )
