@@ -74,7 +74,8 @@ public class MenuBtn01 : MonoBehaviour
         {
             if (m_EDTime > GData.PlayerParams.GetServerTimeTicks())
             {
-                m_Timer.text = new System.DateTime(m_EDTime - GData.PlayerParams.GetServerTimeTicks()).ToString("HH:mm:ss");
+                System.TimeSpan span = new System.TimeSpan(m_EDTime - GData.PlayerParams.GetServerTimeTicks());
+                m_Timer.text = string.Format("{0:00}:{1:00}:{2:00}", (int)span.TotalHours, span.Minutes, span.Seconds);
             }
             else
             {
