@@ -144,7 +144,7 @@ public class HeroReinforceInnerWnd : MonoBehaviour {
         m_HP.text = protoHero.nHPMax.ToString();
         m_ATK.text = protoHero.nATK.ToString();
         m_DEF.text = protoHero.nDEF.ToString();
-        m_ExpBar.fillAmount = 1 - (float)lExp / lDeltaExp;
+        m_ExpBar.fillAmount = lDeltaExp != 0 ? 1 - (float)lExp / lDeltaExp : 1;
         m_ExpNum.text = (m_HeroDBData.lExp - _EXPDATA_.g_HeroExp.GetExp(protoHero.nLevel)) + "/" + lDeltaExp;
         WWWResLoader.LoadResBack deleCallBack = SetIconCallBack;
         m_HeroLargeFace.LoadAndSetIconEx("large", "face", "ResDATA/MERC/" + protoHero.XmlData.uPicid + "/", deleCallBack, protoHero, false, false);
