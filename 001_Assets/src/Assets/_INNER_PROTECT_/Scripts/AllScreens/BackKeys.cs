@@ -758,7 +758,7 @@ public class BackKeys : MonoBehaviour
                             MainScreen.self.m_MeltingPotWnd.ObjShow(true);
                         }
                     }
-                    else
+                    else if (bShow)
                     {
                         MainScreen.self.OpenMeltingPotWnd();
                     }
