@@ -57,6 +57,7 @@ public class BattleReportWnd : MonoBehaviour {
     private bool m_bHeroPic;
     private bool m_bPlayAnim;
     private bool m_bPlayVoice;
+    private bool m_bExtraItemAlerted;
     [HideInInspector]
     public M2C_VerifyBattle m_ptl;
     private CLIENT_FRIEND_DATA m_FriendData;
@@ -435,8 +436,9 @@ public class BattleReportWnd : MonoBehaviour {
 
         int rewardNum = -1;
         _ITEMDATA_ xItem = _GAMEDATA_<uint, _ITEMDATA_>.GetData(m_ptl.uExtraItem);
-        if (xItem != null)
+        if (xItem != null && !m_bExtraItemAlerted)
         {
+            m_bExtraItemAlerted = true;
             string str = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(5010).pString, xItem.pName);
             var alert = AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1550), str);
         }
@@ -953,8 +955,9 @@ public class BattleReportWnd : MonoBehaviour {
         if (m_Rank < 0)
         {
             _ITEMDATA_ xItem = _GAMEDATA_<uint, _ITEMDATA_>.GetData(m_ptl.uExtraItem);
-            if (xItem != null)
+            if (xItem != null && !m_bExtraItemAlerted)
             {
+                m_bExtraItemAlerted = true;
                 string str = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(5010).pString, xItem.pName);
                 var alert = AlertWnd.Create(MainScreen.self.transform, new Vector3(0, 0, -1550), str);
             }
