@@ -71,6 +71,9 @@ public class EffectAttributes : MonoBehaviour
 
 	protected string m_pShaderName = string.Empty;
 	
+	protected List<Shader>		m_BackupShaders = new List<Shader>();		//original shader collect.
+	protected List<Color>		m_BackupColors = new List<Color>();			//original color collect.
+	
 	public string ShaderName
 	{
 		get { return m_pShaderName; }
@@ -96,6 +99,7 @@ public class EffectAttributes : MonoBehaviour
 		{
 			m_CurrentUISprites.Add(spr);
 			m_BackupUISprites.Add(spr);
+			m_BackupShaders.Add(spr.atlas != null && spr.atlas.spriteMaterial != null ? spr.atlas.spriteMaterial.shader : null);
 		}
 		
 		UIWidget[] widgets = gameObject.GetComponentsInChildren<UIWidget>();
@@ -104,6 +108,7 @@ public class EffectAttributes : MonoBehaviour
 		{
 			m_CurrentUIWidgets.Add(widget);
 			m_BackupUIWidgets.Add(widget);
+			m_BackupColors.Add(GetColor(widget));
 		}
     }
     
@@ -111,7 +116,7 @@ public class EffectAttributes : MonoBehaviour
     {
     	for( int i = 0; i < m_CurrentUISprites.Count; i++)
     	{
-				m_CurrentUISprites[i].atlas.spriteMaterial.shader = m_BackupUISprites[i].atlas.spriteMaterial.shader;
+				m_CurrentUISprites[i].atlas.spriteMaterial.shader = m_BackupShaders[i];
 	    	m_CurrentUISprites[i].atlas.spriteMaterial.CopyPropertiesFromMaterial(m_BackupUISprites[i].atlas.spriteMaterial);
 	    }
 	    
@@ -140,7 +145,7 @@ public class EffectAttributes : MonoBehaviour
 			c.r = r;
 			c.g = g;
 			c.b = b;
-			SetColor (w, c * GetColor(m_BackupUIWidgets[i++]));
+			SetColor (w, c * m_BackupColors[i++]);
 		}
 	}
 	
@@ -150,7 +155,7 @@ public class EffectAttributes : MonoBehaviour
 		foreach (UIWidget w in m_CurrentUIWidgets)
 		{
 			Color c = GetColor(w);
-			c.a = a * GetColor(m_BackupUIWidgets[i++]).a;
+			c.a = a * m_BackupColors[i++].a;
 			SetColor (w, c);
 		}
 	}
@@ -204,7 +209,7 @@ public class EffectAttributes : MonoBehaviour
 		var i = 0;
 		foreach (UISprite spr in m_CurrentUISprites)
 		{
-			spr.atlas.spriteMaterial.shader = m_BackupUISprites[i++].atlas.spriteMaterial.shader;
+			spr.atlas.spriteMaterial.shader = m_BackupShaders[i++];
 		}
 	}
 	
@@ -277,13 +282,13 @@ public class EffectAttributes : MonoBehaviour
 			Renderer[] childrend = transform.GetComponentsInChildren<Renderer>();
 			if(rend != null)
 			{
-				rend.enabled = bCurrentPauseFlag == true ? false : true;
+				rend.enabled = bCurrentPauseFlag;
 			}
 			
 			foreach(Renderer ch in childrend)
 			{
 				if(ch != null)
-					ch.enabled = bCurrentPauseFlag == true ? false : true;
+					ch.enabled = bCurrentPauseFlag;
 			}
 		}
 		
