@@ -646,7 +646,8 @@ public class MapWnd : GeneralWnd<MapWnd>
                 uint[] maps = _MAPDATA_.GetAreaMaps(areaData.id);
                 if (maps == null || maps.Length == 0)
                 {
-                    return;
+                    DestroyImmediate(obj.gameObject);
+                    continue;
                 }
 
                 if (GData.PlayerParams.GetMapRate(maps[maps.Length - 1]) > 0)
@@ -1138,7 +1139,7 @@ public class MapWnd : GeneralWnd<MapWnd>
             AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _STRINGDATA_.GetString(5001u), RecoverAp, false);
             return;
         }
-        else if (uSweepTicket > (nHavedAP / nNeedAP))
+        else if (nNeedAP > 0 && uSweepTicket > (nHavedAP / nNeedAP))
         {
             uMaxAP = (uint)(nHavedAP / nNeedAP);
         }
