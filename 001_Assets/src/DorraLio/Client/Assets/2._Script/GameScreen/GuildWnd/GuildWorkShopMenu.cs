@@ -122,7 +122,7 @@ public class GuildWorkShopMenu : MonoBehaviour
         _MAPDATA_ mapData = null;
 
 
-        if (nowData != null)
+        if (nowData != null || bUnlearn)
         {
             m_LevelUpBtn.gameObject.SetActive(true);
         }
