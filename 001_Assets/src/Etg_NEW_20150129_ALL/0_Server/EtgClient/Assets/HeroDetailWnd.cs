@@ -176,6 +176,10 @@ public class HeroDetailWnd : GeneralWnd<HeroDetailWnd>
     void SetVoiceData()
     {
         ProtoHero proto_hero = new ProtoHero(m_HeroDBData);
+        if (proto_hero.XmlData == null || proto_hero.GroupData == null)
+        {
+            return;
+        }
 
         if ((proto_hero.GroupData.cGroup != 4 && proto_hero.GroupData.cGroup != 0) && GData.PlayerParams.CheckSystemSwitchFlag(A2M_SNSwitch.SYSTEM_SWITCH_FLAG.HERO_VOICE))
         {
@@ -447,7 +451,7 @@ public class HeroDetailWnd : GeneralWnd<HeroDetailWnd>
                 break;
         }
 
-        m_ExpBar.fillAmount = 1.0f - (float)lNextExp / (float)lTotalExp;
+        m_ExpBar.fillAmount = lTotalExp > 0 ? 1.0f - (float)lNextExp / (float)lTotalExp : 1.0f;
         m_ExpNum.text = (m_HeroDBData.lExp - _EXPDATA_.g_HeroExp.GetExp(proto_hero.nLevel)).ToString() + "/" + lTotalExp.ToString();
 
         WWWResLoader.LoadResBack lrBack = new WWWResLoader.LoadResBack(SetIconCallBack);
