@@ -346,6 +346,7 @@ namespace TELRELIN.NetworkTasks
             bool bState = false;
             ShowConnectingObject(10.0f);    //the window's time is the wait for the reply
             PostPacket(packet, delegate(bool state, object p) { bDone = true; bState = state; }, null);
+            bool bNotSent = bDone;          //not connected: the window stays for the reconnect
 
             while (!bDone && null != m_Connecting)
             {
@@ -353,7 +354,10 @@ namespace TELRELIN.NetworkTasks
             }
             m_PostPacketList.RemoveAll(delegate(PostPacketData d) { return d.packet == packet; });
 
-            DestroyConnectingObject();
+            if (!bNotSent)
+            {
+                DestroyConnectingObject();
+            }
             if (null != callBack)
             {
                 callBack(bState, param);
