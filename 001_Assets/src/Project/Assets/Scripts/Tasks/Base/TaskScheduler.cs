@@ -34,7 +34,7 @@ namespace TELRELIN.Tasks.Base
         public void Update()
         {
             // messages sent since the last frame are handed over first, in the order they were sent
-            while (m_SentMessages.Count > 0)
+            for (int count = m_SentMessages.Count; count > 0; count--)
             {
                 PostMessage(m_SentMessages.Dequeue());
             }
