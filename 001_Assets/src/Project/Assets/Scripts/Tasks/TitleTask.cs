@@ -609,6 +609,11 @@ namespace Oblefen.Tasks
                 yield return null;
             }
             NetworkTask.DestroyConnectingObject();
+            if (t.ConnectStatus != ConnectStatus.Connected)
+            {
+                AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1550.0f), _STRINGDATA_.GetString(25), ReturnTitle, false);
+                yield break;
+            }
 
             C2A_InputContinueCode rev = new C2A_InputContinueCode();
             rev.pPassword = ContinueCodePassword;
@@ -635,6 +640,11 @@ namespace Oblefen.Tasks
                 while (t.ConnectStatus != ConnectStatus.Connected && t.ConnectStatus != ConnectStatus.FailedConnect && t.ConnectStatus != ConnectStatus.DisConnected)
                 {
                     yield return null;
+                }
+                if (t.ConnectStatus != ConnectStatus.Connected)
+                {
+                    AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1550.0f), _STRINGDATA_.GetString(25), ReturnTitle, false);
+                    yield break;
                 }
 
                 //验证连续码
