@@ -90,7 +90,7 @@ public class QuestObj : MonoBehaviour
             m_Items[Index] = null;
             Index++;
         }
-        if (m_QuestData.uMoney != 0)
+        if (m_QuestData.uMoney != 0 && Index < 3)
         {
             m_Base.m_RewardItems[Index].SetActive(true);
             m_Base.m_RewardItemPics[Index].LoadAndSetIconEx("MoneyIcon", "ui_common01", "ResDATA/ATLAS/", true, true);
@@ -98,7 +98,7 @@ public class QuestObj : MonoBehaviour
             m_Items[Index] = null;
             Index++;
         }
-        if (m_QuestData.uLink != 0)
+        if (m_QuestData.uLink != 0 && Index < 3)
         {
             m_Base.m_RewardItems[Index].SetActive(true);
             m_Base.m_RewardItemPics[Index].LoadAndSetIconEx("LinkIcon", "ui_common01", "ResDATA/ATLAS/", true, true);
