@@ -332,6 +332,13 @@ public class BattleUnit : MonoBehaviour
             yield break;
         }
 
+        Dictionary<uint, GameObject> buffObjs = aBuffActObj.bPassive ? m_PassBuffObjs : m_BuffObjs;
+        if (buffObjs.ContainsKey(aBuffActObj.uBuffID))
+        {
+            Destroy(res);
+            yield break;
+        }
+
         add_obj = new GameObject("aBuff");
 
         if (aBuffActObj.bPassive)
