@@ -186,7 +186,7 @@ public class QuestWndList : MonoBehaviour
 
     public void OpenBackEventList(GameObject go)
     {
-        if (NewHandWnd.m_Self != null && NewHandWnd.m_Self.m_Group[NewHandWnd.m_Self.m_uPlayIndex].uGroup == 40 && m_DragMenuBtns[5].m_CounterLabel.text == string.Empty)
+        if (NewHandWnd.m_Self != null && NewHandWnd.m_Self.m_Group[NewHandWnd.m_Self.m_uPlayIndex].uGroup == 40 && m_DragMenuBtns[m_DragMenuBtns.Count - 1].m_CounterLabel.text == string.Empty)
         {
             return;
         }
