@@ -201,6 +201,7 @@ public class ShopObj : MonoBehaviour
         switch (m_CurrencyType)
         {
             case 1: //购买物品时 点数不足 发出提示
+            case 4:
                 {
                     if (m_ShopData.uShopProductPrice > (uint)GData.PlayerParams.GetPoints())
                     {
