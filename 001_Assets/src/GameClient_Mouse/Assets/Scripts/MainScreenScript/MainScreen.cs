@@ -1355,7 +1355,7 @@ public class MainScreen : MonoBehaviour
             return;
         }
 
-        if (GData.PlayerParams.m_DBShopFlag.lCloseTime < DateTime.Now.Ticks)
+        if (GData.PlayerParams.m_DBShopFlag.lCloseTime < GData.PlayerParams.GetServerTimeTicks())
 		{
 			string str = string.Format(_STRINGDATA_.GetString(3702), _STRINGDATA_.GetString(3701));
 

@@ -193,7 +193,7 @@ public class ShopStreetWnd : GeneralWnd<ShopStreetWnd>
             AlertWnd Wnd = AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), comment, MainScreen.self.OpenMainWnd, false);
         }
         else
-            if (GData.PlayerParams.m_DBShopFlag.lCloseTime < (System.DateTime.Now).Ticks)
+            if (GData.PlayerParams.m_DBShopFlag.lCloseTime < GData.PlayerParams.GetServerTimeTicks())
             {
                 string comment = string.Format(GameData._STRINGDATA_.GetString(3702), GameData._STRINGDATA_.GetString(3701));
                 GeneralWnd<AlertWnd>.m_Self = null;
