@@ -101,7 +101,7 @@ public class WorkShopMenu : MonoBehaviour
         if (dataNext != null && dataNext.bOpen == false) dataNext = null;
 
 
-        if (dataNext != null)
+        if (dataNext != null || bUnlearn)
         {
             m_LevelUpBtn.gameObject.SetActive(true);
         }
