@@ -155,8 +155,10 @@ public class CharmShopWnd : GeneralWnd<CharmShopWnd> {
 		}
 
 		m_nindex = 0;
-		m_CharmCharaObjList[m_nindex].SetData(aCharmCharaData[m_nindex]);
-		SetData(aCharmCharaData[m_nindex]);
+		if (m_CharmCharaObjList.Count > 0) {
+			m_CharmCharaObjList[m_nindex].SetData(aCharmCharaData[m_nindex]);
+			SetData(aCharmCharaData[m_nindex]);
+		}
 	}
 
 	public void SetData(DB_SHOP_ITEM_DATA ShopData) {
