@@ -183,7 +183,7 @@ public class AccChargeObj : MonoBehaviour
 				{
 					return;
 				}
-				if (!GeneralWnd<ItemDataWnd>.m_Self)
+				if (!GeneralWnd<ItemTipWnd>.m_Self)
 				{
 					ItemTipWnd.Create(GeneralWnd<AccChargeWnd>.m_Self.transform, new Vector3(0, -GeneralWnd<AccChargeWnd>.m_Self.transform.localPosition.y, -150));
 					if (ItemData.cType != 2)
