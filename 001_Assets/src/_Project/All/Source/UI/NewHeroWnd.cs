@@ -32,6 +32,7 @@ public class NewHeroWnd : GeneralWnd<NewHeroWnd>
     private List<GameObject> m_AnimList = new List<GameObject>();
     private bool bCanClick = false;
     public bool m_ReplayAnim = false;
+    private DB_HERO_DATA m_ShareHero = null;
     public enum NewHeroType : byte
     {
         Rare = 1,
@@ -446,7 +447,7 @@ public class NewHeroWnd : GeneralWnd<NewHeroWnd>
             NetworkTask.PostPacket(new C2M_FBShare()
             {
                 cShareType = (byte)GameMainObject.ShareType.GET_NEW_HERO,
-                lValue = m_NewHeroList.Keys.ToArray()[m_playIndex - 1].lUniqID,
+                lValue = m_ShareHero.lUniqID,
                 cFBType = (byte)GameMainObject.ShareResult.SHARE_FAILED
             });
         }
@@ -455,7 +456,7 @@ public class NewHeroWnd : GeneralWnd<NewHeroWnd>
             NetworkTask.PostPacket(new C2M_FBShare()
             {
                 cShareType = (byte)GameMainObject.ShareType.GET_NEW_HERO,
-                lValue = m_NewHeroList.Keys.ToArray()[m_playIndex - 1].lUniqID,
+                lValue = m_ShareHero.lUniqID,
                 cFBType = (byte)GameMainObject.ShareResult.SHARE_SUCCESS
             });
         }
@@ -467,7 +468,8 @@ public class NewHeroWnd : GeneralWnd<NewHeroWnd>
         _HERODATA_ currentHeroData = m_HeroData;
         string strContent = string.Format(_STRINGDATA_.GetString(204),
             (string.Format("{0}({1})", currentHeroData.pName, _STRINGDATA_.GetString(136u + currentHeroData.cRank))));
-        StartCoroutine(GameMainObject.ShareToFB(_STRINGDATA_.GetString(203), strContent, FBShareCallBack));
+        DB_HERO_DATA shareHero = m_NewHeroList.Keys.ToArray()[m_playIndex - 1];
+        StartCoroutine(GameMainObject.ShareToFB(_STRINGDATA_.GetString(203), strContent, result => { m_ShareHero = shareHero; FBShareCallBack(result); }));
 
         if (m_playIndex >= m_NewHeroList.Count)
         {
