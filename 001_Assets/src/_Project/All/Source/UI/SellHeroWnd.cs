@@ -45,6 +45,7 @@ public class SellHeroWnd : MonoBehaviour
         }
 
         m_TotalPrice.text = string.Empty;
+        m_HeroList = null;
         m_HeroSelectWnd = HeroSelectWnd.Create(transform,
             new Vector3(0, 0, -100),
             HeroSelectWnd.WndSize.ROWS_3,
@@ -71,6 +72,8 @@ public class SellHeroWnd : MonoBehaviour
 
     private void ReConfirmSellHero(GameObject go)
     {
+        if (m_HeroList == null)
+            return;
         byte nMaxRank = 0;
         int nTotalPrice = 0;
         foreach (DB_HERO_DATA data in m_HeroList)
