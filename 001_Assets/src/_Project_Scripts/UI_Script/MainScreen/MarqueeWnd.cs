@@ -96,7 +96,7 @@ public class MarqueeWnd : GeneralWnd<MarqueeWnd>{
             }
             else
             {
-                m_MarqueeData.RemoveAt(0);
+                m_MarqueeData.Remove(m_nowMarquee);
                 m_nowMarquee = null;
                 m_bChangeMarquee = true;
             }
