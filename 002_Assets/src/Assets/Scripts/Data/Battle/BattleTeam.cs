@@ -38,7 +38,7 @@ namespace TELRELIN.GameData
 				nSPAdd += Utility.ToInt(10 * BuffData.fBuffScale + BuffData.fBuffAdd);
 				break;
 			case 9: //燦金機率加成
-				fTREASUREAdd += (ActHero.nATK * BuffData.fBuffScale + BuffData.fBuffAdd);
+				fTREASUREAdd += (BuffData.fBuffScale + BuffData.fBuffAdd);
 				break;
 			}
 		}
