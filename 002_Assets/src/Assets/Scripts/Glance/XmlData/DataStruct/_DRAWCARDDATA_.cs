@@ -79,7 +79,7 @@ namespace TELRELIN.GameData
             {
                 return result;
             }
-            int ran = Utility.GetRandomInt(0, all);
+            int ran = Utility.GetRandomInt(0, all - 1);
             int cumu = 0;
             for (int i = 0; i < ProbList.Count; i++)
             {
@@ -89,7 +89,7 @@ namespace TELRELIN.GameData
                     continue;
                 }
                 cumu += dprow.nProb;
-                if (ran <= cumu)
+                if (ran < cumu)
                 {
                     result = i;
                     break;
