@@ -102,11 +102,11 @@ namespace TELRELIN.GameData
             int nProb = 0;
             if (bPoint)
             {
-                nProb = Utility.ToInt(((t_cSubRank - t_cMainRank) * RANK_UP_PROB_PER_RANK_MONEY + RANK_UP_PROB_BASE_RANK_MONEY) / t_cMainRank);
+                nProb = Utility.ToInt(((t_cSubRank - t_cMainRank) * RANK_UP_PROB_PER_RANK_POINT + RANK_UP_PROB_BASE_RANK_POINT) / t_cMainRank);
             }
             else
             {
-                nProb = Utility.ToInt(((t_cSubRank - t_cMainRank) * RANK_UP_PROB_PER_RANK_MONEY + RANK_UP_PROB_PER_RANK_MONEY) / t_cMainRank);
+                nProb = Utility.ToInt(((t_cSubRank - t_cMainRank) * RANK_UP_PROB_PER_RANK_MONEY + RANK_UP_PROB_BASE_RANK_MONEY) / t_cMainRank);
             }
             if (nProb > 100)
             {
