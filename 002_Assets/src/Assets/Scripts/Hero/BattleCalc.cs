@@ -2836,7 +2836,7 @@ namespace TELRELIN.Battle
             int nATK = ActHero.nATK + ActHero.m_BuffAttr.nATKAdd;
             if (nATK < 0) nATK = 0;
             int nDEF = TargetHero.nDEF + TargetHero.m_BuffAttr.nDEFAdd;
-            if (nDEF < 0) nDEF = 1;
+            if (nDEF <= 0) nDEF = 1;
 
 			double d = ((double)nDEF * (double)nDEF + (double)nDEF * (double)TargetHero.nLevel) / 5;
 			float fDEFRate = (float)(1 - System.Math.Sqrt(System.Math.Sqrt(d) * d + d) / d) * BattleCalc.MAX_DEF_RATE;
