@@ -36,6 +36,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			uItemIDs = t_ItemIDs;
 			lGetFlag = t_GetFlag;
 			uBlessingPoint = t_BlessingPoint;
+			ID = ProtocolID.DB_SHOP_FLAG;
 		}
 		
 		public override void PackMembers(ref BinaryPacker packer)
