@@ -704,7 +704,7 @@ namespace TELRELIN.GameData
             if (m_Table == null || !m_Table.Contains(name))
                 return Default;
             else
-                return Convert.ToSingle(m_Table[name]);
+                return Convert.ToSingle(m_Table[name], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         protected static float[] GetFloatArray(string name)
@@ -712,7 +712,7 @@ namespace TELRELIN.GameData
             string[] result = GetString(name).Split(new char[] { ';', ' ', '(', ')', '\t', '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
             float[] data = new float[result.Length];
             for (int n = 0; n < result.Length; ++n)
-                data[n] = Convert.ToSingle(result[n]);
+                data[n] = Convert.ToSingle(result[n], System.Globalization.CultureInfo.InvariantCulture);
 
             return data;
         }
@@ -797,7 +797,7 @@ namespace TELRELIN.GameData
                     continue;
 
                 float r;
-                if (float.TryParse(temp.Substring(index + 1), out r) == false)
+                if (float.TryParse(temp.Substring(index + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) == false)
                     continue;
 
                 data.Add(temp.Substring(0, index), r);
