@@ -32,5 +32,17 @@ namespace Tests
             Assert.Contains("AlertWnd/m_Text  \"Code accepted.\"", after);
             Assert.Contains("InviteRewardWnd/m_GridParent/m_Grid/00-CanComplete8/m_Counter  \"1/1\"", after);
         }
+
+        // The story book (MainWnd's atlas button): a chapter not yet reached lists its quests; the side stories open
+        // from the hero stories' tab with the book kept open.
+        [Fact]
+        public void ListsTheStoryBook()
+        {
+            string screen = JobRun.Run(TutorialDoneLogin.Scenario(""), JobRun.ToMainScreen +
+                "tap m_MainMenu\nwait 0.5\ntap m_AtlasBtn\nwait 0.5\ntap m_SelectBtn\nwait 0.5\nshow\ntap m_HeroStoryBtn\nwait 0.5\ntap m_SubStoryBtn\nwait 0.5\nshow\n");
+            Assert.DoesNotContain("Exception", screen);
+            Assert.Contains("VientianeBookWnd/m_LittleTitleGrid/4/m_Title  \"First Steps\"", screen);
+            Assert.Contains("VientianeBookWnd/m_SubStoryBg  sprite=StoryBtnLight", screen.Substring(screen.LastIndexOf("---- screen at")));
+        }
     }
 }
