@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -39,6 +40,21 @@ namespace Tests
             // a second shop in the same run, seconds after the first (PlayerParams.CanClickBtn(2))
             Assert.Contains("<- C2M_GetShopProduct {\"ProductType\":2}", screen);
             Assert.Contains("CharmShopWnd/m_CharmTargetNumber  \"300\"", shows[6]);
+        }
+
+        // The random shop, open until an hour past the server's time: its button on the shop street opens it.
+        [Fact]
+        public void OpensTheRandomShopWhileItIsOpen()
+        {
+            string replies =
+                "\"C2M_GetShopProduct\": [ { \"protocol\": \"M2C_GetShopProduct\", \"fields\": { \"ProductType\": 4, \"randomProducts\": [" +
+                " { \"uShopProductID\": 501, \"pShopProductName\": \"Rank-up Stone\", \"uShopProductLimit\": 1, \"cShopProductType\": 1," +
+                " \"uShopItemID\": 1003, \"cShopProductCurrency\": 4, \"uShopProductPrice\": 800 } ] } } ]";
+            JObject scenario = JObject.Parse(TutorialDoneLogin.Scenario(replies));
+            scenario["replies"]["C2M_LoadMainWndData"][0]["fields"]["ShopFlag"] = JObject.Parse("{ \"lAccID\": 10001, \"lCloseTime\": 635556708000000000 }");
+            string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen + "tap m_BackBtn\nwait 0.5\ntap m_MainMenu#4\nwait 0.5\ntap m_RandomShopBtn\nwait 0.5\nshow\n");
+            Assert.Contains("<- C2M_GetShopProduct {\"ProductType\":4}", screen);
+            Assert.Contains("RandomShopWnd/m_OpenTimeCounter  \"Closes in 00:5", screen);
         }
     }
 }
