@@ -1,807 +1,1138 @@
-using System.Linq;
+using System;
 using System.Text;
 using UnityEngine;
-using TELRELIN.Tasks.Base;
-using System.Collections.Generic;
-using TELRELIN.GameData;
-using TELRELIN.Network.Protocols.GameClient;
+using TELRELIN;
 using TELRELIN.Tasks;
+using TELRELIN.Tasks.Base;
+using TELRELIN.GameData;
+using BWXMPPSdk.component;
 using TELRELIN.Network;
-using Facebook.MiniJSON;
+using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
+using TELRELIN.NetworkTasks;
+
 namespace Oblefen.Tasks
 {
     public partial class MainTask : Task
     {
-       
-        #region 公会
-        public void M2C_DoUsurpTheThrone(ProtocolBase protocol)
+        public const float MAX_CONNECT_IDLE = 15.0f;
+
+        public bool bConnected = false;
+        public const int Message_Protocol = 23000;
+
+        private delegateMethod m_lateUpdateHandler = null;
+        public MainTask(int priority, bool is_reconnect) : base(TaskType.MainTask, priority)
         {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DoUsurpTheThrone packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DoUsurpTheThrone();
-            packet.Unpack(protocol.Data);
-            if (packet.result == 0)//发起成功
+            ShowMainScreen();
+        }
+
+        public static MainTask m_MainTask;
+        public override void OnAddTask()
+        {
+            m_lateUpdateHandler = new delegateMethod(D_ConnectIDLEUpDate);
+            bConnected = true;
+            m_MainTask = this;
+        }
+
+        public override void LateUpdate()
+        {
+            if (m_lateUpdateHandler != null)
             {
-                SendNote(7038, null //您已成功发起宣战请求,当存在盟主的空缺被称为空位期
-                    );
-                GData.PlayerParams.UpdateGuildInfo(packet.newGuildInfo);
-                foreach (var v in packet.cMemberObjs)
+                m_lateUpdateHandler();
+            }
+
+            /// 链接关闭状态下不做处理
+            if (!bConnected)
+            {
+                return;
+            }
+
+            #region WndReq
+            if (NetworkTask.m_C2M_Queue.Count > 0)
+            {
+                ProtocolBase pb = NetworkTask.m_C2M_Queue.Dequeue();
+                if (pb != null)
                 {
-                    if (v.lAid == GData.PlayerParams.m_SelfData.login_id)
+                    NetworkTask.PostPacket(pb);
+                }
+            }
+            #endregion
+
+            {
+                if (Input.GetKeyDown(KeyCode.Menu))
+                {
+                    if (MainScreen.self.m_BattleWnd == null && NewHandWnd.m_Self == null && GeneralWnd<HeroDetailWnd>.m_Self == null && GeneralWnd<NewHeroWnd>.m_Self == null && DrawCardAnim.self == null)
                     {
-                        GData.PlayerParams.UpdateGuildMyInfo(v);
+                        MainScreen.self.OpenMainWnd();
                     }
                 }
-                if (GeneralWnd<GuildWnd>.m_Self != null&&GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(packet.cMemberObjs,GuildMemberWnd.WNDTYPE.MEMBER);
-                }
-
-            }
-            else if (packet.result == 1)
-            {
-                SendNote(5467, null //抱歉,您当前没有加入任何公会!
-                    );
-            }
-            else if (packet.result == 2)
-            {
-                SendNote(7031, null //抱歉,需要盟主才能进行此操作!
-                    );
-            }
-            else if (packet.result == 3)
-            {
-                SendNote(5468, null //公会不存在
-                    );
-            }
-            else if (packet.result == 4)
-            {
-                SendNote(7035//目前处于空位期,距离保障期结束还剩%d天%d小时
-                    , new object[] { 7 }, null);
-            }
-            else
-            {
-                SendNote(5465, null //提升失败
-                    );
             }
         }
 
-        public void M2C_SetReserveLeader(ProtocolBase protocol)
+        public override void OnRelease()
         {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_SetReserveLeader packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_SetReserveLeader();
-            packet.Unpack(protocol.Data);
-            if (packet.result == 0)//设置成功
-            {
-                SendNote(7036, null //您已将选中的玩家设置为预备盟主
-                    );
-                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(packet.cMemberObjs, GuildMemberWnd.WNDTYPE.MEMBER);
-                }
-
-            }
-            else if (packet.result == 1)
-            {
-                SendNote(5467, null //抱歉,您当前没有加入任何公会!
-                    );
-            }
-            else if (packet.result == 2)
-            {
-                SendNote(7031, null //抱歉,需要盟主才能进行此操作!
-                    );
-            }
-            else if (packet.result == 3)
-            {
-                SendNote(5468, null //公会不存在
-                    );
-            }
-            else if (packet.result == 4)
-            {
-                SendNote(7032, null //您只能选择同公会的玩家，或玩家不存在！
-                    );
-            }
-            else if (packet.result == 5)
-            {
-                SendNote(7033, null //已有该玩家身份，无需重复设置
-                    );
-            }
-            else
-            {
-                SendNote(5465, null //提升失败
-                    );
-            }
-        }
-
-        public void M2C_RecallReserveLeader(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_RecallReserveLeader packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_RecallReserveLeader();
-            packet.Unpack(protocol.Data);
-            if (packet.result == 0)//成功
-            {
-                SendNote(7042, null //已取消预备盟主称谓
-                    );
-                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(packet.cMemberObjs, GuildMemberWnd.WNDTYPE.MEMBER);
-                }
-
-            }
-            else if (packet.result == 1)
-            {
-                SendNote(5467, null //抱歉,您当前没有加入任何公会!
-                    );
-            }
-            else if (packet.result == 2)
-            {
-                SendNote(7031, null //抱歉,需要盟主才能进行此操作!
-                    );
-            }
-            else if (packet.result == 3)
-            {
-                SendNote(5468, null //公会不存在
-                    );
-            }
-            else if (packet.result == 4)
-            {
-                SendNote(7043, null //该玩家目前不是预备盟主，请确认后再试。
-                    );
-            }
-            else
-            {
-                SendNote(5465, null //提升失败
-                    );
-            }
-        }
-
-        //重置盟主职位
-        public void M2C_ResetLeader(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_ResetLeader packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_ResetLeader();
-            packet.Unpack(protocol.Data);
-            if (packet.result == 0)//重置成功
-            {
-                SendNote(7037, null //您已成功重置成员的公会称谓
-                    );
-                GData.PlayerParams.UpdateGuildInfo(packet.newGuildInfo);
-                foreach (var v in packet.cMemberObjs)
-                {
-                    if (v.lAid == GData.PlayerParams.m_SelfData.login_id)
-                    {
-                        GData.PlayerParams.UpdateGuildMyInfo(v);
-                    }
-                }
-                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(packet.cMemberObjs, GuildMemberWnd.WNDTYPE.MEMBER);
-                }
-            }
-            else if (packet.result == 1)
-            {
-                SendNote(5467, null //抱歉,您当前没有加入任何公会!
-                    );
-            }
-            else if (packet.result == 2)
-            {
-                SendNote(7031, null //抱歉,需要盟主才能进行此操作!
-                    );
-            }
-            else if (packet.result == 3)
-            {
-                SendNote(5468, null //公会不存在
-                    );
-            }
-            else if (packet.result == 4)
-            {
-                SendNote(7039, null //该玩家不存在或没有加入本公会
-                    );
-            }
-            else if (packet.result == 5)
-            {
-                SendNote(7034 //目前你每天只能重置%d次，你已重置了%d次。
-                    , new object[] { 15 }, null);
-            }
-            else
-            {
-                SendNote(5465, null //提升失败
-                    );
-            }
-        }
-
-        //发送公会留言
-        public void M2C_SendGuildMsg(ProtocolBase protocol)
-        {
-            M2C_SendGuildMsg packet = new M2C_SendGuildMsg();
-            packet.Unpack(protocol.Data);
-            if (packet.aResult == 0)//发送成功
-            {
-                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMessageWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMessageWnd.ResetAfterSendMsg(packet.guildMsg);
-                }
-            }
-            else if (packet.aResult == 4)//留言超过30字
-            {
-                SendNote(5465, null);
-            }
-            else if (packet.aResult == 6)//留言超过15秒
-            {
-                SendNote(5472, null);
-            }
-            else if (packet.aResult == 1)
-            {
-                SendNote(5473, null);
-            }
-            else if (packet.aResult == 5)
-            {
-                SendNote(5467, null);
-            }
-            else if (packet.aResult == 2)
-            {
-                SendNote(5474, null);
-            }
-            else if (packet.aResult == 3)
-            {
-                SendNote(5475, null);
-            }
-        }
-        //获取旧公会留言
-        public void M2C_GetOldGuildMsg(ProtocolBase protocol)
-        {
-            M2C_GetOldGuildMsg packet = new M2C_GetOldGuildMsg();
-            packet.Unpack(protocol.Data);
-            if (packet.aResult == 0)//获取成功
-            {
-                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMessageWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMessageWnd.AfterGetOldMsg(packet.guildMsg,packet.bMoreMsg);
-                }
-            }
-            else if (packet.aResult == 1)
-            {
-                SendNote(5465, null);
-            }
-            else if (packet.aResult == 2)
-            {
-                SendNote(5467, null);
-            }
-        }
-
-        #endregion
-
-        #region 邮箱
-        public void M2C_SendMail(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_SendMail packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_SendMail();
-            packet.Unpack(protocol.Data);
-            if (MainScreen.self.m_MailWnd != null)
-            {
-                GData.PlayerParams.SetAccResData(packet.aAccResData);
-                ReFreshUIData();
-                MainScreen.self.m_MailWnd.SendMailResult(packet);
-
-            }
-        }
-
-        public void M2C_LoadMailList(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_LoadMailList packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_LoadMailList();
-            packet.Unpack(protocol.Data);           
-            if (MainScreen.self.m_MailWnd != null)
-            {
-                MainScreen.self.m_MailWnd.UpdateMailList(packet);
-            }
-        }
-
-        public void M2C_GetMailGift(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_GetMailGift packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_GetMailGift();
-            packet.Unpack(protocol.Data);
-            switch (packet.eResult)
-            {
-                case 0: //提取成功
-                    GData.PlayerParams.SetAccResData(packet.aAccResData);
-                    GData.PlayerParams.LoadItemData(packet.aUpdateItem);
-                    GData.PlayerParams.UpdateHeroData(packet.aUpdateHeroDatas);
-                    GData.PlayerParams.SetPointsData(packet.aPointsData);
-                    ReFreshUIData();
-                    if (MainScreen.self.m_MailWnd != null && MainScreen.self.m_MailWnd.m_MailRead != null)
-                    {
-                        MainScreen.self.m_MailWnd.m_MailRead.UpdateMail(packet.aDBMail);
-                    }
-                    break;
-                case 1: //抱歉、格式错误
-                    this.SendNote(5216, null); break;
-                case 3: //抱歉祖玛物品格子已满，无法提取附件
-                    this.SendNote(4917, null); break;
-                case 7:
-                    this.SendNote(5634, null); break;
-                case 5:
-                    this.SendNote(5635, null); break;
-                case 4: //提示玩家去熔炉仓库处理
-                    AlertYesNo.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _STRINGDATA_.GetString(4918),
-                       null, new AlertYesNo.OnCallBack(OpenMeltingPotWnd), _STRINGDATA_.GetString(46), _STRINGDATA_.GetString(1268));
-                     //熔炉仓库已满，请提取完毕后再进行操作？
-                    break;
-                case 6: //用户邮箱已经存在该邮件
-                    SendNote(4807, null); break;
-            }
-        }
-
-        public void M2C_LoadMailData(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_LoadMailData packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_LoadMailData();
-            packet.Unpack(protocol.Data);
-            if (MainScreen.self.m_MailWnd != null)
-            {
-                MainScreen.self.m_MailWnd.OpenMail(packet);
-            }
-        }
-        #endregion
-
-        #region 换头像
-
-        public void M2C_ChangeMessage(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_ChangeMessage packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_ChangeMessage();
-            packet.Unpack(protocol.Data);            
-            GData.PlayerParams.LoadSelfData(packet.SelfData);
-            if (MainScreen.self.m_ChangeMainHeroWnd != null)
-            {
-                MainScreen.self.m_ChangeMainHeroWnd.UpdateMessage();
-            }
-        }
-        #endregion
-
-        #region 摇钱树
-        public void M2C_PlayMoneyTree(ProtocolBase protocol)
-        {
-            M2C_PlayMoneyTree packet = new M2C_PlayMoneyTree();
-            packet.Unpack(protocol.Data);
-            if (packet.aResult == 0)//成功
-            {
-                GData.PlayerParams.SetAccResData(packet.accResData);
-                GData.PlayerParams.UpdateGuildMyInfo(packet.memberObj);
-                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMoneyTreeWnd != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildMoneyTreeWnd.PlayAnimWishoutGyro(packet);
-                }
-            }
-            else if (packet.aResult == 1)
-            {
-                SendNote(5465, null);
-            }
-            else if (packet.aResult == 2)
-            {
-                SendNote(5467, null);
-            }
-            else if (packet.aResult == 3)
-            {
-                SendNote(5468, null);
-            }
-            else if(packet.aResult==4)
-            {
-                SendNote(5493, null);
-            }
-            else if (packet.aResult == 5)
-            {
-                SendNote(5494, null);
-            }
-        }
-
-        public void M2C_EnablePlayMoneyTree(ProtocolBase protocol)
-        {
-            M2C_EnablePlayMoneyTree packet = new M2C_EnablePlayMoneyTree();
-            packet.Unpack(protocol.Data);
-            if (packet.bEnable)
-            {
-                //科技数据
-                GData.PlayerParams.LoadTechData(packet.allTechData);
-                if (GeneralWnd<GuildWnd>.m_Self != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.OpenMoneyTree();
-                }
-                MainScreen.self.RefreshPlayerInfo();
-            }
-            else
-            {
-                SendNote(5493, null);
-            }
-        }
-
-        public void M2C_GuildTechResearch(ProtocolBase protocol)
-        {
-            M2C_GuildTechResearch packet = new M2C_GuildTechResearch();
-            packet.Unpack(protocol.Data);
-            if (packet.result == 0)//研究成功
-            {
-
-                GData.PlayerParams.LoadTechData(packet.allTechDBData);
-                GData.PlayerParams.LoadGTechData(packet.allGTechDBData);
-                GData.PlayerParams.UpdateGuildInfo(packet.myGuildInfo);
-                if(packet.allItems!=null&&packet.allItems.Length>0)
-                {
-                    GData.PlayerParams.LoadItemData(packet.allItems);
-                }
-                if (GeneralWnd<GuildWnd>.m_Self != null&& GeneralWnd<GuildWnd>.m_Self.m_GuildWorkShopWnd!=null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.UpdateData();
-                    GeneralWnd<GuildWnd>.m_Self.m_GuildWorkShopWnd.UpdateData();
-                }
-                
-
-                SendNote(7009, null);
-            }
-            else if (packet.result == 1)
-            {
-                SendNote(5465, null);
-            }
-            else if (packet.result == 2)
-            {
-                SendNote(5467, null);
-            }
-            else if(packet.result==3)
-            {
-                SendNote(7014, null);
-            }
-            else if (packet.result == 4)
-            {
-                SendNote(7013, null);
-            }
-            else if (packet.result == 5)
-            {
-                SendNote(7015, null);
-            }
-            else if(packet.result==6)
-            {
-                SendNote(5313, null);
-            }
-            else if(packet.result==7)
-            {
-                SendNote(7011, null);
-            }
-            else if (packet.result == 8)
-            {
-                SendNote(7012, null);
-            }
-            else if(packet.result==9)
-            {
-                SendNote(5399, null);
-            }
-
-        }
-        //对换卡工坊科技变更(研发卡升级/新研发科技时)
-        public void M2C_GetGuildTechDBData(ProtocolBase protocol)
-        {
-            M2C_GetGuildTechDBData packet = new M2C_GetGuildTechDBData();
-            packet.Unpack(protocol.Data);
-            if(packet.result==1)
-            {
-                //根据服务器返回数据，先从本地删除所有升级科技，重新增加科技
-                foreach(var techid in TELRELIN.GameData._WORKSHOPDATA_.MaxTechLv.Keys.ToArray())
-                {
-                    TELRELIN.GameData._WORKSHOPDATA_ workshopdata =TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._WORKSHOPDATA_>.GetData(techid);
-                    if (workshopdata == null || workshopdata.ShopType == TELRELIN.GameData._WORKSHOPDATA_.SHOP_TYPE.SHOP_TYPE_CARD)
-                        continue;
-                    uint lastid = 0;
-                    while((lastid=GData.PlayerParams.GetMaxLevelTechID(techid))!=0)
-                    {
-                        GData.PlayerParams.RemoveTech(lastid);
-                    }
-                }
-                //增加科技
-                for (int i = 0; i < packet.GTechDBData.Length; i++)
-                {
-                    TELRELIN.GameData._WORKSHOPDATA_ data = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._WORKSHOPDATA_>.GetData(packet.GTechDBData[i].uTechID);
-                    if (data != null)
-                    {
-                        if (packet.GTechDBData[i].nInvestItemCount >= data.uNeedTechPoint)
-                        {
-                            TELRELIN.Network.Protocols.GameClient.GameServer.DB_TECH_DATA techdata = new TELRELIN.Network.Protocols.GameClient.GameServer.DB_TECH_DATA();
-                            techdata.lAccID = GData.PlayerParams.m_SelfData.login_id;
-                            techdata.uTechID = packet.GTechDBData[i].uTechID;
-                            GData.PlayerParams.ReplaceTech(techdata);
-                        }                        
-                    }
-                }
-                //强制刷新
-                GData.PlayerParams.LoadGTechData(packet.GTechDBData);
-                if (GeneralWnd<GuildWnd>.m_Self != null)
-                {
-                    GeneralWnd<GuildWnd>.m_Self.OpenGuildWorkShopWnd();
-                }
-            }
-        }
-        #endregion
-
-        #region 账号转换
-        public void M2C_DeleteMail(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DeleteMail packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_DeleteMail();
-            packet.Unpack(protocol.Data);            
-            if (MainScreen.self.m_MailWnd != null)
-            {
-                MainScreen.self.m_MailWnd.LoadMailList(true);
-                if(packet.canNotDelete)                
-                    this.SendNote(5633, null); //抱歉您翻页太快了，有一封邮件未删除            
-            }
-        }
-
-        public void M2C_GetCountByBtnMenuWnd(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_GetCountByBtnMenuWnd packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_GetCountByBtnMenuWnd();
-            packet.Unpack(protocol.Data);
-            MainScreen.self.UpdateCount(packet);
-        }
-
-        public void M2C_ReloadItemData(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_ReloadItemData packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_ReloadItemData();
-            packet.Unpack(protocol.Data);
-            GData.PlayerParams.LoadItemData(packet.ItemData);
-        }
-       
-        #endregion
-
-        #region 排行榜
-        public void M2C_GetRanking(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_GetRanking packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_GetRanking();
-            packet.Unpack(protocol.Data);
-            //排行榜    
-            if (GeneralWnd<RankingBoardWnd>.m_Self != null)
-            {
-                GeneralWnd<RankingBoardWnd>.m_Self.SetRankingDatas(packet.eType,packet.cRankingDatas.ToList());
-            }
-        }
-        #endregion
-
-        #region 随机名字
-        public void M2C_RandomName(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_RandomName packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_RandomName();
-            packet.Unpack(protocol.Data);
-        }        
-        #endregion
-
-        #region 士兵升级
-        public void M2C_UpdataLevelUp(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_UpdataLevelUp packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_UpdataLevelUp();
-            packet.Unpack(protocol.Data);
-
-            if (packet.cResultType == 1 || packet.cResultType == 2)
-            {
-                GData.PlayerParams.SetAccResData(packet.accResData);
-                GData.PlayerParams.UpdateHeroData(new TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA[] { packet.HeroData });
-                if (GeneralWnd<HeroLevelUpWnd>.m_Self != null && GeneralWnd<HeroLevelUpWnd>.m_Self.gameObject.activeInHierarchy)
-                {
-                    GeneralWnd<HeroLevelUpWnd>.m_Self.ShowSuccessAnim(packet);
-                }
-            }
-            else if (packet.cResultType == 6)
-            {
-                SendNote(1132, null);
-            }
-            else if (packet.cResultType == 4)
-            {
-                SendNote(1131, null);
-            }
-            else if (packet.cResultType == 5)
-            {
-               //抱歉,您没有足够的玩家经验
-                SendNote(1130, null);
-            }
-            else if (packet.cResultType == 3)
-            {
-                //抱歉,士兵已经达到最大等级
-                SendNote(1129, null);
-            }
-        }
-        #endregion
-
-        #region 士兵吸收
-        public void M2C_EatHero(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_EatHero packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_EatHero();
-            packet.Unpack(protocol.Data);
-
-            if (packet.cResultType == 1 || packet.cResultType == 2)
-            {
-                GData.PlayerParams.SetAccResData(packet.accResData);
-                GData.PlayerParams.SetPointsData(packet.pointsData);
-                foreach (var v in packet.removeHeroUID)
-                {
-                    GData.PlayerParams.m_HeroDatas.Remove(v);
-                }
-
-                if (MainScreen.self.m_MeltingPotWnd!=null&&MainScreen.self.m_MeltingPotWnd.gameObject.activeInHierarchy)
-                {
-                    MainScreen.self.m_MeltingPotWnd.AfterM2C_EatHero(packet.nExp);
-                }
-                ReFreshUIData();
-                bool showHelp = true;
-                if (NewHandWnd.m_Self != null && NewHandWnd.m_Self.m_Group != null)
-                {
-                    if (!GData.PlayerParams.CheckNewHandFlag(TELRELIN.Network.Protocols.GameClient.GameServer.PlayerDBData.NEW_HAND_FLAG.NEW_HAND_FLAG37))
-                    {
-                        if (NewHandWnd.m_Self.m_Group[1].uGroup == 39)
-                        {
-                            showHelp = false;
-                        }
-                    }
-                }
-
-                //当需要点击回归基地的时候，不需要提示帮助信息
-                if (showHelp && !GData.PlayerParams.CheckNewHandFlag(TELRELIN.Network.Protocols.GameClient.GameServer.PlayerDBData.NEW_HAND_FLAG.NEW_HAND_FLAG23))
-                    NewHandWnd.ShowNewHand(25);
-
-                CountObj.ShowCountObj(CountObj.CountType.GuildFull, GData.PlayerParams.IsHeroFull()?-1:0 );  //"-1"代表隐藏提示
-                
-            }
-            else if (packet.cResultType == 7)
-            {
-                SendNote(1169, null);
-            }
-            else if (packet.cResultType == 3)
-            {
-                SendNote(1214, null);
-            }
-            else if (packet.cResultType == 4)
-            {
-                SendNote(1216, null);
-            }
-            else if (packet.cResultType == 6)
-            {
-                SendNote(1134, null);
-            }
-            else if (packet.cResultType == 5)
-            {
-                SendNote(1135, null);
-            }
-        }
-        #endregion
-
-        #region 士兵进阶
-        public void M2C_RankUp(ProtocolBase ptl)
-        {
-            M2C_RankUp packet = new M2C_RankUp();
-            packet.Unpack(ptl.Data);
-
-            if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.RANKUP_TYPE.RANKUP_TYPE0)
-            {
-                GData.PlayerParams.SetAccResData(packet.accResData);
-                GData.PlayerParams.LoadItemData(packet.itemData);
-                GData.PlayerParams.UpdateHeroData(new TELRELIN.Network.Protocols.GameClient.GameServer.DB_HERO_DATA[] { packet.HeroDBdata });
-                ReFreshUIData();
-                if (GeneralWnd<HeroRankUpWnd>.m_Self != null && GeneralWnd<HeroRankUpWnd>.m_Self.gameObject.activeInHierarchy)
-                {
-                    GeneralWnd<HeroRankUpWnd>.m_Self.AfterM2C_RankUp(packet.HeroDBdata);
-                }
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.RANKUP_TYPE.RANKUP_TYPE4)
-            {
-                SendNote(1138, null);
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.RANKUP_TYPE.RANKUP_TYPE2)
-            {
-                SendNote(1139, null);
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.RANKUP_TYPE.RANKUP_TYPE1)
-            {
-                SendNote(1214, null);
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.RANKUP_TYPE.RANKUP_TYPE3)
-            {
-                SendNote(1129, null);
-            }
-        }
-        #endregion
-
-        #region
-        public void M2C_SaveParty(ProtocolBase protocol)
-        {
-            M2C_SaveParty packet = new M2C_SaveParty();
-            packet.Unpack(protocol.Data);
-
-            if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.SAVE_PARTY_TYPE.SAVE_PARTY_TYPE0)
-            {
-                if (packet.LogParty.Length == 3)
-                {
-                    GData.PlayerParams.LoadParty(packet.LogParty);
-                    ReFreshUIData();
-                    if (MainScreen.self.m_HeroWnd != null)
-                        MainScreen.self.m_HeroWnd.ObjShow(true);
-                    if (GeneralWnd<MapWnd>.m_Self != null)
-                        GeneralWnd<MapWnd>.m_Self.SetHero();
-                }
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.SAVE_PARTY_TYPE.SAVE_PARTY_TYPE1)
-            {
-                SendNote(4631, null);
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.SAVE_PARTY_TYPE.SAVE_PARTY_TYPE3)
-            {
-                SendNote(4627, null);
-            }
-            else if (packet.cType == TELRELIN.Network.Protocols.GameClient.GameServer.SAVE_PARTY_TYPE.SAVE_PARTY_TYPE2)
-            {
-                SendNote(4628, null);
-            }
-        }
-        #endregion
-
-        public void M2C_CreateBattle(ProtocolBase protocol)
-        {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_CreateBattle packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_CreateBattle();
-            packet.Unpack(protocol.Data);
             if (MainScreen.self != null)
             {
-                switch ((TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType)packet.cResultType)
+                UnityEngine.Object.Destroy(MainScreen.self.gameObject);
+            }
+        }
+
+        public void ReleaseTask()
+        {
+            bConnected = false;
+            GData.ReleaseTask(this);
+            m_lateUpdateHandler = null;
+        }
+
+        /// <summary>
+        /// 连接检查
+        /// </summary>
+        private void D_ConnectIDLEUpDate()
+        {
+            NetworkTask t = (NetworkTask)GData.GetTask(TaskType.NetworkTask);
+            if (t == null)
+            {
+                m_lateUpdateHandler = null;
+                return;
+            }
+            switch (t.ConnectStatus)
+            {
+                case ConnectStatus.FailedConnect:
+                case ConnectStatus.DisConnected:
+                    bConnected = false;
+                    break;
+                case ConnectStatus.IDLE:
+                case ConnectStatus.Connecting:
+                case ConnectStatus.Connected:
+                    {
+                        break;
+                    }
+            }
+        }
+
+        public override object HandleMessage(TELRELIN.Tasks.Base.Message msg)
+        {
+            if (msg.ID != Message_Protocol)
+            {
+                return null;
+            }
+
+            ProtocolBase protocol = (ProtocolBase)msg.Param;
+            switch (protocol.ID)
+            {
+                case ProtocolID.M2C_GetDailyGift:
+                    M2C_GetDailyGift(protocol);
+                    break;
+                case ProtocolID.M2C_InAppBilling:
+                    M2C_InAppBilling(protocol);
+                    break;
+                case ProtocolID.M2C_GetPvPBattleData:
+                    M2C_GetPvPBattleData(protocol);
+                    break;
+                case ProtocolID.M2C_SetPvPTeam:
+                    M2C_SetPvPTeam(protocol);
+                    break;
+                case ProtocolID.M2C_BuyPvPBattleCount:
+                    M2C_BuyPvPBattleCount(protocol);
+                    break;
+                case ProtocolID.M2C_StartPvPBattle:
+                    M2C_StartPvPBattle(protocol);
+                    break;
+                case ProtocolID.M2C_GetPvPReview:
+                    M2C_GetPvPReview(protocol);
+                    break;
+                case ProtocolID.M2C_SelectPvPReview:
+                    M2C_SelectPvPReview(protocol);
+                    break;
+                case ProtocolID.M2C_PvEData:
+                    M2C_PvEData(protocol);
+                    break;
+                case ProtocolID.M2C_PvEReset:
+                    M2C_PvEReset(protocol);
+                    break;
+                case ProtocolID.M2C_PvELoadGuildMember:
+                    M2C_PvELoadGuildMember(protocol);
+                    break;
+                case ProtocolID.M2C_PvEEmploymentFriend:
+                    M2C_PvEEmploymentFriend(protocol);
+                    break;
+                case ProtocolID.M2C_GetGuildCommission:
+                    M2C_GetGuildCommission(protocol);
+                    break;
+                case ProtocolID.M2C_PvECreateBattle:
+                    M2C_PvECreateBattle(protocol);
+                    break;
+                case ProtocolID.M2C_PvEGetChest:
+                    M2C_PvEGetChest(protocol);
+                    break;
+                case ProtocolID.M2C_PvERebirth:
+                    M2C_PvERebirth(protocol);
+                    break;
+                case ProtocolID.M2C_PvEChangeDef:
+                    M2C_PvEChangeDef(protocol);
+                    break;
+                case ProtocolID.M2C_GetPvPAndPvEData:
+                    M2C_GetPvPAndPvEData(protocol);
+                    break;
+                case ProtocolID.M2C_GetVitem:
+                    M2C_GetVitem(protocol);
+                    break;
+                case ProtocolID.M2C_EnterInviteRewardCode:
+                    M2C_EnterInviteRewardCode(protocol);
+                    break;
+                case ProtocolID.M2C_ProduceContinueCode:
+                    M2C_ProduceContinueCode(protocol);
+                    break;
+                case ProtocolID.M2C_BattleError:
+                    M2C_BattleErrorFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetEventVitem:
+                    M2C_GetEventVitem(protocol);
+                    break;
+                case ProtocolID.M2C_AccountLock:
+                    M2C_AccountLock(protocol);
+                    break;
+                case ProtocolID.M2C_LockHeroResult:
+                    M2C_LockHeroResultFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetDrawCardLog:
+                    M2C_GetDrawCardLogFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetFirstChargeBonus:
+                    M2C_GetFirstChargeBonus(protocol);
+                    break;
+                case ProtocolID.M2C_GetAccChargeGift:
+                    M2C_GetAccChargeGiftFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetShoppingChargeGift:
+                    M2C_GetShoppingChargeGiftFunc(protocol);
+                    break;
+                case ProtocolID.M2C_ModifyFlag:
+                    M2C_ModifyFlag(protocol);
+                    break;
+                case ProtocolID.M2C_MARQUEE_DATA:
+                    M2C_MARQUEE_DATAFunc(Unpack<M2C_MARQUEE_DATA>(protocol));
+                    break;
+                case ProtocolID.M2C_SNSwitch:
+                    M2C_SNSwitchFunc(Unpack<M2C_SNSwitch>(protocol));
+                    break;
+                case ProtocolID.M2C_FBShare:
+                    M2C_FBShareFunc(Unpack<M2C_FBShare>(protocol));
+                    break;
+                case ProtocolID.M2C_UpdateHero:
+                    M2C_UpdateHeroFunc(Unpack<M2C_UpdateHero>(protocol));
+                    break;
+                case ProtocolID.M2C_FinishKnockAchievement:
+                    M2C_FinishKnockAchievementFunc(Unpack<M2C_FinishKnockAchievement>(protocol));
+                    break;
+                case ProtocolID.M2C_EquipItem:
+                    M2C_EquipItemFunc(Unpack<M2C_EquipItem>(protocol));
+                    break;
+                case ProtocolID.M2C_SmithEquip:
+                    M2C_SmithEquipFunc(Unpack<M2C_SmithEquip>(protocol));
+                    break;
+                case ProtocolID.M2C_FireHero:
+                    M2C_FireHeroFunc(Unpack<M2C_FireHero>(protocol));
+                    break;
+                case ProtocolID.M2C_GetFriendDatas:
+                    M2C_GetFriendDatasFunc(Unpack<M2C_GetFriendDatas>(protocol));
+                    break;
+                case ProtocolID.M2C_GetTechData:
+                    M2C_GetTechDataFunc(Unpack<M2C_GetTechData>(protocol));
+                    break;
+                case ProtocolID.M2C_LoadAnnounces:
+                    M2C_LoadAnnouncesFunc(Unpack<M2C_LoadAnnounces>(protocol));
+                    break;
+                case ProtocolID.M2C_Raids:
+                    M2C_RaidsFunc(Unpack<M2C_Raids>(protocol));
+                    break;
+                case ProtocolID.M2C_GetCHVIPBounsData:
+                    M2C_GetCHVIPBounsDataFunc(Unpack<M2C_GetCHVIPBounsData>(protocol));
+                    break;
+                case ProtocolID.M2C_CheckDropRate:
+                    M2C_CheckDropRateFunc(Unpack<M2C_CheckDropRate>(protocol));
+                    break;
+                case ProtocolID.M2C_GetShopFlag:
+                    M2C_GetShopFlagFunc(Unpack<M2C_GetShopFlag>(protocol));
+                    break;
+                case ProtocolID.M2C_GetDrawCardList:
+                    M2C_GetDrawCardListFunc(Unpack<M2C_GetDrawCardList>(protocol));
+                    break;
+                case ProtocolID.M2C_BuyPvPArticle:
+                    M2C_BuyPvPArticleFunc(Unpack<M2C_BuyPvPArticle>(protocol));
+                    break;
+                case ProtocolID.M2C_PushFriend:
+                    M2C_PushFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_AddNewFriend:
+                    M2C_AddNewFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetRandomFriend:
+                    M2C_GetRandomFriend(protocol);
+                    break;
+                case ProtocolID.M2C_GetInviteBattleFriend:
+                    M2C_GetInviteBattleFriend(protocol);
+                    break;
+                case ProtocolID.M2C_FinishAchievement:
+                    M2C_FinishAchievementFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FinishQuest:
+                    M2C_FinishQuestFunc(protocol);
+                    break;
+                case ProtocolID.M2C_UpdateQuest:
+                    M2C_UpdateQuestFunc(protocol);
+                    break;
+                case ProtocolID.M2C_RemoveAdvanture:
+                    M2C_RemoveAdvantureFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FinishAdvanture:
+                    M2C_FinishAdvantureFunc(protocol);
+                    break;
+                case ProtocolID.M2C_TechResearch:
+                    M2C_TechResearch(protocol);
+                    break;
+                case ProtocolID.M2C_TechReset:
+                    M2C_TechReset(protocol);
+                    break;
+                case ProtocolID.M2C_BuyPvEArticle:
+                    M2C_BuyPvEArticleFunc(Unpack<M2C_BuyPvEArticle>(protocol));
+                    break;
+                case ProtocolID.M2C_SaveBirthDayTicks:
+                    M2C_SaveBirthDayTicksFunc(Unpack<M2C_SaveBirthDayTicks>(protocol));
+                    break;
+                case ProtocolID.M2C_GetVariousInfo:
+                    M2C_GetVariousInfoFunc(Unpack<M2C_GetVariousInfo>(protocol));
+                    break;
+                case ProtocolID.M2C_GetShopProduct:
+                    M2C_GetShopProductFunc(Unpack<M2C_GetShopProduct>(protocol));
+                    break;
+                case ProtocolID.M2C_Explode:
+                    M2C_ExplodeFunc(Unpack<M2C_Explode>(protocol));
+                    break;
+                case ProtocolID.M2C_MapLogin:
+                    M2C_MapLogin(Unpack<M2C_MapLogin>(protocol));
+                    break;
+                case ProtocolID.M2C_DoUsurpTheThrone:
+                    M2C_DoUsurpTheThrone(protocol);
+                    break;
+                case ProtocolID.M2C_SetReserveLeader:
+                    M2C_SetReserveLeader(protocol);
+                    break;
+                case ProtocolID.M2C_RecallReserveLeader:
+                    M2C_RecallReserveLeader(protocol);
+                    break;
+                case ProtocolID.M2C_ResetLeader:
+                    M2C_ResetLeader(protocol);
+                    break;
+                case ProtocolID.M2C_SendGuildMsg:
+                    M2C_SendGuildMsg(protocol);
+                    break;
+                case ProtocolID.M2C_GetOldGuildMsg:
+                    M2C_GetOldGuildMsg(protocol);
+                    break;
+                case ProtocolID.M2C_SendMail:
+                    M2C_SendMail(protocol);
+                    break;
+                case ProtocolID.M2C_LoadMailList:
+                    M2C_LoadMailList(protocol);
+                    break;
+                case ProtocolID.M2C_GetMailGift:
+                    M2C_GetMailGift(protocol);
+                    break;
+                case ProtocolID.M2C_LoadMailData:
+                    M2C_LoadMailData(protocol);
+                    break;
+                case ProtocolID.M2C_ChangeMessage:
+                    M2C_ChangeMessage(protocol);
+                    break;
+                case ProtocolID.M2C_PlayMoneyTree:
+                    M2C_PlayMoneyTree(protocol);
+                    break;
+                case ProtocolID.M2C_EnablePlayMoneyTree:
+                    M2C_EnablePlayMoneyTree(protocol);
+                    break;
+                case ProtocolID.M2C_GuildTechResearch:
+                    M2C_GuildTechResearch(protocol);
+                    break;
+                case ProtocolID.M2C_GetGuildTechDBData:
+                    M2C_GetGuildTechDBData(protocol);
+                    break;
+                case ProtocolID.M2C_DeleteMail:
+                    M2C_DeleteMail(protocol);
+                    break;
+                case ProtocolID.M2C_GetCountByBtnMenuWnd:
+                    M2C_GetCountByBtnMenuWnd(protocol);
+                    break;
+                case ProtocolID.M2C_ReloadItemData:
+                    M2C_ReloadItemData(protocol);
+                    break;
+                case ProtocolID.M2C_GetRanking:
+                    M2C_GetRanking(protocol);
+                    break;
+                case ProtocolID.M2C_RandomName:
+                    M2C_RandomName(protocol);
+                    break;
+                case ProtocolID.M2C_UpdataLevelUp:
+                    M2C_UpdataLevelUp(protocol);
+                    break;
+                case ProtocolID.M2C_EatHero:
+                    M2C_EatHero(protocol);
+                    break;
+                case ProtocolID.M2C_RankUp:
+                    M2C_RankUp(protocol);
+                    break;
+                case ProtocolID.M2C_SaveParty:
+                    M2C_SaveParty(protocol);
+                    break;
+                case ProtocolID.M2C_CreateBattle:
+                    M2C_CreateBattle(protocol);
+                    break;
+                case ProtocolID.M2C_BattleRebirth:
+                    M2C_BattleRebirth(protocol);
+                    break;
+                case ProtocolID.M2C_DrawCard:
+                    M2C_DrawCardFunc(protocol);
+                    break;
+                case ProtocolID.M2C_UpdateLogHeros:
+                    M2C_UpdateLogHeros(protocol);
+                    break;
+                case ProtocolID.M2C_DeleteHero:
+                    M2C_DeleteHero(protocol);
+                    break;
+                case ProtocolID.M2C_SelfData:
+                    M2C_SelfData(protocol);
+                    break;
+                case ProtocolID.M2C_PointsData:
+                    M2C_PointsData(protocol);
+                    break;
+                case ProtocolID.M2C_AccResData:
+                    M2C_AccResData(protocol);
+                    break;
+                case ProtocolID.M2C_LoadMainWndData:
+                    M2C_LoadMainWndData(protocol);
+                    break;
+                case ProtocolID.M2C_CreateRole:
+                    M2C_CreateRole(protocol);
+                    break;
+                case ProtocolID.M2C_Rename:
+                    M2C_Rename(protocol);
+                    break;
+                case ProtocolID.M2C_CreateGuild:
+                    M2C_CreateGuild(protocol);
+                    break;
+                case ProtocolID.M2C_RenameGuild:
+                    _M2C_RenameGuild(protocol);
+                    break;
+                case ProtocolID.M2C_GetGuildList:
+                    M2C_GetGuildList(protocol);
+                    break;
+                case ProtocolID.M2C_GuildAsk:
+                    M2C_GuildAsk(protocol);
+                    break;
+                case ProtocolID.M2C_EnterGuild:
+                    M2C_EnterGuild(protocol);
+                    break;
+                case ProtocolID.M2C_GetMemberList:
+                    M2C_GetMemberList(protocol);
+                    break;
+                case ProtocolID.M2C_ReplyGuildRecruit:
+                    M2C_ReplyGuildRecruit(protocol);
+                    break;
+                case ProtocolID.M2C_ChangeMemberType:
+                    M2C_ChangeMemberType(protocol);
+                    break;
+                case ProtocolID.M2C_DropGuild:
+                    M2C_DropGuild(protocol);
+                    break;
+                case ProtocolID.M2C_LoadSPArea:
+                    M2C_LoadSPArea(protocol);
+                    break;
+                case ProtocolID.M2C_LoadServerSet:
+                    M2C_LoadServerSet(protocol);
+                    break;
+                case ProtocolID.M2C_VerifyBattle:
+                    M2C_VerifyBattle(protocol);
+                    break;
+                case ProtocolID.M2C_PvEVerifyBattle:
+                    M2C_PvEVerifyBattle(protocol);
+                    break;
+                case ProtocolID.M2C_StartAdvanture:
+                    M2C_StartAdvantureFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FinishEventBook:
+                    M2C_FinishEventBookFunc(protocol);
+                    break;
+                case ProtocolID.M2C_NoAgreeFriend:
+                    M2C_NoAgreeFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_AgreeFriend:
+                    M2C_AgreeFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_CancelInviteFriend:
+                    M2C_CancelInviteFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_DeleteFriend:
+                    M2C_DeleteFriendFunc(protocol);
+                    break;
+                case ProtocolID.M2C_GetLinkBox:
+                    M2C_GetLinkBox(protocol);
+                    break;
+                case ProtocolID.M2C_AdvantureAddSpeed:
+                    M2C_AdvantureAddSpeed(protocol);
+                    break;
+                case ProtocolID.M2C_ChangeMainHero:
+                    M2C_ChangeMainHeroFunc(protocol);
+                    break;
+                case ProtocolID.M2C_BSGameBilling:
+                    M2C_BSGameBilling(protocol);
+                    break;
+                case ProtocolID.M2C_BSGameCheckConnect:
+                    M2C_BSGameCheckConnect(protocol);
+                    break;
+                case ProtocolID.M2C_JPBillingCheckConnect:
+                    M2C_JPBillingCheckConnect(protocol);
+                    break;
+                case ProtocolID.M2C_UseItem:
+                    M2C_UseItemFunc(protocol);
+                    break;
+                case ProtocolID.M2C_BuyShopItem:
+                    M2C_BuyShopItem(protocol);
+                    break;
+                case ProtocolID.M2C_SellItem:
+                    M2C_SellItemFunc(protocol);
+                    break;
+                case ProtocolID.M2C_FriendTicket:
+                    M2C_FriendTicketFunc(protocol);
+                    break;
+            }
+            return null;
+        }
+
+        // the protocol handed over with its ID and data, read as the handler's own type
+        private static T Unpack<T>(ProtocolBase protocol) where T : ProtocolBase, new()
+        {
+            T rev = new T();
+            rev.Unpack(protocol.Data);
+            return rev;
+        }
+
+        public void M2C_DrawCardFunc(ProtocolBase protocol)
+        {
+            M2C_DrawCard proto = new M2C_DrawCard();
+            proto.Unpack(protocol.Data);
+            switch (proto.GetAndSetResult)
+            {
+                case M2C_DrawCard.RESULT.RESULT_SUCCESS:
+                    GData.PlayerParams.UpdateHeroData(proto.dbHeroData);
+                    if (MainScreen.self.m_DrawCardWnd != null && MainScreen.self.m_DrawCardWnd.gameObject.activeInHierarchy) MainScreen.self.m_DrawCardWnd.M2C_DrawCard(proto.dbHeroData);
+                    GData.PlayerParams.LoadLogHero(proto.LogHeros);
+                    GData.PlayerParams.LoadLogHeroPicID(proto.uHeroPicIDs);
+                    break;
+                case M2C_DrawCard.RESULT.RESULT_NO_ENOUGH_POINTS:
+                    SendNote(4312u, null);
+                    break;
+                case M2C_DrawCard.RESULT.RESULT_FULL_OF_HERO:
+                    SendNote(1215u, null);
+                    break;
+                case M2C_DrawCard.RESULT.RESULT_NO_CARD:
+                    SendNote(4317u, null);
+                    break;
+                case M2C_DrawCard.RESULT.CARD_NUM_FULL:
+                    SendNote(4313u, null);
+                    break;
+                case M2C_DrawCard.RESULT.GUEST_DRAW:
+                    SendNote(1213u, null);
+                    break;
+            }
+        }
+
+        public void M2C_UpdateLogHeros(ProtocolBase protocol)
+        {
+            Debug.Log("M2C_UpdateLogHeros");
+            M2C_UpdateLogHeros proto = new M2C_UpdateLogHeros();
+            proto.Unpack(protocol.Data);
+            GData.PlayerParams.LoadLogHero(proto.LogHeros);
+            GData.PlayerParams.LoadLogHeroPicID(proto.uHeroPicIDs);
+        }
+
+        public void M2C_DeleteHero(ProtocolBase protocol)
+        {
+            M2C_DeleteHero proto = new M2C_DeleteHero();
+            proto.Unpack(protocol.Data);
+            GData.PlayerParams.DeleteHeroData(proto.HerolUniqIDs);
+            if (GeneralWnd<HeroMenuWnd>.m_Self != null)
+            {
+                GeneralWnd<HeroMenuWnd>.m_Self.OpenWndCallBack(HeroMenuWnd.SubsetType.SELL);
+            }
+        }
+
+        public void M2C_SelfData(ProtocolBase protocol)
+        {
+            M2C_SelfData proto = new M2C_SelfData();
+            proto.Unpack(protocol.Data);
+            GData.PlayerParams.LoadSelfData(proto);
+            ReFreshUIData();
+        }
+
+        public void M2C_PointsData(ProtocolBase protocol)
+        {
+            Debug.Log("M2C_PointsData");
+            M2C_PointsData proto = new M2C_PointsData();
+            proto.Unpack(protocol.Data);
+            GData.PlayerParams.SetPointsData(proto);
+            ReFreshUIData();
+        }
+
+        public void M2C_AccResData(ProtocolBase protocol)
+        {
+            Debug.Log("M2C_AccResData");
+            M2C_AccResData proto = new M2C_AccResData();
+            proto.Unpack(protocol.Data);
+            GData.PlayerParams.SetAccResData(proto);
+            ReFreshUIData();
+        }
+
+        public void M2C_LoadMainWndData(ProtocolBase protocol)
+        {
+            MainScreen.self.m_TopMenu.SetActive(true);
+            MainScreen.self.m_BtmMenu.SetActive(true);
+            MainScreen.self.m_SceenObj.SetActive(true);
+            M2C_LoadMainWndData proto = new M2C_LoadMainWndData();
+            proto.Unpack(protocol.Data);
+            MainScreen.self.gameObject.SetActive(true);
+            LoadMainData(proto);
+            MainScreen.self.RefreshPlayerInfo();
+            {
+                if (GData.GetCountry() == GameMainObject.Country.CH || GData.GetCountry() == GameMainObject.Country.CHT || GData.GetCountry() == GameMainObject.Country.CHL)
                 {
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_OK:
-                        {
+                    switch (GData.GetChannels())
+                    {
+                        //平台对接
+                        case GameMainObject.Channels.BILIBILI:
+                            BSGameSdk.notifyZone(_GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pChannelID, _STRINGDATA_.GetString(390u), GData.PlayerParams.m_SelfData.login_id.ToString(), GData.PlayerParams.m_SelfData.pName);
+                            break;
+                        case GameMainObject.Channels.SHAREJOY:
+                            BSGameSdk.notifyZone(_GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pChannelID, _STRINGDATA_.GetString(390u), GData.PlayerParams.m_SelfData.login_id.ToString(), GData.PlayerParams.m_SelfData.pName);
+                            break;
+                        case GameMainObject.Channels.UC:
+                        case GameMainObject.Channels.BAIDU:
                             {
-                                if (packet.FriendData.dbFriendData.uStatus != 5)
-                                {
-                                    GData.PlayerParams.UpdaFriendData(packet.FriendData);
-                                }
-                                else if (packet.FriendData.dbFriendData.uStatus == 5)
-                                {
-                                    GData.PlayerParams.m_RandomFriendDatas.Remove(TELRELIN.Network.Protocols.GameClient.GameServer.SVR_DEFINE.LoginID2InviteID(packet.FriendData.dbFriendData.lFAid));
-                                }
+                                /// 角色进入场景
+                                Native.UCEnterGame(_GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pChannelID,
+                                                   _GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pName,
+                                                   TitleTask.m_lLoginID.ToString(),
+                                                   GData.PlayerParams.m_SelfData.pName,
+                                                   GData.PlayerParams.m_SelfData.nLevel.ToString(),
+                                                   GData.PlayerParams.GetPoints().ToString()
+                                );
+
+                                /// 角色创建
+                                Native.UCCreateRole(
+                                    TitleTask.m_lLoginID.ToString(),
+                                    GData.PlayerParams.m_SelfData.pName
+                                );
+
+                                /// 上传角色等级信息
+                                Native.UCLevelUp(
+                                    TitleTask.m_lLoginID.ToString(),
+                                    GData.PlayerParams.m_SelfData.pName,
+                                    GData.PlayerParams.m_SelfData.nLevel.ToString(),
+                                    GData.PlayerParams.GetPoints().ToString()
+                                );
                             }
-                            GData.PlayerParams.SetAccResData(packet.accResData);
-                            ReFreshUIData();
-                            MainScreen.self.BeforeOpenBattleWnd(packet.RightHeros, packet.uMapID, packet.fDropRateBonus, packet.uTechDataIDs, packet.lBattleStartTime);
-                        }
-                        break;
+                            break;
+                        #region 360,小米，机锋，178，766, pptv，乐机通，沃动游
+                        case GameMainObject.Channels.CH360:
+                        case GameMainObject.Channels.MI:
+                        case GameMainObject.Channels.SINA:
+                        case GameMainObject.Channels.CH178:
+                        case GameMainObject.Channels.CH766:
+                        case GameMainObject.Channels.PTBUS:
+                        case GameMainObject.Channels.LJ:
+                        case GameMainObject.Channels.WDJ:
+                            {
+                                /// 角色进入场景
+                                Native.UCEnterGame(_GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pChannelID,
+                                                   _GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pName,
+                                                   TitleTask.m_lLoginID.ToString(),
+                                                   GData.PlayerParams.m_SelfData.pName,
+                                                   GData.PlayerParams.m_SelfData.nLevel.ToString(),
+                                                   GData.PlayerParams.GetPoints().ToString()
+                                );
 
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_AP_NOT_ENOUGH:
-                        {
-                            SendNote(5001, new object[0], new AlertWnd.OnCallBack(RecoverAp));
-                        }
-                        break;
+                                /// 上传角色等级信息
+                                Native.UCLevelUp(
+                                    TitleTask.m_lLoginID.ToString(),
+                                    GData.PlayerParams.m_SelfData.pName,
+                                    GData.PlayerParams.m_SelfData.nLevel.ToString(),
+                                    GData.PlayerParams.GetPoints().ToString()
+                                );
+                            }
+                            break;
+                        #endregion
+                    }
+                }
+                else if (GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT || GData.GetCountry() == GameMainObject.Country.TW || GData.GetCountry() == GameMainObject.Country.TWT)
+                {
+                    if (PlayerPrefs.GetString("CheckToUpdatePoint") == "true") Native.RequestProduct("GameMainObject", "onQueryInventoryFinished");   // 请求查询产品库
+                }
 
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_AP_ERROR:
-                        {
-                            SendNote(5002, null);  //战友已离线, 挑战失败
-                        }
-                        break;
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_CD:
-                        {
-                            SendNote(5011, null);  //距离上次战友战斗时间不足72小时, 无法进行战斗
-                        }
-                        break;
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_DB_ERR:
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_SCORE_ERR:
-                    case TELRELIN.Network.Protocols.GameClient.GameServer.C2M_CreateBattle.ResultType.CTRESULTTYPE_MAP_ERR:
-                    default:
-                        {
-                            SendNote(5323, null);  //该战友可能已离线, 请邀请其他战友
-                        }
-                        break;
+                if (MainScreen.self.m_NewHandWnd != null)
+                {
+                    UnityEngine.Object.DestroyImmediate(MainScreen.self.m_NewHandWnd.gameObject);
+                }
+                if (proto.NotFinishedBattle.uMapID != 0)
+                {
+                    M2C_CreateBattle tmp = proto.NotFinishedBattle;
+                    tmp.Pack();
+                    M2C_CreateBattle(tmp);
+                }
+                else
+                {
+                    MainScreen.self.OpenMainWnd();
+                }
+
+                //获取pvp pve信息
+                C2M_GetPvPAndPvEData pvp = new C2M_GetPvPAndPvEData();
+                NetworkTask.PostPacket(pvp);
+            }
+        }
+
+        public void LoadMainData(M2C_LoadMainWndData recvparam)
+        {
+            GData.PlayerParams.LoadHeroData(recvparam.HeroDats);
+            GData.PlayerParams.LoadEventBookData(recvparam.EventBookDatas);
+            GData.PlayerParams.LoadQuestData(recvparam.QuestDatas);
+            GData.PlayerParams.LoadLogHero(recvparam.LogHeros);
+            GData.PlayerParams.LoadLogHeroPicID(recvparam.uHeroPicIDs);
+            GData.PlayerParams.LoadLogEquip(recvparam.LogEquips);
+            GData.PlayerParams.LoadMapData(recvparam.MapDatas);
+            GData.PlayerParams.LoadItemData(recvparam.ItemDatas);
+            GData.PlayerParams.LoadShopData(recvparam.ShopDatas);
+            GData.PlayerParams.LoadAdvantureData(recvparam.AdvantureDatas);
+            GData.PlayerParams.LoadAchievementData(recvparam.AchievementDatas);
+            GData.PlayerParams.LoadParty(recvparam.Party);
+            GData.PlayerParams.LoadAccChargeData(recvparam.AccChargeDatas);
+            GData.PlayerParams.LoadShoppingChargeData(recvparam.ShoppingChargeDatas);
+            GData.PlayerParams.m_DBShopFlag = recvparam.ShopFlag;
+        }
+
+        public void M2C_CreateRole(ProtocolBase protocol)
+        {
+            M2C_CreateRole proto = new M2C_CreateRole();
+            proto.Unpack(protocol.Data);
+            if (proto.cResult == 0)
+            {
+                GData.PlayerParams.LoadSelfData(proto.SelfData);
+                LoadMainData(proto.UpdateData);
+                MainScreen.self.RefreshPlayerInfo();
+                MainScreen.self.OpenMainWnd((GameObject)null);
+
+                if (GData.GetCountry() == GameMainObject.Country.CH || GData.GetCountry() == GameMainObject.Country.CHT || GData.GetCountry() == GameMainObject.Country.CHL)
+                {
+                    switch (GData.GetChannels())
+                    {
+                        //平台对接
+                        case GameMainObject.Channels.BILIBILI:
+                            BSGameSdk.notifyZone(_GAMEDATA_<uint, _CONNECTION_>.GetData(TitleTask.m_uSid).pChannelID, _STRINGDATA_.GetString(390u), GData.PlayerParams.m_SelfData.login_id.ToString(), GData.PlayerParams.m_SelfData.pName);
+                            break;
+                        case GameMainObject.Channels.SHAREJOY:
+                            BSGameSdk.notifyZone("84", _STRINGDATA_.GetString(390u), GData.PlayerParams.m_SelfData.login_id.ToString(), GData.PlayerParams.m_SelfData.pName);
+                            break;
+                        case GameMainObject.Channels.UC:
+                        case GameMainObject.Channels.BAIDU:
+                        //360,小米，机锋，178，766, pptv，乐机通，沃动游
+                        case GameMainObject.Channels.CH360:
+                        case GameMainObject.Channels.MI:
+                        case GameMainObject.Channels.SINA:
+                        case GameMainObject.Channels.CH178:
+                        case GameMainObject.Channels.CH766:
+                        case GameMainObject.Channels.PTBUS:
+                        case GameMainObject.Channels.LJ:
+                        case GameMainObject.Channels.WDJ:
+                            //角色创建
+                            Native.UCCreateRole(
+                            (TitleTask.m_lLoginID).ToString(),
+                            GData.PlayerParams.m_SelfData.pName
+
+                            );
+                            break;
+                    }
+                }
+            }
+            else if (proto.cResult == 1)
+            {
+                SendNote(8u, null);
+            }
+            else
+            {
+                SendNote(5216u, null);
+            }
+        }
+
+        #region 改名
+        public void M2C_Rename(ProtocolBase protocol_base)
+        {
+            M2C_Rename proto = new M2C_Rename();
+            proto.Unpack(protocol_base.Data);
+            if (proto.result == 3)
+            {
+                SendNote(5259u, null);
+                return;
+            }
+            else if (proto.result == 2)
+            {
+                SendNote(5216u, null);
+            }
+            else if (proto.result == 1)
+            {
+                SendNote(8u, null);
+            }
+
+            if (proto.result == 0)
+            {
+                SendNote(8012u, null);
+                if (GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT || GData.GetCountry() == GameMainObject.Country.TW || GData.GetCountry() == GameMainObject.Country.TWT)
+                {
+                    if (MainScreen.self.m_ChangeMainHeroWnd != null)
+                    {
+
+                        UnityEngine.Object.Destroy(MainScreen.self.m_ChangeMainHeroWnd.m_InputNameWnd.gameObject); // 改名窗口关闭
+                        MainScreen.self.m_ChangeMainHeroWnd.m_PlayerName.text = proto.new_name;  // 设定新的名字
+                    }
+
+                    GData.PlayerParams.m_SelfData.pName = proto.new_name;
+                    MainScreen.self.m_PlayerName.text = proto.new_name;
+                }
+                else
+                {
+                    if (MainScreen.self.m_InputNameWnd != null)
+                    {
+                        UnityEngine.Object.Destroy(MainScreen.self.m_InputNameWnd.gameObject); // 改名窗口关闭
+                    }
+
+                    GData.PlayerParams.m_SelfData.pName = proto.new_name; // 设定新的名字
+                    GData.PlayerParams.m_SelfData.lFlag &= ~(1L << 61);// 设定不能改名
+                    MainScreen.self.m_Rename.SetActive(false);            // 关闭改名按钮及箭头
+                    MainScreen.self.m_PlayerName.text = proto.new_name;   // 设定新的名字
                 }
             }
         }
+        #endregion
 
-        private void RecoverAp()
+        #region 创建公会
+        public void M2C_CreateGuild(ProtocolBase protocol)
         {
-            if (GeneralWnd<InviteFriendBattleWnd>.m_Self != null)
+            M2C_CreateGuild proto = new M2C_CreateGuild();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 3)
             {
-                GeneralWnd<InviteFriendBattleWnd>.m_Self.RecoverAp();
+                if (MainScreen.self.m_SocialWnd != null && MainScreen.self.m_SocialWnd.m_GuildListWnd != null) MainScreen.self.m_SocialWnd.m_GuildListWnd.CreateSuccess(); // 创建成功
+            }
+            else if (proto.aResult == 4)
+            {
+                SendNote(5417u, null);
+            }
+            else if (proto.aResult == 0)
+            {
+                SendNote(5418u, null);
+            }
+            else if (proto.aResult == 2)
+            {
+                SendNote(5419u, null);
+            }
+            else if (proto.aResult == 1)
+            {
+                SendNote(5420u, null);
             }
         }
+        #endregion
 
-        public void M2C_BattleRebirth(ProtocolBase protocol)
+        #region 公会改名
+        public void _M2C_RenameGuild(ProtocolBase protocol_base)
         {
-            TELRELIN.Network.Protocols.GameClient.GameServer.M2C_BattleRebirth packet = new TELRELIN.Network.Protocols.GameClient.GameServer.M2C_BattleRebirth();
-            packet.Unpack(protocol.Data);
-            GData.PlayerParams.LoadItemData(packet.UpdateItem);          
-            if (MainScreen.self != null)
+            M2C_RenameGuild proto = new M2C_RenameGuild();
+            proto.Unpack(protocol_base.Data);
+
+            if (proto.result == 1)
             {
-                if (MainScreen.self.m_BattleWnd != null)
+                SendNote(5605u, null);
+
+            }
+            else if (proto.result == 3)
+            {
+                SendNote(8011u, null);
+            }
+            else if (proto.result == 0)
+            {
+                SendNote(8012u, null);
+            }
+            if (proto.result == 0 && GData.PlayerParams.m_GuildInfo != null)
+            {
+                GData.PlayerParams.m_GuildInfo.flag &= ~1u;
+                GData.PlayerParams.m_GuildInfo.pName = proto.name;
+            }
+
+            if (proto.result == 0 && GeneralWnd<GuildWnd>.m_Self != null)
+            {
+                if (GeneralWnd<GuildWnd>.m_Self.m_InputRenameWnd != null)
                 {
-                    MainScreen.self.m_BattleWnd.RebirthAct(packet.nThCmd);
-                }                
+                    UnityEngine.Object.Destroy(GeneralWnd<GuildWnd>.m_Self.m_InputRenameWnd.gameObject);
+                }
+
+                GeneralWnd<GuildWnd>.m_Self.m_GuildName.text = proto.name;
+                GeneralWnd<GuildWnd>.m_Self.m_Rename.SetActive(false);
             }
         }
+        #endregion
+
+        #region 获取公会列表
+        public void M2C_GetGuildList(ProtocolBase protocol)
+        {
+            M2C_GetGuildList proto = new M2C_GetGuildList();
+            proto.Unpack(protocol.Data);
+            if (MainScreen.self.m_SocialWnd != null && MainScreen.self.m_SocialWnd.m_GuildListWnd != null)
+            {
+                GData.PlayerParams.UpdateGuildInfo(proto.myGuildInfo);
+                MainScreen.self.m_SocialWnd.m_GuildListWnd.UpdateGuildList(proto);
+            }
+        }
+        #endregion
+
+        #region 申请加入公会
+        public void M2C_GuildAsk(ProtocolBase protocol)
+        {
+            M2C_GuildAsk proto = new M2C_GuildAsk();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 0)
+            {
+                if (MainScreen.self.m_SocialWnd != null && MainScreen.self.m_SocialWnd.m_GuildListWnd != null)
+                {
+                    MainScreen.self.m_SocialWnd.m_GuildListWnd.UpdateGuildList(proto);
+                }
+                #region 弹字
+                string content = string.Empty;
+                if (proto.pNewGuildName != string.Empty)
+                {
+                    content += string.Format(_STRINGDATA_.GetString(5415u), proto.pNewGuildName);
+                }
+                if (proto.pOldGuildName != string.Empty)
+                {
+                    content += (content != string.Empty ? "\n" : string.Empty) + string.Format(_STRINGDATA_.GetString(5416u), proto.pOldGuildName);
+                }
+                if (!string.IsNullOrEmpty(content))
+                {
+                    SendNote(content, null);
+                }
+                #endregion
+            }
+            else if (proto.aResult == 3)
+            {
+                SendNote(5421u, null);
+            }
+            else if (proto.aResult == 1)
+            {
+                SendNote(5422u, null);
+            }
+            else if (proto.aResult == 4)
+            {
+                SendNote(5423u, null);
+            }
+            else if (proto.aResult == 2)
+            {
+                SendNote(5424u, null);
+            }
+            else if (proto.aResult == 5)
+            {
+                SendNote(5425u, null);
+            }
+        }
+        #endregion
+
+        #region 加入公会
+        public void M2C_EnterGuild(ProtocolBase protocol)
+        {
+            M2C_EnterGuild proto = new M2C_EnterGuild();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 0)
+            {
+                GData.PlayerParams.UpdateGuildInfo(proto.guildInfo);
+                GData.PlayerParams.UpdateGuildMyInfo(proto.guildMyInfo);
+                if (MainScreen.self.m_SocialWnd != null)
+                {
+                    MainScreen.self.m_SocialWnd.OpenGuildWnd();
+                }
+            }
+            else if (proto.aResult == 1)
+            {
+                if (MainScreen.self.m_SocialWnd != null)
+                {
+                    SendNote(5426u, null);
+                }
+            }
+        }
+        #endregion
+
+        #region 公会成员列表
+        public void M2C_GetMemberList(ProtocolBase protocol)
+        {
+            M2C_GetMemberList proto = new M2C_GetMemberList();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 1) //成员
+            {
+                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
+                {
+                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(proto.memberObjs, GuildMemberWnd.WNDTYPE.MEMBER);
+                }
+            }
+            else if (proto.aResult == 0)       //申请人
+            {
+                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
+                {
+                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(proto.memberObjs, GuildMemberWnd.WNDTYPE.RECRUIT);
+                }
+            }
+            else if (proto.aResult == 2)
+            {
+                SendNote(5433u, null);
+            }
+            else if (proto.aResult == 3)
+            {
+                SendNote(5444u, null);
+            }
+            else if (proto.aResult == 4)
+            {
+                SendNote(5445u, null);
+            }
+        }
+        #endregion
+
+        #region 同意/拒绝 玩家
+        public void M2C_ReplyGuildRecruit(ProtocolBase protocol)
+        {
+            M2C_ReplyGuildRecruit proto = new M2C_ReplyGuildRecruit();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 0)     //成功
+            {
+                SendNote(5441u, null);
+                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
+                {
+                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(proto.memberObjs, GuildMemberWnd.WNDTYPE.RECRUIT);
+                }
+            }
+            else if (proto.aResult == 1)      //拒绝成功
+            {
+                SendNote(5442u, null);
+                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
+                {
+                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(proto.memberObjs, GuildMemberWnd.WNDTYPE.RECRUIT);
+                }
+            }
+            else if (proto.aResult == 2)
+            {
+                SendNote(5422u, null);
+            }
+            else if (proto.aResult == 5)
+            {
+                SendNote(5440u, null);
+            }
+            else if (proto.aResult == 4)
+            {
+                SendNote(5447u, null);
+            }
+            else if (proto.aResult == 8)
+            {
+                SendNote(5449u, null);
+            }
+            else if (proto.aResult == 6)
+            {
+                SendNote(5448u, null);
+            }
+            else if (proto.aResult == 7)
+            {
+                SendNote(5423u, null);
+            }
+            else if (proto.aResult == 3)
+            {
+                SendNote(5424u, null);
+            }
+        }
+        #endregion
+
+        #region 修改职位
+        public void M2C_ChangeMemberType(ProtocolBase protocol)
+        {
+            M2C_ChangeMemberType proto = new M2C_ChangeMemberType();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 0)
+            {
+                SendNote(5458u, null);
+                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
+                {
+                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(proto.memberObjs, GuildMemberWnd.WNDTYPE.MEMBER);
+                }
+            }
+            else if (proto.aResult == 1)
+            {
+                SendNote(7003u, null);
+                if (GeneralWnd<GuildWnd>.m_Self != null && GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd != null)
+                {
+                    GeneralWnd<GuildWnd>.m_Self.m_GuildMemberWnd.Init(proto.memberObjs, GuildMemberWnd.WNDTYPE.MEMBER);
+                }
+            }
+            else if (proto.aResult == 5)
+            {
+                SendNote(5459u, null);
+            }
+            else if (proto.aResult == 4)
+            {
+                SendNote(5460u, null);
+            }
+            else if (proto.aResult == 3)
+            {
+                SendNote(5462u, null);
+            }
+            else if (proto.aResult == 2)
+            {
+                SendNote(5462u, null);
+            }
+        }
+        #endregion
+
+        #region 踢出/退出工会
+        public void M2C_DropGuild(ProtocolBase protocol)
+        {
+            M2C_DropGuild proto = new M2C_DropGuild();
+            proto.Unpack(protocol.Data);
+            if (proto.aResult == 0)
+            {
+                SendNote(5456u, null);
+                GData.PlayerParams.UpdateGuildInfo(proto.myGuildInfo);
+                MainScreen.self.OpenSocialWnd(null);
+            }
+            else if (proto.aResult == 1)
+            {
+                SendNote(5457u, null);
+                GData.PlayerParams.UpdateGuildInfo(proto.myGuildInfo);
+                MainScreen.self.OpenSocialWnd(null);
+            }
+            else if (proto.aResult == 2)
+            {
+                SendNote(5465u, null);
+            }
+            else if (proto.aResult == 3)
+            {
+                SendNote(5466u, null);
+            }
+            else if (proto.aResult == 4)
+            {
+                SendNote(5467u, null);
+            }
+            else if (proto.aResult == 5)
+            {
+                SendNote(5468u, null);
+            }
+        }
+        #endregion
     }
 }
