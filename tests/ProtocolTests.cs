@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // First-commit protocols with nested records and arrays, through ProtocolBase/BinaryPacker/BinaryUnpacker.
+    // Protocols with nested records and arrays, through ProtocolBase/BinaryPacker/BinaryUnpacker.
     public class ProtocolTests
     {
         private static M2C_SaveParty MakeSaveParty()

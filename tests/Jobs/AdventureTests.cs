@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J18 adventure: main screen → MainWnd's adventure button → pick a map and a hero → go, a second slot (workshop tech),
+    // Adventure: main screen → MainWnd's adventure button → pick a map and a hero → go, a second slot (workshop tech),
     // speed up, collect.
     public class AdventureTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J5 announcements, help and info (JP, where the settings list offers the game info): the announcements that
+    // Announcements, help and info (JP, where the settings list offers the game info): the announcements that
     // open at login (an empty list), then from the settings list, the help entries and the various info.
     public class AnnounceHelpInfoTests
     {

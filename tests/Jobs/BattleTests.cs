@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J15 battle: from a stage (MapTests) the battle runs its turns by itself once started, wave after wave, to a win;
+    // Battle: from a stage (MapTests) the battle runs its turns by itself once started, wave after wave, to a win;
     // C2M_VerifyBattle, the report, and back to the stages.
     public class BattleTests
     {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J3 create a role: a new account (no name yet) goes from the tutorial to CreateRoleWnd.
+    // Create a role: a new account (no name yet) goes from the tutorial to CreateRoleWnd.
     public class CreateRoleTests
     {
         const string Created = @"""C2M_CreateRole"": [

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J13 draw cards: shop → summon: the draw log, the gem list with its odds, a single draw (a new hero), a ten draw.
+    // Draw cards: shop → summon: the draw log, the gem list with its odds, a single draw (a new hero), a ten draw.
     public class DrawCardTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J11 equipment: a hero's menu → EquipWnd → EquipUpgradeWnd: pick smith stones (ItemSelectWnd), pay; once refused (result 6).
+    // Equipment: a hero's menu → EquipWnd → EquipUpgradeWnd: pick smith stones (ItemSelectWnd), pay; once refused (result 6).
     public class EquipmentTests
     {
         [Fact]

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J20 events: MainWnd's gift button → EventWnd on its activity page → swipe to the invite page → a wrong invite code
+    // Events: MainWnd's gift button → EventWnd on its activity page → swipe to the invite page → a wrong invite code
     // is refused, a right one (C2M_EnterInviteRewardCode) makes the invite quest ready to claim.
     public class EventTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J8 friends: the social button → friends (a friend's card: push) → requests (agree) → random players (add) →
+    // Friends: the social button → friends (a friend's card: push) → requests (agree) → random players (add) →
     // finding a player by an ID that is no number.
     public class FriendsTests
     {

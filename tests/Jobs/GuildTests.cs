@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J9 guild: the social button → guild list (ask to join) → create a guild (a name with a special character first) →
+    // Guild: the social button → guild list (ask to join) → create a guild (a name with a special character first) →
     // the guild: members and their roles, messages, a guild tech researched with guild stones.
     public class GuildTests
     {

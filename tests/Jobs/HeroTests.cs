@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J10 heroes: main screen → hero tab (HeroWnd, HeroSelectWnd) → a hero's menu → level up, then rank up.
+    // Heroes: main screen → hero tab (HeroWnd, HeroSelectWnd) → a hero's menu → level up, then rank up.
     public class HeroTests
     {
         // A player at the given level, tutorial done, the equipment button switched on, with these heroes; the job's replies first.

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J7 mail: MainWnd's mail button → the list (pages, unread filter) → read a mail, take its gifts, delete it → write one.
+    // Mail: MainWnd's mail button → the list (pages, unread filter) → read a mail, take its gifts, delete it → write one.
     public class MailTests
     {
         [Fact]

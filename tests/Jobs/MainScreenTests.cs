@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J4 main screen: marquee, the back key, the rename button, MainWnd's counters (C2M_GetCountByBtnMenuWnd), buying AP in RecoverApWnd,
+    // Main screen: marquee, the back key, the rename button, MainWnd's counters (C2M_GetCountByBtnMenuWnd), buying AP in RecoverApWnd,
     // the quest list's MenuBtn01 counters and the level-up tip after a quest.
     public class MainScreenTests
     {

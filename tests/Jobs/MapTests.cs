@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J14 map and stages: the map button → main quest → an area → its stages → the friends to invite (Return goes back
+    // Map and stages: the map button → main quest → an area → its stages → the friends to invite (Return goes back
     // to the stages) → the team → going to battle (C2M_CreateBattle opens the battle window with the server's teams).
     public class MapTests
     {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J16 PvP: the map's PvP button → C2M_GetPvPBattleData → PvPWnd with the opponents; a battle with no count left
+    // PvP: the map's PvP button → C2M_GetPvPBattleData → PvPWnd with the opponents; a battle with no count left
     // offers to buy one (C2M_BuyPvPBattleCount); then a team → C2M_StartPvPBattle and the battle's start.
     public class PvPTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J19 quests: MainWnd's quest button → the quest list (C2M_UpdateQuest) → main quests → a quest not done yet is
+    // Quests: MainWnd's quest button → the quest list (C2M_UpdateQuest) → main quests → a quest not done yet is
     // not handed in, a done one is (C2M_FinishQuest) and leaves the list.
     public class QuestTests
     {

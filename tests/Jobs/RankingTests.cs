@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J24 rankings: map → PvP → the ranking board (arena ranking, C2M_GetRanking), then the player ranking and an
+    // Rankings: map → PvP → the ranking board (arena ranking, C2M_GetRanking), then the player ranking and an
     // empty guild ranking chosen from the sort list.
     public class RankingTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J6 settings and profile (JP): the leader face opens ChangeMainHeroWnd: another main hero, a new message,
+    // Settings and profile (JP): the leader face opens ChangeMainHeroWnd: another main hero, a new message,
     // a rename (an empty name is refused before anything is sent); the settings list issues a continue code.
     public class SettingsProfileTests
     {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J26 share (TW): a quest's reward raises the level to 15 → LvUpTip → its return button asks to share on
+    // Share (TW): a quest's reward raises the level to 15 → LvUpTip → its return button asks to share on
     // Facebook; accepting signs in to the Facebook stand-in, posts and sends C2M_FBShare as shared, and the server's
     // answer is shown; the invite page's share button does the same.
     public class ShareTests

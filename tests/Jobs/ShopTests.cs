@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J21 shops: the shop tab → ShopStreetWnd → the gem shop (C2M_GetShopProduct) → a buy beyond the player's gems is
+    // Shops: the shop tab → ShopStreetWnd → the gem shop (C2M_GetShopProduct) → a buy beyond the player's gems is
     // refused; one within them goes through SelectNumWnd and the confirmation (C2M_BuyShopItem). Back on the shop street,
     // the charm shop (a second C2M_GetShopProduct).
     public class ShopTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J1 start-up and J2 log in, from GameMainObject through the servers stand-in.
+    // Start-up and log in, from GameMainObject through the servers stand-in.
     public class StartAndLoginTests
     {
         [Fact]

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J12 team: hero tab → EditTeamWnd: fill a slot within the team's cost limit (a hero over it cannot be picked), save.
+    // Team: hero tab → EditTeamWnd: fill a slot within the team's cost limit (a hero over it cannot be picked), save.
     public class TeamTests
     {
         [Fact]

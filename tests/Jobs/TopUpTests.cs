@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J22 top-up: the main screen's gem button → BuyPointWnd lists the gem packs of iab.xml; a pack asks the store,
+    // Top-up: the main screen's gem button → BuyPointWnd lists the gem packs of iab.xml; a pack asks the store,
     // which the billing stand-in never completes, so no C2M_InAppBilling is sent and no gems are added.
     // Then the events' VIP page (VIPChargeWnd): what is left to top up this month, this month's gifts of quests
     // 100021-100025; a gift not yet earned is refused, an earned one is claimed (C2M_FinishQuest).

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J25 tutorial: the login scenario's lFlag 0 → NewHandWnd talks at the main screen (a tap on another button is
+    // Tutorial: the login scenario's lFlag 0 → NewHandWnd talks at the main screen (a tap on another button is
     // ignored), leads to the team, asks for a tap in its box, and at the end sets the party-edit flag (C2M_ModifyFlag);
     // the first map and battle play their own groups.
     public class TutorialTests

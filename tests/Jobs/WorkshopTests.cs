@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J23 workshop: MainWnd's workshop button → WorkShopWnd → a tech → research (C2M_TechResearch), again without
+    // Workshop: MainWnd's workshop button → WorkShopWnd → a tech → research (C2M_TechResearch), again without
     // tech points (the server refuses), a second tech, then reset (C2M_TechReset).
     public class WorkshopTests
     {
