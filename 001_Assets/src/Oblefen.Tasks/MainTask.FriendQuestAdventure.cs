@@ -12,21 +12,21 @@ namespace Oblefen.Tasks
 
         public void M2C_PushFriendFunc(ProtocolBase protocol)
         {
-            M2C_PushFriend _mccppmf = new M2C_PushFriend();
-            _mccppmf.Unpack(protocol.Data);
+            M2C_PushFriend proto = new M2C_PushFriend();
+            proto.Unpack(protocol.Data);
 
-            GData.PlayerParams.LoadFriendData(_mccppmf.FriendData);
-            GData.PlayerParams.SetAccResData(_mccppmf.aAccResData);
+            GData.PlayerParams.LoadFriendData(proto.FriendData);
+            GData.PlayerParams.SetAccResData(proto.aAccResData);
             ReFreshUIData();
 
-            switch (_mccppmf.GetAndSetResult)
+            switch (proto.GetAndSetResult)
             {
                 case M2C_PushFriend.RESULT.RE_OUTSUCCESS:
                     if (MainScreen.self.m_FriendWnd != null)
                     {
                         MainScreen.self.m_FriendWnd.UpdateFriendList();
                     }
-                    SendNote(5130, new object[] { _mccppmf.nAPadd });
+                    SendNote(5130, new object[] { proto.nAPadd });
                     break;
                 case M2C_PushFriend.RESULT.RE_INVITEMAX:
                     SendNote(5216);
@@ -46,12 +46,12 @@ namespace Oblefen.Tasks
 
         public void M2C_AddNewFriendFunc(ProtocolBase protocol)
         {
-            M2C_AddNewFriend _mccpanf = new M2C_AddNewFriend();
-            _mccpanf.Unpack(protocol.Data);
+            M2C_AddNewFriend proto = new M2C_AddNewFriend();
+            proto.Unpack(protocol.Data);
 
-            GData.PlayerParams.LoadFriendData(_mccpanf.FriendDatas);
+            GData.PlayerParams.LoadFriendData(proto.FriendDatas);
 
-            switch (_mccpanf.GetAndSetResult)
+            switch (proto.GetAndSetResult)
             {
                 case M2C_AddNewFriend.RESULT.RE_TARIGTEXIST:
                 case M2C_AddNewFriend.RESULT.RE_SUCCESS:
@@ -183,18 +183,18 @@ namespace Oblefen.Tasks
 
         public void M2C_GetRandomFriend(ProtocolBase protocol)
         {
-            M2C_GetRandomFriend _mccpgrf = new M2C_GetRandomFriend();
-            _mccpgrf.Unpack(protocol.Data);
+            M2C_GetRandomFriend proto = new M2C_GetRandomFriend();
+            proto.Unpack(protocol.Data);
 
             GData.PlayerParams.m_RandomFriendDatas.Clear();
             GData.PlayerParams.lNextUpdateRandomFriendTime = GData.PlayerParams.GetServerTimeTicks() + (long)1*60*10*10000000;
-            foreach (CLIENT_FRIEND_DATA _ccfd in _mccpgrf.RandomFriends)
+            foreach (CLIENT_FRIEND_DATA friend in proto.RandomFriends)
             {
-                long _lID = SVR_DEFINE.LoginID2InviteID(_ccfd.dbFriendData.lFAid);
-                GData.PlayerParams.m_RandomFriendDatas.Add(_lID, _ccfd);
+                long _lID = SVR_DEFINE.LoginID2InviteID(friend.dbFriendData.lFAid);
+                GData.PlayerParams.m_RandomFriendDatas.Add(_lID, friend);
             }
 
-            switch (_mccpgrf.GetAndSetOpenWhat)
+            switch (proto.GetAndSetOpenWhat)
             {
                 case C2M_GetRandomFriend.OPEN_WHAT.FRIENDS:
                     {
@@ -208,23 +208,23 @@ namespace Oblefen.Tasks
         #region 好友挑战
         public void M2C_GetInviteBattleFriend(ProtocolBase protocol)
         {
-            M2C_GetInviteBattleFriend _mccpginbf = new M2C_GetInviteBattleFriend();
-            _mccpginbf.Unpack(protocol.Data);
+            M2C_GetInviteBattleFriend proto = new M2C_GetInviteBattleFriend();
+            proto.Unpack(protocol.Data);
 
             InviteFriendBattleWnd.g_FriendDatas.Clear();
-            foreach (CLIENT_FRIEND_DATA _ccfd in _mccpginbf.Friends)
+            foreach (CLIENT_FRIEND_DATA friend in proto.Friends)
             {
-                long _lID = SVR_DEFINE.LoginID2InviteID(_ccfd.dbFriendData.lFAid);
+                long _lID = SVR_DEFINE.LoginID2InviteID(friend.dbFriendData.lFAid);
                 if (!InviteFriendBattleWnd.g_FriendDatas.ContainsKey(_lID))
                 {
-                    InviteFriendBattleWnd.g_FriendDatas.Add(_lID, _ccfd);
+                    InviteFriendBattleWnd.g_FriendDatas.Add(_lID, friend);
                 }
             }
 
             if (GeneralWnd<InviteFriendBattleWnd>.m_Self != null)
             {
                 GeneralWnd<InviteFriendBattleWnd>.m_Self.ObjShow(true);
-                InviteFriendBattleWnd.g_stamp = _mccpginbf.stamp;
+                InviteFriendBattleWnd.g_stamp = proto.stamp;
             }
         }
         #endregion
@@ -232,24 +232,24 @@ namespace Oblefen.Tasks
         #region 成就
         public void M2C_FinishAchievementFunc(ProtocolBase protocol)
         {
-            M2C_FinishAchievement _mccpfa = new M2C_FinishAchievement();
-            _mccpfa.Unpack(protocol.Data);
+            M2C_FinishAchievement proto = new M2C_FinishAchievement();
+            proto.Unpack(protocol.Data);
 
-            switch (_mccpfa.GetAndSetResult)
+            switch (proto.GetAndSetResult)
             {
                 case M2C_FinishAchievement.RESULT.SUCCESS:
-                    GData.PlayerParams.SetAccResData(_mccpfa.accResData);
+                    GData.PlayerParams.SetAccResData(proto.accResData);
                     ReFreshUIData();
-                    GData.PlayerParams.UpdateAchievement(_mccpfa.AchievementData);
-                    GData.PlayerParams.LoadItemData(_mccpfa.UpdateItem);
+                    GData.PlayerParams.UpdateAchievement(proto.AchievementData);
+                    GData.PlayerParams.LoadItemData(proto.UpdateItem);
 
                     if (MainScreen.self.m_QuestWndList != null)
                     {
                         if (MainScreen.self.m_QuestWndList.m_QuestWnd != null)
                         {
                             MainScreen.self.m_QuestWndList.m_QuestWnd.CloseQuestTip(null);
-                            MainScreen.self.m_QuestWndList.m_QuestWnd.RemoveAchievementObj(_mccpfa.AchievementData.XID);
-                            SendNote(_GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + _GAMEDATA_<uint, _ACHIEVEMENT_>.GetData(_mccpfa.AchievementData.XID).GetRewardString());
+                            MainScreen.self.m_QuestWndList.m_QuestWnd.RemoveAchievementObj(proto.AchievementData.XID);
+                            SendNote(_GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + _GAMEDATA_<uint, _ACHIEVEMENT_>.GetData(proto.AchievementData.XID).GetRewardString());
                         }
                     }
                     break;
@@ -272,19 +272,19 @@ namespace Oblefen.Tasks
         #region 任务
         public void M2C_FinishQuestFunc(ProtocolBase protocol)
         {
-            M2C_FinishQuest _mccpfq = new M2C_FinishQuest();
-            _mccpfq.Unpack(protocol.Data);
+            M2C_FinishQuest proto = new M2C_FinishQuest();
+            proto.Unpack(protocol.Data);
 
-            switch (_mccpfq.GetAndSetResult)
+            switch (proto.GetAndSetResult)
             {
                 case M2C_FinishQuest.RESULT.SUCCESS:
 
                     LvUpTip.n_OldLevel = GData.PlayerParams.m_SelfData.nLevel;
-                    bool _flag = GData.PlayerParams.SetAccResDataAndReturnIsLvUp(_mccpfq.accResData);
-                    GData.PlayerParams.SetPointsData(_mccpfq.aPointsData);
-                    GData.PlayerParams.LoadItemData(_mccpfq.UpdateItem);
+                    bool bLvUp = GData.PlayerParams.SetAccResDataAndReturnIsLvUp(proto.accResData);
+                    GData.PlayerParams.SetPointsData(proto.aPointsData);
+                    GData.PlayerParams.LoadItemData(proto.UpdateItem);
                     ReFreshUIData();
-                    GData.PlayerParams.LoadQuestData(_mccpfq.UpdateQuestData);
+                    GData.PlayerParams.LoadQuestData(proto.UpdateQuestData);
 
                     if (GeneralWnd<InviteRewardWnd>.m_Self != null) 
                     {
@@ -322,13 +322,13 @@ namespace Oblefen.Tasks
                         }
                     }
 
-                    if (!_flag)
+                    if (!bLvUp)
                     {
-                        AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + _mccpfq.pRewardString, IsQuestNewHand);
+                        AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + proto.pRewardString, IsQuestNewHand);
                     }
                     else
                     {
-                        AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + _mccpfq.pRewardString, LvUpShow);
+                        AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _GAMEDATA_<uint, _STRINGDATA_>.GetData(5110).pString + proto.pRewardString, LvUpShow);
                     }
                     break;
                 case M2C_FinishQuest.RESULT.NOT_VALID:
@@ -345,26 +345,26 @@ namespace Oblefen.Tasks
                     break;
                 case M2C_FinishQuest.RESULT.NOT_ENOUGH_POP:
 
-                    GData.PlayerParams.LoadQuestData(_mccpfq.UpdateQuestData);
-                    GData.PlayerParams.LoadBKEvent(_mccpfq.BKEventData);
+                    GData.PlayerParams.LoadQuestData(proto.UpdateQuestData);
+                    GData.PlayerParams.LoadBKEvent(proto.BKEventData);
                     //不可完成，需要体力
                     MainScreen.self.OpenQuestListWnd();
                     MainScreen.self.m_BackKeys.AddWnd(BackKeys.BackBtnType.MAIN_WND, BackKeys.BackBtnType.QUEST_LIST_WND);
 
                     break;
                 case M2C_FinishQuest.RESULT.INTIME_CAN_RETURN:
-                    GData.PlayerParams.LoadQuestData(_mccpfq.UpdateQuestData);
-                    GData.PlayerParams.LoadBKEvent(_mccpfq.BKEventData);
+                    GData.PlayerParams.LoadQuestData(proto.UpdateQuestData);
+                    GData.PlayerParams.LoadBKEvent(proto.BKEventData);
                     break;
             }
         }
 
         public void M2C_UpdateQuestFunc(ProtocolBase protocol)
         {
-            M2C_UpdateQuest _mccpuq = new M2C_UpdateQuest();
-            _mccpuq.Unpack(protocol.Data);
-            GData.PlayerParams.LoadQuestData(_mccpuq.UpdateQuestData);
-            GData.PlayerParams.LoadBKEvent(_mccpuq.BKEventData);
+            M2C_UpdateQuest proto = new M2C_UpdateQuest();
+            proto.Unpack(protocol.Data);
+            GData.PlayerParams.LoadQuestData(proto.UpdateQuestData);
+            GData.PlayerParams.LoadBKEvent(proto.BKEventData);
         }
 
         void IsQuestNewHand()
@@ -430,17 +430,17 @@ namespace Oblefen.Tasks
         #region 冒险
         public void M2C_RemoveAdvantureFunc(ProtocolBase protocol)
         {
-            M2C_RemoveAdvanture _mccpra = new M2C_RemoveAdvanture();
-            _mccpra.Unpack(protocol.Data);
-            switch (_mccpra.GetAndSetResult)
+            M2C_RemoveAdvanture proto = new M2C_RemoveAdvanture();
+            proto.Unpack(protocol.Data);
+            switch (proto.GetAndSetResult)
             {
                 case M2C_RemoveAdvanture.RESULT.SUCCESS:
-                    GData.PlayerParams.UpdateHeroData(new DB_HERO_DATA[] { _mccpra.HeroDBData });
-                    GData.PlayerParams.m_AdvantureDatas.Remove(_mccpra.cIndex);
+                    GData.PlayerParams.UpdateHeroData(new DB_HERO_DATA[] { proto.HeroDBData });
+                    GData.PlayerParams.m_AdvantureDatas.Remove(proto.cIndex);
                     if (MainScreen.self.m_AdvantureWnd != null)
                     {
-                        MainScreen.self.m_AdvantureWnd.AdvantureList[_mccpra.cIndex].m_AdvantureDBData = null;
-                        MainScreen.self.m_AdvantureWnd.AdvantureList[_mccpra.cIndex].SetData();
+                        MainScreen.self.m_AdvantureWnd.AdvantureList[proto.cIndex].m_AdvantureDBData = null;
+                        MainScreen.self.m_AdvantureWnd.AdvantureList[proto.cIndex].SetData();
                         MainScreen.self.m_AdvantureWnd.UpdateAdvantureNum();
                     }
                     break;
@@ -455,18 +455,18 @@ namespace Oblefen.Tasks
 
         public void M2C_FinishAdvantureFunc(ProtocolBase protocol)
         {
-            M2C_FinishAdvanture _mccpfa = new M2C_FinishAdvanture();
-            _mccpfa.Unpack(protocol.Data);
-            switch (_mccpfa.GetAndSetResult)
+            M2C_FinishAdvanture proto = new M2C_FinishAdvanture();
+            proto.Unpack(protocol.Data);
+            switch (proto.GetAndSetResult)
             {
                 case M2C_FinishAdvanture.RESULT.SUCCESS:
-                    GData.PlayerParams.UpdateHeroData(_mccpfa.HeroDatas);
-                    GData.PlayerParams.SetAccResData(_mccpfa.accResData);
-                    GData.PlayerParams.SetPointsData(_mccpfa.pointsData);
-                    GData.PlayerParams.LoadItemData(_mccpfa.UpdateItem);
+                    GData.PlayerParams.UpdateHeroData(proto.HeroDatas);
+                    GData.PlayerParams.SetAccResData(proto.accResData);
+                    GData.PlayerParams.SetPointsData(proto.pointsData);
+                    GData.PlayerParams.LoadItemData(proto.UpdateItem);
                     ReFreshUIData();
 
-                    foreach (byte b in _mccpfa.cIndexs)
+                    foreach (byte b in proto.cIndexs)
                     {
                         GData.PlayerParams.m_AdvantureDatas.Remove(b);
                         if (MainScreen.self.m_AdvantureWnd != null)
@@ -480,28 +480,28 @@ namespace Oblefen.Tasks
                     string _content = string.Empty;
                     string _strNames = string.Empty;
 
-                        foreach (uint _n in _mccpfa.ItemIDs)
+                        foreach (uint _n in proto.ItemIDs)
                         {
                             _strNames += _GAMEDATA_<uint, _ITEMDATA_>.GetData(_n).pName+" ";
                         }
 
-                    if (_mccpfa.cIndexs.Length == 1)
+                    if (proto.cIndexs.Length == 1)
                     {
-                        if (_mccpfa.ItemIDs.Length != 0)
+                        if (proto.ItemIDs.Length != 0)
                         {
                             _content = _GAMEDATA_<uint, _STRINGDATA_>.GetData(4308).pString +
-                        string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(4309).pString, _mccpfa.pExp) + "\n" +
+                        string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(4309).pString, proto.pExp) + "\n" +
                         string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(4310).pString, _strNames);
                         }
                         else
                         {
                             _content = _GAMEDATA_<uint, _STRINGDATA_>.GetData(4308).pString +
-                        string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(4309).pString, _mccpfa.pExp);
+                        string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(4309).pString, proto.pExp);
                         }
                     }
                     else
                     {
-                        if (_mccpfa.ItemIDs.Length != 0)
+                        if (proto.ItemIDs.Length != 0)
                         {
                             _content = _GAMEDATA_<uint, _STRINGDATA_>.GetData(4308).pString +
                         string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(4310).pString, _strNames);
@@ -534,11 +534,11 @@ namespace Oblefen.Tasks
         #region 科技
         public void M2C_TechResearch(ProtocolBase protocol)
         {
-            M2C_TechResearch _mccptr = new M2C_TechResearch();
-            _mccptr.Unpack(protocol.Data);
-            if (_mccptr.cType == 0)
+            M2C_TechResearch proto = new M2C_TechResearch();
+            proto.Unpack(protocol.Data);
+            if (proto.cType == 0)
             {
-                GData.PlayerParams.AddTechResearch(_mccptr.TechData);
+                GData.PlayerParams.AddTechResearch(proto.TechData);
                 if (MainScreen.self.m_WorkShopWnd != null)
                 {
                     MainScreen.self.m_WorkShopWnd.UpdateData();
@@ -546,35 +546,35 @@ namespace Oblefen.Tasks
 
                 ReFreshUIData();
 
-                _WORKSHOPDATA_ _wd = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._WORKSHOPDATA_>.GetData(_mccptr.TechData.uTechID);
-                if (_wd != null)
+                _WORKSHOPDATA_ workshopData = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._WORKSHOPDATA_>.GetData(proto.TechData.uTechID);
+                if (workshopData != null)
                 {
-                    SendNote(string.Format(_STRINGDATA_.GetString(5315), _wd.pName));
+                    SendNote(string.Format(_STRINGDATA_.GetString(5315), workshopData.pName));
                 }
             }
-            else if (_mccptr.cType == 1) SendNote(5310);
-            else if (_mccptr.cType == 2) SendNote(5311);
-            else if (_mccptr.cType == 3) SendNote(5312);
-            else if (_mccptr.cType == 4) SendNote(5313);
-            else if (_mccptr.cType == 5) SendNote(5314);
-            else if (_mccptr.cType == 6) SendNote(1214);
-            else if (_mccptr.cType == 7) SendNote(1216);
-            else if (_mccptr.cType == 8) SendNote(5399);
+            else if (proto.cType == 1) SendNote(5310);
+            else if (proto.cType == 2) SendNote(5311);
+            else if (proto.cType == 3) SendNote(5312);
+            else if (proto.cType == 4) SendNote(5313);
+            else if (proto.cType == 5) SendNote(5314);
+            else if (proto.cType == 6) SendNote(1214);
+            else if (proto.cType == 7) SendNote(1216);
+            else if (proto.cType == 8) SendNote(5399);
         }
 
         public void M2C_TechReset(ProtocolBase protocol)
         {
-            M2C_TechReset _mccptrt = new M2C_TechReset();
-            _mccptrt.Unpack(protocol.Data);
+            M2C_TechReset proto = new M2C_TechReset();
+            proto.Unpack(protocol.Data);
 
-            if (_mccptrt.cType == 0)
+            if (proto.cType == 0)
             {
                 //clear
                 GData.PlayerParams.LoadTechData(new DB_TECH_DATA[0]);
                 //hero
-                GData.PlayerParams.LoadParty(_mccptrt.parties);
+                GData.PlayerParams.LoadParty(proto.parties);
                 //money
-                GData.PlayerParams.SetAccResData(_mccptrt.accResData);
+                GData.PlayerParams.SetAccResData(proto.accResData);
                 //atk,
                 ReFreshUIData();
 
@@ -585,8 +585,8 @@ namespace Oblefen.Tasks
 
                 SendNote(5321);
             }
-            else if (_mccptrt.cType == 1) SendNote(5322); // can not
-            else if (_mccptrt.cType == 2)
+            else if (proto.cType == 1) SendNote(5322); // can not
+            else if (proto.cType == 2)
             {
                 SendNote(5323);
                 if (MainScreen.self != null && MainScreen.self.m_BattleWnd != null)
@@ -594,7 +594,7 @@ namespace Oblefen.Tasks
                     MainScreen.self.m_BattleWnd.RequestLose();
                 }
             }// used
-            else if (_mccptrt.cType == 3)
+            else if (proto.cType == 3)
             {
                 SendNote(1216);//气血不足
                 if (MainScreen.self != null && MainScreen.self.m_BattleWnd != null)
@@ -602,9 +602,9 @@ namespace Oblefen.Tasks
                     MainScreen.self.m_BattleWnd.RequestLose();
                 }
             }
-            else if (_mccptrt.cType == 4) SendNote(5328);//order
-            else if (_mccptrt.cType == 5) SendNote(string.Format(_STRINGDATA_.GetString(5329), 20));//lv limit
-            else if (_mccptrt.cType == 6)
+            else if (proto.cType == 4) SendNote(5328);//order
+            else if (proto.cType == 5) SendNote(string.Format(_STRINGDATA_.GetString(5329), 20));//lv limit
+            else if (proto.cType == 6)
             {
                 if (GData.GetCountry() == GameMainObject.Country.CH || GData.GetCountry() == GameMainObject.Country.CHT || GData.GetCountry() == GameMainObject.Country.CHL || GData.GetCountry() == GameMainObject.Country.JP || GData.GetCountry() == GameMainObject.Country.JPT)
                 {
@@ -615,7 +615,7 @@ namespace Oblefen.Tasks
                     SendNote(string.Format(_STRINGDATA_.GetString(5330), 30 + GData.PlayerParams.GetHeroPlusLimit()));//hero plus limit
                 }
             }
-            else if (_mccptrt.cType == 7)
+            else if (proto.cType == 7)
                 SendNote(string.Format(_STRINGDATA_.GetString(5331), 30 + GData.PlayerParams.GetItemPlusLimit()));//item plus limit
         }
         #endregion
