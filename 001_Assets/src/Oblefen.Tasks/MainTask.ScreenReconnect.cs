@@ -180,7 +180,7 @@ namespace Oblefen.Tasks
         public void Reconnect()
         {
             NetworkTask.ShowConnectingObject(5f);
-            GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(TitleTask.m_pIP, TitleTask.m_wPort, 10f));
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Connect, new MessageObject_ConnectServer(TitleTask.m_pIP, TitleTask.m_wPort, 10f));
             m_lateUpdateHandler = D_ConnectingMapIDLE;
         }
 
@@ -201,7 +201,7 @@ namespace Oblefen.Tasks
                         pVerify = TitleTask.m_pVerify,
                         notify_token = GData.g_NotifyToken
                     };
-                    GData.PostMessage(TaskType.NetworkTask, 1, data);
+                    GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, data);
                     m_lateUpdateHandler = D_ConnectIDLEUpDate;
                     bConnected = true;
                     break;

@@ -838,7 +838,7 @@ public class BattleWnd : MonoBehaviour
             ptl.login_id = TitleTask.m_lLoginID;
             ptl.pVerify = TitleTask.m_pVerify;
             ptl.notify_token = GData.g_NotifyToken;
-            GData.PostMessage( TELRELIN.Tasks.Base.TaskType.NetworkTask, 1, ptl );
+            GData.PostMessage( TELRELIN.Tasks.Base.TaskType.NetworkTask, NetworkTask.Message_Send, ptl );
             return;
         }
         else if ( GData.PlayerParams.CheckNewHandFlag( TELRELIN.Network.Protocols.GameClient.GameServer.PlayerDBData.NEW_HAND_FLAG.BIT_POS_4 ) == false )

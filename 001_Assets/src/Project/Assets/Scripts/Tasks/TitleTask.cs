@@ -151,7 +151,7 @@ namespace Oblefen.Tasks
                 }
             }
 
-            GData.PostMessage(TaskType.NetworkTask, 20002, null);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Disconnect, null);
 
             if (GData.GetChannels() == GameMainObject.Channels.LJ)
             {
@@ -255,7 +255,7 @@ namespace Oblefen.Tasks
             TitleTask t = (TitleTask)GData.GetTask(TaskType.TitleTask);
             if (null == t)
             {
-                GData.PostMessage(TaskType.NetworkTask, 20002, null);
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Disconnect, null);
                 t = new TitleTask(50, true);
                 GData.AddTask(t);
             }
@@ -298,7 +298,7 @@ namespace Oblefen.Tasks
                                     rev.app_key = GData.PlayerParams.m_AppKey;
                                     rev.access_token = GData.PlayerParams.m_AccessToken;
 
-                                    GData.PostMessage(TaskType.NetworkTask, 1, rev);
+                                    GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
 
                                     m_lateUpdateHandler = D_C2A_ConnectedIDLE;
                                     break;
@@ -311,7 +311,7 @@ namespace Oblefen.Tasks
 
                                     rev.access_token = GData.PlayerParams.m_AccessToken;
 
-                                    GData.PostMessage(TaskType.NetworkTask, 1, rev);
+                                    GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
 
                                     m_lateUpdateHandler = D_C2A_ConnectedIDLE;
                                     break;
@@ -331,7 +331,7 @@ namespace Oblefen.Tasks
                                     rev.app_key = m_pAccount;
                                     rev.access_token = GData.PlayerParams.m_AccessToken;
 
-                                    GData.PostMessage(TaskType.NetworkTask, 1, rev);
+                                    GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
 
                                     m_lateUpdateHandler = D_C2A_ConnectedIDLE;
                                     break;
@@ -532,7 +532,7 @@ namespace Oblefen.Tasks
             rev.pVerify = m_pVerify;
             rev.bReconnect = this.is_reconnect;
             rev.pMobileAccount = m_pMobileAccount;
-            GData.PostMessage(TaskType.NetworkTask, 1, rev);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
             m_lateUpdateHandler = D_C2A_ConnectedIDLE;
         }
 
@@ -542,13 +542,13 @@ namespace Oblefen.Tasks
             rev.login_id = login_id;
             rev.pAccount = m_pAccount;
             rev.pVerify = m_pVerify;
-            GData.PostMessage(TaskType.NetworkTask, 1, rev);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
             m_lateUpdateHandler = D_C2A_ConnectedIDLE;
         }
 
         public void C2A_RequestConnect(uint cServerID, string pAccount, string pTime, string pTicket, byte cSubSet = 0, string pMobileAccount = "")
         {
-            GData.PostMessage(TaskType.NetworkTask, 20002, null);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Disconnect, null);
             _CONNECTION_ conn = _GAMEDATA_<uint, _CONNECTION_>.GetData(((uint)0) + cServerID);
             NetworkTask.DestroyConnectingObject();
             if (null == conn)
@@ -583,7 +583,7 @@ namespace Oblefen.Tasks
             string szIP = conn.pIP;
             ushort wPort = conn.wPort;
             Debug.Log("Connecting to " + szIP + " : " + wPort.ToString());
-            GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(szIP, wPort, 10.0f));
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Connect, new MessageObject_ConnectServer(szIP, wPort, 10.0f));
 
             if (!is_reconnect)
             {
@@ -602,7 +602,7 @@ namespace Oblefen.Tasks
         IEnumerator C2A_InputContinueCodeCo(string ContinueCodePassword)
         {
             NetworkTask.ShowConnectingObject(5);
-            GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(m_pIP, m_wPort, 3.0f));
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Connect, new MessageObject_ConnectServer(m_pIP, m_wPort, 3.0f));
             NetworkTask t = (NetworkTask)GData.GetTask(TaskType.NetworkTask);
             while (t.ConnectStatus != ConnectStatus.Connected && t.ConnectStatus != ConnectStatus.FailedConnect && t.ConnectStatus != ConnectStatus.DisConnected)
             {
@@ -617,7 +617,7 @@ namespace Oblefen.Tasks
 
             C2A_InputContinueCode rev = new C2A_InputContinueCode();
             rev.pPassword = ContinueCodePassword;
-            GData.PostMessage(TaskType.NetworkTask, 1, rev);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
 
             if (!is_reconnect)
             {
@@ -635,7 +635,7 @@ namespace Oblefen.Tasks
                 PlayerPrefs.SetString("ESTSAccountToken" + PlayerPrefs.GetInt("ESTSServerIndex").ToString(), string.Empty);
                 PlayerPrefs.SetString("ESTSAccountToken" + PlayerPrefs.GetInt("ESTSServerIndex").ToString(), send.Account);
 
-                GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(m_pIP, m_wPort, 3.0f));
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Connect, new MessageObject_ConnectServer(m_pIP, m_wPort, 3.0f));
                 NetworkTask t = (NetworkTask)GData.GetTask(TaskType.NetworkTask);
                 while (t.ConnectStatus != ConnectStatus.Connected && t.ConnectStatus != ConnectStatus.FailedConnect && t.ConnectStatus != ConnectStatus.DisConnected)
                 {
@@ -651,7 +651,7 @@ namespace Oblefen.Tasks
                 C2A_CheckContinueCode rev = new C2A_CheckContinueCode();
                 rev.Account = send.Account;
                 rev.lContinueID = send.lContinueID;
-                GData.PostMessage(TaskType.NetworkTask, 1, rev);
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
             }
             else if (send.cResult == 1)
             {
@@ -699,7 +699,7 @@ namespace Oblefen.Tasks
                     PlayerPrefs.Save();
                 }
 
-                GData.PostMessage(TaskType.NetworkTask, 1, new CMD_Disconnect());
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, new CMD_Disconnect());
                 C2M_RequestConnect(send.login_id, send.pIP, send.wPort, send.pVerify);
             }
             else if (is_reconnect)
@@ -709,7 +709,7 @@ namespace Oblefen.Tasks
             }
             else
             {
-                GData.PostMessage(TaskType.NetworkTask, 20002, null);
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Disconnect, null);
                 m_lateUpdateHandler = null;
                 ShowTitleWnd(1);
             }
@@ -741,7 +741,7 @@ namespace Oblefen.Tasks
                     break;
             }
             NetworkTask.DestroyConnectingObject();
-            GData.PostMessage(TaskType.NetworkTask, 20002, null);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Disconnect, null);
             m_lateUpdateHandler = null;
             ShowTitleWnd(1);
         }
@@ -842,7 +842,7 @@ namespace Oblefen.Tasks
             m_pIP = pIP;
             m_wPort = wPort;
             m_pVerify = pVerify;
-            GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(pIP, wPort, 10.0f));
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Connect, new MessageObject_ConnectServer(pIP, wPort, 10.0f));
             if (!is_reconnect)
             {
                 ShowTitleWnd(0);
@@ -856,7 +856,7 @@ namespace Oblefen.Tasks
             rev.login_id = m_lLoginID;
             rev.pVerify = m_pVerify;
             rev.notify_token = GData.g_NotifyToken;
-            GData.PostMessage(TaskType.NetworkTask, 1, rev);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Send, rev);
             m_lateUpdateHandler = D_C2M_ConnectedIDLE;
         }
 
@@ -887,7 +887,7 @@ namespace Oblefen.Tasks
             else
             {
                 Debug.Log("Map login failed");
-                GData.PostMessage(TaskType.NetworkTask, 20002, null);
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.Message_Disconnect, null);
                 m_lateUpdateHandler = null;
 
                 if (GData.GetChannels() == GameMainObject.Channels.LJ)
