@@ -1036,7 +1036,7 @@ public class WWWResLoader : MonoBehaviour {
 
     private string GetPackName(string pFullPathName)
     {
-        return "ests." + ((TELRELIN.Network.Protocols.ALL_DEFINE.COUNTRY_VERSION)1).ToString() + "." + pFullPathName.Replace("//", "/").Replace("/", ".") + ".unity3d";
+        return "ests." + TELRELIN.Network.Protocols.ALL_DEFINE.COUNTRY_VERSION.TW.ToString() + "." + pFullPathName.Replace("//", "/").Replace("/", ".") + ".unity3d";
     }
 
     public void PreLoad(LoadResBack delback, object obj = null)
@@ -1072,7 +1072,7 @@ public class WWWResLoader : MonoBehaviour {
         }
 
         //資料空間不足
-        if (TELRELIN.GameData._VERSION_.GetSpace(t_patchlist.ToArray(), (TELRELIN.GameData._VERSION_.VERS_TYPE)1) > TELRELIN.Native.GetTotalFreeDiskSpace())
+        if (TELRELIN.GameData._VERSION_.GetSpace(t_patchlist.ToArray(), TELRELIN.GameData._VERSION_.VERS_TYPE.ANDROID) > TELRELIN.Native.GetTotalFreeDiskSpace())
         {
             AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1550f), TELRELIN.GameData._STRINGDATA_.GetString(23u), null, false);
         }
@@ -1103,7 +1103,7 @@ public class WWWResLoader : MonoBehaviour {
                 uint iCRC = 0;
                 iCRC = version.uAndroidCRC;
 
-                long lSize = TELRELIN.GameData._VERSION_.GetSpace(t_res.name, (TELRELIN.GameData._VERSION_.VERS_TYPE)1);
+                long lSize = TELRELIN.GameData._VERSION_.GetSpace(t_res.name, TELRELIN.GameData._VERSION_.VERS_TYPE.ANDROID);
                 ResObj t_resobj = new ResObj(t_res.url, t_res.name, version.nVers, iCRC, version.bCanBeUnload);
 
                 if (LoadResList.ContainsKey(t_resobj.name))

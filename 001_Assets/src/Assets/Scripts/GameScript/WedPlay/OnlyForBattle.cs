@@ -69,7 +69,7 @@ public class OnlyForBattle : MonoBehaviour {
                     case 19: {
                         m_ClickArea.gameObject.SetActive( false );
                         m_Step5Show.SetActive( true );
-                        while ( MainScreen.self.m_BattleWnd != null && MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].m_ActPos == ( CTeamPos )2 )
+                        while ( MainScreen.self.m_BattleWnd != null && MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].m_ActPos == CTeamPos.Main_2 )
                             yield return null;
                         break;
                     }
@@ -84,10 +84,10 @@ public class OnlyForBattle : MonoBehaviour {
                         break;
                     }
                     case 25: {
-                        MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].bCast = false;
-                        MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].aHero.nSP = 10;
-                        MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].aHero );
-                        while ( MainScreen.self.m_BattleWnd != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].bCast )
+                        MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].bCast = false;
+                        MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].aHero.nSP = 10;
+                        MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].aHero );
+                        while ( MainScreen.self.m_BattleWnd != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].bCast )
                             yield return null;
                         break;
                     }
@@ -99,32 +99,32 @@ public class OnlyForBattle : MonoBehaviour {
                     case 31: {
                         m_ClickArea.gameObject.SetActive( false );
                         m_Step5Show.SetActive( true );
-                        while ( MainScreen.self.m_BattleWnd != null && MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[( CTeamPos )( byte )2]].m_ActPos == ( CTeamPos )2 )
+                        while ( MainScreen.self.m_BattleWnd != null && MainScreen.self.m_BattleWnd.m_BattleUnitUIs[MainScreen.self.m_BattleWnd.m_BattleAction.m_Teams[TELRELIN.Battle.BattleCalc.TeamIndex( false )].m_HeroActPos[CTeamPos.Main_2]].m_ActPos == CTeamPos.Main_2 )
                             yield return null;
                         break;
                     }
                     case 33: {
-                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )1].aHero != null ) {
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )1].aHero.nSP = 10;
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )1].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )1].aHero );
+                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_1].aHero != null ) {
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_1].aHero.nSP = 10;
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_1].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_1].aHero );
                         }
 
-                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )2].aHero != null ) {
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )2].aHero.nSP = 10;
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )2].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )2].aHero );
+                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_2].aHero != null ) {
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_2].aHero.nSP = 10;
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_2].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_2].aHero );
                         }
 
-                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )3].aHero != null ) {
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )3].aHero.nSP = 10;
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )3].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )3].aHero );
+                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_3].aHero != null ) {
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_3].aHero.nSP = 10;
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_3].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_3].aHero );
                         }
 
-                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )4].aHero != null ) {
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )4].aHero.nSP = 10;
-                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )4].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )4].aHero );
+                        if ( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_4].aHero != null ) {
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_4].aHero.nSP = 10;
+                            MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_4].SetData( MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_4].aHero );
                         }
 
-                        while ( MainScreen.self.m_BattleWnd != null && ((MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )1].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )1].bCast) || (MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )2].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )2].bCast) || (MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )3].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )3].bCast) || (MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )4].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[( CTeamPos )( byte )4].bCast)) )
+                        while ( MainScreen.self.m_BattleWnd != null && ((MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_1].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_1].bCast) || (MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_2].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_2].bCast) || (MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_3].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_3].bCast) || (MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_4].aHero != null && !MainScreen.self.m_BattleWnd.m_BattleUnitUIs[CTeamPos.Main_4].bCast)) )
                             yield return null;
                         break;
                     }
