@@ -451,7 +451,7 @@ public class HeroDetailWnd : GeneralWnd<HeroDetailWnd>
                 break;
         }
 
-        m_ExpBar.fillAmount = lTotalExp > 0 ? 1.0f - (float)lNextExp / (float)lTotalExp : 1.0f;
+        m_ExpBar.fillAmount = lTotalExp > 0 ? 1.0f - (float)lNextExp / lTotalExp : 1.0f;
         m_ExpNum.text = (m_HeroDBData.lExp - _EXPDATA_.g_HeroExp.GetExp(proto_hero.nLevel)).ToString() + "/" + lTotalExp.ToString();
 
         WWWResLoader.LoadResBack lrBack = new WWWResLoader.LoadResBack(SetIconCallBack);

@@ -357,7 +357,7 @@ public class BattleUnit : MonoBehaviour
         scale_obj.transform.localRotation = Quaternion.Euler(Vector3.zero);
         scale_obj.transform.localScale = Vector3.one;
 
-        Vector3 skvtP = res.transform.localPosition + new Vector3(0f, 0f, 0f);
+        Vector3 skvtP = res.transform.localPosition;
         Vector3 skvtR = res.transform.localRotation.eulerAngles;
         Vector3 skvtS = res.transform.localScale;
 

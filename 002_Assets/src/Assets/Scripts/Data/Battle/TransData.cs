@@ -74,7 +74,7 @@ namespace TELRELIN.GameData
 				return string.Empty;
 			_SKILLDATA_ data = aSkill.SkillData;
 			string pTarget = _STRINGDATA_.GetString(_STRINGDATA_.SIDX_SKILL_TIP_TARGET + data.cTarget);
-			int nValue = Utility.ToInt((float)nATK * data.fAtkScale + data.fAtkAdd);
+			int nValue = Utility.ToInt(nATK * data.fAtkScale + data.fAtkAdd);
 			System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
 			switch ((_SKILLDATA_.ActType)data.cActType)
 			{
