@@ -1,5 +1,4 @@
 // Stands in for the NGUI UI kit: UITweener and the tweens (alpha, colour, position, rotation, scale) run on the simulated clock.
-using System;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -115,10 +114,10 @@ public abstract class UITweener : MonoBehaviour
 		switch (method)
 		{
 			case Method.EaseOut:
-				val = Mathf.Sin(0.5f * (float)Math.PI * val);
+				val = Mathf.Sin(0.5f * Mathf.PI * val);
 				break;
 			case Method.EaseInOut:
-				val = val - Mathf.Sin(2f * (float)Math.PI * val) / (2f * (float)Math.PI);
+				val = val - Mathf.Sin(2f * Mathf.PI * val) / (2f * Mathf.PI);
 				break;
 			case Method.BounceIn:
 				val = 1f - BounceOut(1f - val);

@@ -163,7 +163,7 @@ public class GameServer
 
         while (c.received.Count >= 4 && m_Connections.Contains(c))
         {
-            int length = BitConverter.ToInt32(Le(c.received.GetRange(0, 4).ToArray()), 0);
+            int length = BitConverter.ToInt32(LittleEndian(c.received.GetRange(0, 4).ToArray()), 0);
             if (c.received.Count < 4 + length)
                 break;
             byte[] data = c.received.GetRange(4, length).ToArray();
@@ -184,7 +184,7 @@ public class GameServer
 
     void Answer(Connection c, byte[] data)
     {
-        int id = BitConverter.ToInt32(Le(new[] { data[0], data[1], data[2], data[3] }), 0);
+        int id = BitConverter.ToInt32(LittleEndian(new[] { data[0], data[1], data[2], data[3] }), 0);
         string name = Enum.GetName(typeof(ProtocolID), id);
         Type type;
         if (name == null || !Protocols().TryGetValue(name, out type))
@@ -274,7 +274,7 @@ public class GameServer
             }
 
             byte[] frame = new byte[4 + reply.Data.Length];
-            Array.Copy(Le(BitConverter.GetBytes(reply.Data.Length)), frame, 4);
+            Array.Copy(LittleEndian(BitConverter.GetBytes(reply.Data.Length)), frame, 4);
             Array.Copy(reply.Data, 0, frame, 4, reply.Data.Length);
             try
             {
@@ -379,7 +379,7 @@ public class GameServer
 
     #endregion
 
-    static byte[] Le(byte[] bytes)
+    static byte[] LittleEndian(byte[] bytes)
     {
         if (!BitConverter.IsLittleEndian)
             Array.Reverse(bytes);

@@ -106,8 +106,8 @@ namespace UnityEngine
             if (!standIn && typeof(MonoBehaviour).IsAssignableFrom(t) && (!Cloner.IsStandIn(t.Assembly) || IsTween(t)) && SetAtRunTime(f)) return;
             Object cur = f.GetValue(owner) as Object;
             if (!ReferenceEquals(cur, null)) return;
-            int none;
-            if (s_SlotCounts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out none) && none == 0) return;
+            int count;
+            if (s_SlotCounts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out count) && count == 0) return;
             f.SetValue(owner, Make(owner, t, f, f.Name, ParentRead(f)));
         }
 
@@ -262,7 +262,7 @@ namespace UnityEngine
                             list.AddRange(own);
                             own.Clear();
                         }
-                        int c = code.Value >= 0x16 && code.Value <= 0x1E ? code.Value - 0x16 : code == OpCodes.Ldc_I4_S ? (sbyte)il[at] : -1, old;
+                        int c = code.Value >= OpCodes.Ldc_I4_0.Value && code.Value <= OpCodes.Ldc_I4_8.Value ? code.Value - OpCodes.Ldc_I4_0.Value : code == OpCodes.Ldc_I4_S ? (sbyte)il[at] : -1, old;
                         if (c >= 0 && (!s_ConstIndex.TryGetValue(last, out old) || c > old)) s_ConstIndex[last] = c;
                         last = null;
                     }

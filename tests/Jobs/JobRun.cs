@@ -29,7 +29,7 @@ namespace Tests
                 start.ArgumentList.Add(arg);
             string output;
             // the game server takes connection.xml's port: one run at a time on this machine
-            using (FileStream machineLock = LockPort())
+            using (LockPort())
             using (Process run = Process.Start(start))
             {
                 output = run.StandardOutput.ReadToEnd();
