@@ -127,7 +127,10 @@ public static class Example
 			if (!keepData)
 				try { Directory.Delete(data, true); } catch (IOException) { }
 		}
-		return s_Failures == 0 ? 0 : 1;
+		// the run ends as the app does when it quits: the game's own threads (WWWResLoader's table loader) end with it
+		Console.Out.Flush();
+		Environment.Exit(s_Failures == 0 ? 0 : 1);
+		return 1;
 	}
 
 	// The first scene: the GUI camera with the main panel under it, and GameMainObject with its helpers, whose
