@@ -35,11 +35,7 @@ namespace Tests
         [Fact]
         public void TipsTheForgesItems()
         {
-            JObject scenario = JObject.Parse(HeroTests.Player(35, HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1") + ", " + HeroTests.Hero(2, 2002, 10, 4500), "", ""));
-            scenario["replies"]["C2M_MapLogin"][0]["fields"]["lSystemSwitch"] = 1090519040;
-            string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen +
-                "tap m_MainMenu#3\nwait 1\ntap m_HeroBallBtn#2\nwait 1\ntap m_Btns#6\nwait 2\n" +
-                "tap 1\nwait 1\nshow\ntap m_BackgroundClick\nwait 1\ntap 1#2\nwait 1\nshow\n");
+            string screen = Forge("", "tap 1\nwait 1\nshow\ntap m_BackgroundClick\nwait 1\ntap 1#2\nwait 1\nshow\n");
             Assert.Contains("ExplodeWnd/ItemTipWnd/m_ItemName  \"Green Smith Stone\"", screen);
             Assert.Contains("ExplodeWnd/ItemTipWnd/m_ItemName  \"Red Smith Stone\"", screen);
             Assert.DoesNotContain("Exception", screen);
@@ -51,13 +47,17 @@ namespace Tests
         {
             string replies = "\"C2M_Explode\": [ { \"protocol\": \"M2C_Explode\", \"fields\": { \"cType\": 0, \"accResData\": " + HeroTests.Res +
                 ", \"HeroDBdata\": { \"lUniqID\": 2 }, \"pComment\": \"Forged!\", \"GetItemIDs\": [ 3003 ] } } ]";
-            JObject scenario = JObject.Parse(HeroTests.Player(35, HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1") + ", " + HeroTests.Hero(2, 2002, 10, 4500), "", replies));
-            scenario["replies"]["C2M_MapLogin"][0]["fields"]["lSystemSwitch"] = 1090519040;
-            string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen +
-                "tap m_MainMenu#3\nwait 1\ntap m_HeroBallBtn#2\nwait 1\ntap m_Btns#6\nwait 2\n" +
-                "tap m_MoneyExplodeBtn\nwait 0.5\ntap m_OK\nwait 5\ntap m_OK\nwait 0.5\ntap 1\nwait 1\n");
+            string screen = Forge(replies, "tap m_MoneyExplodeBtn\nwait 0.5\ntap m_OK\nwait 5\ntap m_OK\nwait 0.5\ntap 1\nwait 1\n");
             Assert.Contains("<- C2M_Explode {\"lExplodeHeroUID\":2,\"cCurrecyType\":0}", screen);
             Assert.DoesNotContain("Exception", screen);
+        }
+
+        // The forge (ExplodeWnd, switched on by the server) opened on the second hero, with the replies given, then the script.
+        static string Forge(string replies, string script)
+        {
+            JObject scenario = JObject.Parse(HeroTests.Player(35, HeroTests.Hero(1, 1001, 12, 6800, ", \"uFlag\": 1") + ", " + HeroTests.Hero(2, 2002, 10, 4500), "", replies));
+            scenario["replies"]["C2M_MapLogin"][0]["fields"]["lSystemSwitch"] = 1090519040;
+            return JobRun.Run(scenario.ToString(), JobRun.ToMainScreen + "tap m_MainMenu#3\nwait 1\ntap m_HeroBallBtn#2\nwait 1\ntap m_Btns#6\nwait 2\n" + script);
         }
     }
 }
