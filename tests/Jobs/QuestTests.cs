@@ -54,5 +54,19 @@ namespace Tests
             Assert.Contains("QuestWnd/m_AllGetBtnLabel  \"Collect all\"", screen);
             Assert.DoesNotContain("Exception", screen);
         }
+
+        // An event reward of an item and no hero: the note names the item with its own rank.
+        [Fact]
+        public void TakesAnEventRewardOfAnItem()
+        {
+            string bkEvent = "{ \"uID\": 3, \"pName\": \"Weekend gift\", \"cState\": 1, \"lExpiretime\": 635557000000000000, \"nMoney\": 100, \"uVitemID\": 252 }";
+            string replies = "\"C2M_UpdateQuest\": [ { \"protocol\": \"M2C_UpdateQuest\", \"fields\": { \"BKEventData\": [ " + bkEvent + " ] } } ]," +
+                "\"C2M_GetEventVitem\": [ { \"protocol\": \"M2C_GetEventVitem\", \"fields\": { \"accResData\": { \"nLevel\": 12, \"lExp\": 14000, \"nMoney\": 52100, \"nLink\": 340 }," +
+                " \"bkEventData\": [ " + bkEvent + " ] } } ]";
+            string screen = JobRun.Run(TutorialDoneLogin.Scenario(replies), JobRun.ToMainScreen +
+                "tap m_BackBtn\nwait 0.5\ntap 02\nwait 0.5\ntap MenuBtn01#6\nwait 0.5\ntap m_ClickQuestBtn#1\nwait 0.5\ntap m_GetRewardBtn\nwait 0.5\nshow\n");
+            Assert.Contains("<- C2M_GetEventVitem {\"uBKEventID\":[3]", screen);
+            Assert.Contains("AlertWnd/m_Text  \"You got Raid Ticket(Rank 1).\\nGold +100\"", screen);
+        }
     }
 }

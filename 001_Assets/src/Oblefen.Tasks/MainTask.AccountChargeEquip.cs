@@ -116,7 +116,7 @@ namespace Oblefen.Tasks
 					
 					if((vitem = _GAMEDATA_<uint, _ITEMDATA_>.GetData(bkevent.uVitemID)) != null)
 					{
-						vVitemNameList.Add(vitem.pName);
+						vVitemNameList.Add(vitem.pName+"("+_STRINGDATA_.GetString(136u+vitem.cRank)+")");
 					}
 					if((heroData = _GAMEDATA_<uint, _HERODATA_>.GetData(bkevent.uHeroXID)) != null)
 					{
@@ -134,7 +134,7 @@ namespace Oblefen.Tasks
 				}
 				if(vVitemNameList.Count != 0)
 				{
-					str += string.Format(_STRINGDATA_.GetString(5124)+"("+_STRINGDATA_.GetString(136u+heroData.cRank)+")",string.Join(" ",vVitemNameList.ToArray()))+"\n";
+					str += string.Format(_STRINGDATA_.GetString(5124),string.Join(" ",vVitemNameList.ToArray()))+"\n";
 				}
 				if(nGetRichMoney != 0)
 				{
