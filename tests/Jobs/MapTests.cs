@@ -41,5 +41,17 @@ namespace Tests
             Assert.Contains("BattleWnd/m_BattleUnitUIObj/BattleUnitUI/m_NameText  \"Elsa\"", screen);
             Assert.Contains("BattleWnd/m_TopInfoWave  \"Wave 1/2\"", screen);
         }
+
+        // Raids with three sweep tickets: the many-raids button offers three, and asks for three.
+        [Fact]
+        public void RaidsAStageAsManyTimesAsTheButtonSays()
+        {
+            JObject scenario = JObject.Parse(Stages());
+            scenario["replies"]["C2M_LoadMainWndData"][0]["fields"]["ItemDatas"] = JArray.Parse("[ { \"lUniqID\": 1, \"lAccID\": 10001, \"uXID\": 252, \"uNum\": 3 } ]");
+            string screen = JobRun.Run(scenario.ToString(), JobRun.ToMainScreen + "tap m_MainMenu#2\nwait 1\ntap m_MapTypeBtn\nwait 1\ntap 98998\nwait 1\n" +
+                "tap m_RaidsButton\nwait 1\ntap 101\nwait 1\nshow\ntap m_Cancel\nwait 1\n");
+            Assert.Contains("AlertYesNo/m_CancelTitle  \"x3\"", screen);
+            Assert.Contains("<- C2M_Raids {\"mapID\":100201,\"count\":3}", screen);
+        }
     }
 }

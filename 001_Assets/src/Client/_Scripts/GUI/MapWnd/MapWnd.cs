@@ -63,6 +63,7 @@ public class MapWnd : GeneralWnd<MapWnd>
     private bool m_bRaids;
 
     private uint m_RaidsMapID;
+    private uint m_RaidsMaxCount;
 
     private bool bInit;
 
@@ -1139,10 +1140,11 @@ public class MapWnd : GeneralWnd<MapWnd>
             AlertWnd.Create(GData.m_MainPanel.transform, new Vector3(0, 0, -1500), _STRINGDATA_.GetString(5001u), RecoverAp, false);
             return;
         }
-        else if (nNeedAP > 0 && uSweepTicket > (nHavedAP / nNeedAP))
+        else if (nNeedAP > 0 && uMaxAP > (nHavedAP / nNeedAP))
         {
             uMaxAP = (uint)(nHavedAP / nNeedAP);
         }
+        m_RaidsMaxCount = uMaxAP;
 
         if (uMaxAP != 1)
         {
@@ -1197,7 +1199,7 @@ public class MapWnd : GeneralWnd<MapWnd>
             C2M_Raids cs = new C2M_Raids()
             {
                 mapID = m_RaidsMapID,
-                count = 10
+                count = (int)m_RaidsMaxCount
             };
 
             NetworkTask.PostPacket(cs);
